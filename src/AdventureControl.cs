@@ -50,7 +50,7 @@ public class AdventureControl : SingletonComponent<AdventureControl>
         }
     }
 
-    public void EndGame(int winState, UnityEngine.Events.UnityAction unityAction)
+    public void EndGame(int winState, UnityEngine.Events.UnityAction unityAction = null)
     {
         switch (Global.Mode)
         {
@@ -655,7 +655,7 @@ public class AdventureControl : SingletonComponent<AdventureControl>
     /// 添加一个遗物
     /// </summary>
     /// <param name="relics"></param>
-    public void AddRelics(Relics relics, UnityAction OnGetRelics, UnityAction OnCancel)
+    public void AddRelics(Relics relics, UnityAction OnGetRelics = null, UnityAction OnCancel = null)
     {
         StartCoroutine(Ie_AddRelics(relics, OnGetRelics, OnCancel));
     }
@@ -854,7 +854,7 @@ public class AdventureControl : SingletonComponent<AdventureControl>
     /// 打开替换遗物界面 执行替换遗物
     /// </summary>
     /// <param name="relics"></param>
-    public void ReplaceRelics(Relics relics, UnityAction OnGetRelics, UnityAction OnCancel)
+    public void ReplaceRelics(Relics relics, UnityAction OnGetRelics, UnityAction OnCancel = null)
     {
         relics_Replace = relics;
         ReplaceFinish = OnGetRelics;
@@ -1024,7 +1024,7 @@ public class AdventureControl : SingletonComponent<AdventureControl>
     /// <param name="eventTriggerEnum">触发目标类型（卡牌，遗物）</param>
     /// <param name="triggerCard">触发卡牌 如果有 指定</param>
     /// <param name="triggerRelics">触发遗物 如果有 指定</param>
-    public IEnumerator GlobalEventListener(GlobalEventEnum eventTriggerEnum, BattleCardModel triggerCard, Relics triggerRelics, UnityAction callback)
+    public IEnumerator GlobalEventListener(GlobalEventEnum eventTriggerEnum, BattleCardModel triggerCard = null, Relics triggerRelics = null, UnityAction callback = null)
     {
         // Buffs match on the enum's name, so WorkTriggerName must spell the enum member exactly.
         string triggerName = eventTriggerEnum.ToString();

@@ -37,7 +37,7 @@ public class ArenaMainView : ViewBase<ArenaMainView>
 	/// Switches the global mode to arena and stores it under "LastMode", so BacklastView must write
 	/// the adventure values back when leaving.
 	/// </summary>
-	public override void Open(UnityAction OnBack){
+	public override void Open(UnityAction OnBack = null){
         Global.Mode = (int)Mode.Arena;
         Global.World = 91;
         PlayerStateView.Instance.Open(null);

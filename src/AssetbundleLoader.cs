@@ -49,7 +49,7 @@ public class AssetbundleLoader : SingletonComponent<AssetbundleLoader>
     /// </summary>
     /// <param name="assetName"></param>
     /// <param name="isAsync"></param>
-    public void LoadAsset(string assetName,bool isAsync)
+    public void LoadAsset(string assetName,bool isAsync = false)
     {
         if (AssetDir.ContainsKey(assetName))
         {

@@ -115,7 +115,7 @@ public class AttributeInterPreter
 	/// Returns 0 when the evaluated formula is not a plain integer; the exception is logged
 	/// together with the card ID.
 	/// </summary>
-	public static int ConvorStringToInt(string str, CharacterInBattleModel sourceCharacter, CharacterInBattleModel targetCharacter, BattleCardModel card, HighAction highAction, HighAction triggerAction = null)
+	public static int ConvorStringToInt(string str, CharacterInBattleModel sourceCharacter, CharacterInBattleModel targetCharacter, BattleCardModel card = null, HighAction highAction = null, HighAction triggerAction = null)
 	{
 		try
 		{
@@ -134,7 +134,7 @@ public class AttributeInterPreter
 	/// Returns the formula text unchanged if resolving or evaluating throws, so ConvorStringToInt
 	/// then fails to parse it and yields 0.
 	/// </summary>
-	public static string ConvorStringAttribute(string str, CharacterInBattleModel sourceCharacter, CharacterInBattleModel targetCharacter, BattleCardModel card, HighAction highAction, HighAction triggerAction = null)
+	public static string ConvorStringAttribute(string str, CharacterInBattleModel sourceCharacter = null, CharacterInBattleModel targetCharacter = null, BattleCardModel card = null, HighAction highAction = null, HighAction triggerAction = null)
 	{
 		try
 		{

@@ -652,7 +652,7 @@ public class BattleControl : SingletonComponent<BattleControl>
         TutoArrow = null;
     }
 
-    public void InterPreterHighActionTree(HighActionTree highActionTree, CharacterView sourceCharacter, CharacterView targetCharacter, BattleCardModel card, UnityAction CallBack)
+    public void InterPreterHighActionTree(HighActionTree highActionTree, CharacterView sourceCharacter, CharacterView targetCharacter, BattleCardModel card, UnityAction CallBack = null)
     {
         SingletonComponent<BattleActionInterPreter>.Instance.InterPreterHighActionTree(highActionTree, sourceCharacter, targetCharacter, card, CallBack);
     }
@@ -660,7 +660,7 @@ public class BattleControl : SingletonComponent<BattleControl>
     /// <summary>
     /// Empty or null action lists still fire the callback, so callers waiting on it never hang.
     /// </summary>
-    public void InterPreterMultiHighAction(HighAction[] highActions, CharacterView sourceCharacter, CharacterView targetCharacter, BattleCardModel card, UnityAction CallBack)
+    public void InterPreterMultiHighAction(HighAction[] highActions, CharacterView sourceCharacter, CharacterView targetCharacter, BattleCardModel card = null, UnityAction CallBack = null)
     {
         if (highActions == null || highActions.Length == 0)
         {

@@ -589,7 +589,7 @@ public class BattleDeckView : ViewBase<BattleDeckView>
         CallBack?.Invoke();
     }
 
-    public void UseCard(BattleCardModel battleCardModel, CardView cardView, BattleCardState nextState, UnityAction CallBack)
+    public void UseCard(BattleCardModel battleCardModel, CardView cardView, BattleCardState nextState, UnityAction CallBack = null)
     {
         StartCoroutine(IE_DisHandCard(battleCardModel, cardView, nextState, CallBack));
     }
@@ -1514,7 +1514,7 @@ public class BattleDeckView : ViewBase<BattleDeckView>
     /// <summary>
     /// 展示可消耗卡牌
     /// </summary>
-    public List<CardView> ShowCanDisCard(int type, bool hide)
+    public List<CardView> ShowCanDisCard(int type, bool hide = false)
     {
         // Slots whose card does not match, and empty slots, are hidden when hide is set.
         // RecoveryAllHandCard shows them again.
@@ -1546,7 +1546,7 @@ public class BattleDeckView : ViewBase<BattleDeckView>
     /// <summary>
     /// 展示可升级卡
     /// </summary>
-    public List<CardView> ShowCanUpGradeCard(int type, bool hide)
+    public List<CardView> ShowCanUpGradeCard(int type, bool hide = false)
     {
         List<CardView> ret = new List<CardView>();
 

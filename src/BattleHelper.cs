@@ -484,7 +484,7 @@ public class BattleHelper
         return characterView;
     }
 
-    public static void CallAllCharacter(EventTriggerEnum eventTriggerEnum1, EventTriggerEnum eventTriggerEnum2, BattleCardModel card, HighAction higherEffect)
+    public static void CallAllCharacter(EventTriggerEnum eventTriggerEnum1, EventTriggerEnum eventTriggerEnum2, BattleCardModel card = null, HighAction higherEffect = null)
     {
         // Exceptions are swallowed, so one failing hero listener stops the remaining heroes but
         // still lets the enemies be notified. The arrays are snapshots, so listeners may alter the

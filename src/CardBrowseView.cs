@@ -67,7 +67,7 @@ public class CardBrowseView : ViewBase<CardBrowseView>
 	/// Shows the cards for single selection. With a null confirmEvent the confirm button is hidden;
 	/// closeEvent, if given, runs before Close.
 	/// </summary>
-	public void ShowCards(List<BattleCardModel> cardlist, UnityAction<SelectGroup> confirmEvent, UnityAction<bool, GameObject> OnSelectElementEvent, UnityAction closeEvent)
+	public void ShowCards(List<BattleCardModel> cardlist, UnityAction<SelectGroup> confirmEvent = null, UnityAction<bool, GameObject> OnSelectElementEvent = null, UnityAction closeEvent = null)
 	{
 		Open();
 		selectGroup = base.gameObject.GetComponent<SelectGroup>();

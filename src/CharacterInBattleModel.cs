@@ -345,7 +345,7 @@ public class CharacterInBattleModel
     /// Adds a condition or stacks it onto an existing one with the same ID. Top buffs replace the
     /// previous top buff, and the view is refreshed afterwards.
     /// </summary>
-    public void AddListener(HighAction highAction, CharacterView sourceCharacter, CharacterView targetCharacter, BattleCardModel card, UnityAction CallBack)
+    public void AddListener(HighAction highAction, CharacterView sourceCharacter, CharacterView targetCharacter, BattleCardModel card, UnityAction CallBack = null)
     {
         //默认新增不存在
         bool isExist = false;
@@ -437,7 +437,7 @@ public class CharacterInBattleModel
     /// It then ticks down conditions whose cost trigger matches and drops any at zero duration or
     /// less.
     /// </summary>
-    public void EventListener(EventTriggerEnum eventTrigger, CharacterView sourceCharacter, CharacterView targetCharacter, BattleCardModel card, HighAction highAction, UnityAction CallBack = null )
+    public void EventListener(EventTriggerEnum eventTrigger, CharacterView sourceCharacter, CharacterView targetCharacter, BattleCardModel card, HighAction highAction = null, UnityAction CallBack = null )
     {
         string triggerName = eventTrigger.ToString();
         HighAction[] highActions = list_CharacterCondition.ToArray();

@@ -43,7 +43,7 @@ public class DataRegister
         }
     }
 
-    public void AddData(string name, int value)
+    public void AddData(string name, int value = 1)
     {
         if (Register.ContainsKey(name))
         {

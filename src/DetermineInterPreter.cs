@@ -30,7 +30,7 @@ public class DetermineInterPreter
 
     static Dictionary<string, int> km;
     //结算特定的判定
-    public static bool InterPreter(Determine determine,CharacterInBattleModel sourceCharacter, CharacterInBattleModel targetCharacter, BattleCardModel card, HighAction highAction, HighAction triggerAction)
+    public static bool InterPreter(Determine determine,CharacterInBattleModel sourceCharacter = null, CharacterInBattleModel targetCharacter = null, BattleCardModel card = null, HighAction highAction = null, HighAction triggerAction = null)
     {
         // Any name that reaches the switch but matches no case leaves this false, so unknown
         // conditions fail.

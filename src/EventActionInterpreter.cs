@@ -70,7 +70,7 @@ public class EventActionInterpreter : SingletonComponent<EventActionInterpreter>
     /// opens a view holds the chain until that view reports back. CallBack is invoked once after
     /// the last action, unless a NewEvent action has cleared it.
     /// </summary>
-    public IEnumerator IE_InterpreterEventEffect(BaseAction[] baseActions, CharacterInBattleModel characterData, BattleCardModel battlecard, UnityEngine.Events.UnityAction CallBack)
+    public IEnumerator IE_InterpreterEventEffect(BaseAction[] baseActions, CharacterInBattleModel characterData = null, BattleCardModel battlecard = null, UnityEngine.Events.UnityAction CallBack = null)
     {
         int value0 = 0;
         int value1 = 0;
@@ -584,7 +584,7 @@ public class EventActionInterpreter : SingletonComponent<EventActionInterpreter>
     /// Picks one action tree from the option at random, weighted by chance, and runs it as a
     /// coroutine.
     /// </summary>
-    public void InterpreterOptions(EventOptionConfig eventOptionConfig, CharacterInBattleModel characterData, BattleCardModel bcm, UnityAction CallBack)
+    public void InterpreterOptions(EventOptionConfig eventOptionConfig, CharacterInBattleModel characterData, BattleCardModel bcm = null, UnityAction CallBack = null)
     {
         int ramdomnum = 0;
         foreach (EventActionTree eventActionTree in eventOptionConfig.EventActionTrees)

@@ -34,7 +34,7 @@ public class MessageView : ViewBase<MessageView>
 	/// A time of 0 is passed by ShowCheckNetwork, so zero must mean the dialog stays until
 	/// confirmed.
 	/// </summary>
-	public static void ShowConfirmMessage(string body, uint time, UnityAction CallBack)
+	public static void ShowConfirmMessage(string body, uint time = 0, UnityAction CallBack = null)
 	{
 		ViewBase<MessageView_Confirm>.Instance.Open(body, time, CallBack);
 	}
@@ -65,7 +65,7 @@ public class MessageView : ViewBase<MessageView>
 	/// their own dialogs, coin items buy directly with gold, and anything else is paid with money
 	/// when Money &gt; 0, or else with gold after a confirm prompt.
 	/// </summary>
-	public static void BuyItem(MainShopItemInfo itemInfo, UnityAction ConfirmEvent, MainShopItemView itemView = null)
+	public static void BuyItem(MainShopItemInfo itemInfo, UnityAction ConfirmEvent = null, MainShopItemView itemView = null)
 	{
 		// The attempt is logged before any branch, so it is recorded even when the player cannot
 		// afford the item.

@@ -58,7 +58,7 @@ public class RewardView : ViewBase<RewardView>
     /// the first queued reward opens at once; later ones wait until IE_GetReward finishes the
     /// current one.
     /// </summary>
-    public void GetFixedReward(string[] value, UnityAction CloseEvent)
+    public void GetFixedReward(string[] value, UnityAction CloseEvent = null)
     {
         // Can run before Open, so the lookups in Refresh must happen first or CoinText and
         // AllOnceRewards are still null.

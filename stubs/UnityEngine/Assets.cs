@@ -1,0 +1,111 @@
+// Stand-in for the Unity engine: assets (Texture, Texture2D, Sprite, Material, AudioClip), Resources and
+// AssetBundle. No assets are shipped, so every load gives a blank placeholder named after the asset: a
+// placeholder GameObject for a prefab, a blank 512x512 sprite, an empty clip or material.
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+
+namespace UnityEngine
+{
+    public class Texture : Object
+    {
+        public int width { get; internal set; }
+        public int height { get; internal set; }
+    }
+
+    public class Texture2D : Texture
+    {
+        public Texture2D(int width, int height) { this.width = width; this.height = height; }
+    }
+
+    public sealed class Sprite : Object
+    {
+        public Texture2D texture { get; private set; }
+        public Rect rect { get; private set; }
+
+        internal Sprite(string name, Texture2D texture)
+        {
+            this.name = name;
+            this.texture = texture;
+            rect = new Rect(0, 0, texture.width, texture.height);
+        }
+    }
+
+    public class Material : Object
+    {
+        public Texture mainTexture { get; set; }
+    }
+
+    public sealed class AudioClip : Object { }
+
+    public static class Resources
+    {
+        private static readonly Dictionary<(string, Type), Object> loaded = new Dictionary<(string, Type), Object>();
+
+        public static T Load<T>(string path) where T : Object { return (T)Load(path, typeof(T)); }
+
+        /// <summary>Without a type the folder tells it: a material from "Material/", else a prefab.</summary>
+        public static Object Load(string path)
+        {
+            return Load(path, path.StartsWith("Material/") ? typeof(Material) : typeof(GameObject));
+        }
+
+        public static Object Load(string path, Type type)
+        {
+            if (!loaded.TryGetValue((path, type), out Object asset))
+                loaded[(path, type)] = asset = Placeholder(Path.GetFileName(path), type);
+            return asset;
+        }
+
+        /// <summary>Frees nothing: placeholders cost nothing to keep.</summary>
+        public static void UnloadUnusedAssets() { }
+
+        /// <summary>A blank asset of the given type.</summary>
+        internal static Object Placeholder(string name, Type type)
+        {
+            if (type == typeof(GameObject) || type == typeof(Object)) return Engine.CreatePlaceholder(name);
+            if (type == typeof(Sprite)) return new Sprite(name, new Texture2D(512, 512) { name = name });
+            if (type == typeof(Texture2D) || type == typeof(Texture)) return new Texture2D(512, 512) { name = name };
+            var asset = (Object)Activator.CreateInstance(type, true);
+            asset.name = name;
+            return asset;
+        }
+    }
+
+    public class AsyncOperation : YieldInstruction
+    {
+        public bool isDone { get { return true; } }
+        public float progress { get { return 1f; } }
+    }
+
+    public sealed class AssetBundleCreateRequest : AsyncOperation
+    {
+        public AssetBundle assetBundle { get; internal set; }
+    }
+
+    /// <summary>A bundle named after its file; the file is not read, each asset asked for is a placeholder.</summary>
+    public sealed class AssetBundle : Object
+    {
+        private readonly Dictionary<string, Object> assets = new Dictionary<string, Object>();
+
+        public static AssetBundle LoadFromFile(string path) { return new AssetBundle { name = Path.GetFileName(path) }; }
+
+        public static AssetBundleCreateRequest LoadFromFileAsync(string path)
+        {
+            return new AssetBundleCreateRequest { assetBundle = LoadFromFile(path) };
+        }
+
+        /// <summary>The names of the assets loaded from it so far.</summary>
+        public string[] GetAllAssetNames() { return assets.Keys.ToArray(); }
+
+        public T LoadAsset<T>(string name) where T : Object
+        {
+            if (!assets.TryGetValue(name, out Object asset))
+                assets[name] = asset = Resources.Placeholder(Path.GetFileNameWithoutExtension(name), typeof(T));
+            return (T)asset;
+        }
+
+        public void Unload(bool unloadAllLoadedObjects) { assets.Clear(); }
+    }
+}
