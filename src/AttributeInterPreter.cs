@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using TableTool;
 using UnityEngine;
 
 public class AttributeInterPreter

@@ -1524,7 +1524,7 @@ public class BattleDeckView : ViewBase<BattleDeckView>
             CardView cardView = CardSlots[i].GetComponentInChildren<CardView>();
             if (cardView != null)
             {
-                if (cardView.GetCardModel().CardType == (CardType)type || type == (int)CardType.All)
+                if (cardView.GetCardModel().CardType == (CardTypeEnum)type || type == (int)CardType.All)
                 {
                     if (cardView.GetCardModel().KeyWords.Contains("CK_CannotConsume") == false)
                     {
@@ -1555,7 +1555,7 @@ public class BattleDeckView : ViewBase<BattleDeckView>
             CardView cardView = CardSlots[i].GetComponentInChildren<CardView>();
             if (cardView != null)
             {
-                if (cardView.GetCardModel().CardType == (CardType)type || type == (int)CardType.All)
+                if (cardView.GetCardModel().CardType == (CardTypeEnum)type || type == (int)CardType.All)
                 {
                     if (Utils_Card.CheckCardHasUpgrad(cardView.GetCardModel()))
                     {

@@ -70,3 +70,47 @@ public class PointInfo
         this.tangentDirection = tangentDirection;
     }
 }
+/// <summary>
+/// Samples a Bezier curve into the vertex strip Road draws: for each sample, the left then the
+/// right edge point, width apart across the tangent.
+/// </summary>
+public static class DrawRoad
+{
+    private const int Segments = 20;
+
+    public static List<Vector2> DrawBezierMesh(Vector2 origin, Vector2 control, Vector2 destination, float width)
+    {
+        List<PointInfo> points = new List<PointInfo>();
+        for (int i = 0; i <= Segments; i++)
+        {
+            float t = (float)i / Segments, u = 1 - t;
+            points.Add(new PointInfo(u * u * origin + 2 * u * t * control + t * t * destination,
+                2 * u * (control - origin) + 2 * t * (destination - control)));
+        }
+        return ToStrip(points, width);
+    }
+
+    public static List<Vector2> DrawDoubleBezierMesh(Vector2 origin, Vector2 control1, Vector2 control2, Vector2 destination, float width)
+    {
+        List<PointInfo> points = new List<PointInfo>();
+        for (int i = 0; i <= Segments; i++)
+        {
+            float t = (float)i / Segments, u = 1 - t;
+            points.Add(new PointInfo(u * u * u * origin + 3 * u * u * t * control1 + 3 * u * t * t * control2 + t * t * t * destination,
+                3 * u * u * (control1 - origin) + 6 * u * t * (control2 - control1) + 3 * t * t * (destination - control2)));
+        }
+        return ToStrip(points, width);
+    }
+
+    private static List<Vector2> ToStrip(List<PointInfo> points, float width)
+    {
+        List<Vector2> vertices = new List<Vector2>();
+        foreach (PointInfo point in points)
+        {
+            Vector2 side = new Vector2(-point.tangentDirection.y, point.tangentDirection.x).normalized * (width / 2);
+            vertices.Add(point.position + side);
+            vertices.Add(point.position - side);
+        }
+        return vertices;
+    }
+}

@@ -203,3 +203,17 @@ public class HeroDictionary : Singleton<HeroDictionary>
 		return strList.ToArray();
 	}
 }
+
+ [System.Serializable]
+ public class Hero
+ {
+        public int ID;
+        public float CanUseVersion;
+        public int CharacherID;
+
+        public Hero()
+        { 
+            
+        }
+
+ }

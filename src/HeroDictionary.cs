@@ -184,17 +184,3 @@ public class HeroDictionary : Singleton<HeroDictionary>
         return list.ToArray();
     }
 }
-
- [System.Serializable]
- public class Hero
- {
-        public int ID;
-        public float CanUseVersion;
-        public int CharacherID;
-
-        public Hero()
-        { 
-            
-        }
-
- }

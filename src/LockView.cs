@@ -1,4 +1,3 @@
-using AssetbundleModelDefine;
 using UnityEngine;
 using UnityEngine.UI;
 

@@ -1,6 +1,5 @@
 using UnityEngine;
 using System.Collections.Generic;
-using AdventureTable;
 
 /// <summary>
 /// One row of the per-layer loot and coin table, filled from a JSON line by JsonUtility, so field

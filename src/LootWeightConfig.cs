@@ -1,6 +1,5 @@
 using UnityEngine;
 using System.Collections.Generic;
-using AdventureTable;
 
 /// <summary>
 /// One row of the per-layer loot weight table. The field names must match the JSON keys that

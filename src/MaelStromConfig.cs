@@ -1,6 +1,5 @@
 using UnityEngine;
 using System.Collections.Generic;
-using AdventureTable;
 
 /// <summary>
 /// A random event definition. The nested arrays and objects are filled by JsonUtility only if their

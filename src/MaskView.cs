@@ -1,6 +1,5 @@
 using UnityEngine;
 using UnityEngine.UI;
-using LostPolygon.AndroidBluetoothMultiplayer.Examples;
 
 /// <summary>
 /// Overlay view with no setup of its own; OnEnable is overridden empty so nothing runs when the

@@ -1,7 +1,6 @@
 using UnityEngine;
 using UnityEngine.UI;
 using UnityEngine.Events;
-using LostPolygon.AndroidBluetoothMultiplayer.Examples;
 using System;
 
 /// <summary>

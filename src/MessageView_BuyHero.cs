@@ -1,7 +1,6 @@
 using UnityEngine;
 using UnityEngine.UI;
 using UnityEngine.Events;
-using LostPolygon.AndroidBluetoothMultiplayer.Examples;
 
 public class MessageView_BuyHero : ViewBase<MessageView_BuyHero>
 {

@@ -1,5 +1,4 @@
 using System;
-using Thinksquirrel.CShatter;
 using UnityEngine;
 using UnityEngine.Events;
 using UnityEngine.SceneManagement;

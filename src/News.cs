@@ -1,6 +1,5 @@
 using UnityEngine;
 using System.Collections.Generic;
-using AdventureTable;
 
 /// <summary>
 /// A news popup row. Lines whose CanUseVersion exceeds the game version never appear in this table.

@@ -1,4 +1,3 @@
-using Thinksquirrel.CShatter;
 using UnityEngine;
 using UnityEngine.Events;
 using UnityEngine.UI;

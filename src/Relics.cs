@@ -1,6 +1,5 @@
 using UnityEngine;
 using System.Collections.Generic;
-using AdventureTable;
 
 /// <summary>
 /// A relic definition parsed by JsonUtility. Entries whose CanUseVersion is above Global.version_f

@@ -1,5 +1,4 @@
 using UnityEngine;
-using AdventureTable;
 
 /// <summary>
 /// Reward settings per map. minCoin and maxCoin bound the coin amount, and rows are filtered by

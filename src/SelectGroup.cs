@@ -19,7 +19,7 @@ public class SelectGroup: MonoBehaviour
     private int maxSelectCount = 1;
 
     private bool allowUnselectAll = true;
-    public void InitComponent(int maxSelectCount, int limitSelectCount, UnityAction<bool, GameObject> OnElementSelected, UnityAction<bool> OnSelectEnough)
+    public void InitComponent(int maxSelectCount = 1, int limitSelectCount = 1, UnityAction<bool, GameObject> OnElementSelected = null, UnityAction<bool> OnSelectEnough = null)
     {
         InitComponent(true, maxSelectCount, limitSelectCount, OnElementSelected, OnSelectEnough);
     }

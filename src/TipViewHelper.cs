@@ -78,7 +78,7 @@ public class TipViewHelper : MonoBehaviour, IPointerClickHandler
     /// <param name="type">Type.</param>
     /// <param name="card">Card.</param>
     /// <param name="relics">Relics.</param>
-    public void Init(GameFlow gameFlow, int type, Card card, Relics relics)
+    public void Init(GameFlow gameFlow, int type, Card card, Relics relics = null)
     {
         this.gameFlow = gameFlow;
         this.type = type;

@@ -54,7 +54,7 @@ public class TutorialView :ViewBase<TutorialView>
         toturialText.Key = Text;
     }
 
-    public void OpenNoMask(string Text, Vector2 arrowPos, UnityEngine.Events.UnityAction CallBack = null)
+    public void OpenNoMask(string Text, Vector2 arrowPos = default(Vector2), UnityEngine.Events.UnityAction CallBack = null)
     {
         if (!isInit)
         {

@@ -1,10 +1,10 @@
 using System.Collections.Generic;
 using System.Linq;
 
-public class Utils_List
+public static class Utils_List
 {
     //打亂清單順序
-    public static List<T> GetRandomList<T>(List<T> inputList)
+    public static List<T> GetRandomList<T>(this List<T> inputList)
     {
         T[] copyArray = new T[inputList.Count];
         inputList.CopyTo(copyArray);

@@ -66,7 +66,7 @@ public class Utils_NetWork
     /// <summary>
     /// 请求链接并将数据放入表单
     /// </summary>
-    public static System.Collections.IEnumerator IPostData(string url, UnityEngine.WWWForm form, UnityAction back)
+    public static System.Collections.IEnumerator IPostData(string url, UnityEngine.WWWForm form, UnityAction back = null)
     {
         // The callback argument is never invoked; the outcome only goes to the log.
         UnityEngine.WWW getData = new UnityEngine.WWW(url, form);

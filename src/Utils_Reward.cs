@@ -32,7 +32,7 @@ public class Utils_Reward{
 		return Utils_Mathf.MathfOne (weight) + 1;
 	}
 
-	public static Card GetRewardCardByType(int type,int upgradeChance,int CardGetWay)
+	public static Card GetRewardCardByType(int type,int upgradeChance = 0,int CardGetWay = (int)global::CardGetWay.GetInBattle)
 	{
 		List<CardsFall> all =CardsFallDictionary.GetParamList();
 		List<CardsFall> newList =null;

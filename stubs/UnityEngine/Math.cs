@@ -16,6 +16,7 @@ namespace UnityEngine
         public static Vector2 one { get { return new Vector2(1, 1); } }
 
         public float magnitude { get { return (float)Math.Sqrt(x * x + y * y); } }
+        public Vector2 normalized { get { float m = magnitude; return m > 1e-5f ? this / m : zero; } }
 
         public static float Distance(Vector2 a, Vector2 b) { return (a - b).magnitude; }
 
@@ -156,6 +157,10 @@ namespace UnityEngine
         public Rect(float x, float y, float width, float height) { this.x = x; this.y = y; this.width = width; this.height = height; }
 
         public Vector2 size { get { return new Vector2(width, height); } }
+        public float xMin { get { return x; } }
+        public float yMin { get { return y; } }
+        public float xMax { get { return x + width; } }
+        public float yMax { get { return y + height; } }
     }
 
     public static class Mathf

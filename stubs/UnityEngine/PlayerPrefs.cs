@@ -1,5 +1,5 @@
 // Stand-in for the Unity engine: PlayerPrefs, kept in the file PlayerPrefs.txt in
-// Application.persistentDataPath. One entry a line: kind (i or s), key and value, tab-separated, with
+// Application.persistentDataPath. One entry a line: kind (i, f or s), key and value, tab-separated, with
 // backslash escapes for backslash, tab, CR and LF. Loaded on first use, written on each change.
 using System;
 using System.Collections.Generic;
@@ -34,17 +34,20 @@ namespace UnityEngine
                 string[] parts = line.Split('\t');
                 if (parts.Length != 3) continue;
                 string value = Unescape(parts[2]);
-                prefs[Unescape(parts[1])] = parts[0] == "i" ? int.Parse(value, CultureInfo.InvariantCulture) : value;
+                prefs[Unescape(parts[1])] = parts[0] == "i" ? int.Parse(value, CultureInfo.InvariantCulture)
+                    : parts[0] == "f" ? float.Parse(value, CultureInfo.InvariantCulture) : (object)value;
             }
         }
 
         public static int GetInt(string key) { return GetInt(key, 0); }
         public static int GetInt(string key, int defaultValue) { return Prefs.TryGetValue(key, out object v) && v is int i ? i : defaultValue; }
+        public static float GetFloat(string key, float defaultValue) { return Prefs.TryGetValue(key, out object v) && v is float f ? f : defaultValue; }
         public static string GetString(string key) { return GetString(key, ""); }
         public static string GetString(string key, string defaultValue) { return Prefs.TryGetValue(key, out object v) && v is string s ? s : defaultValue; }
         public static bool HasKey(string key) { return Prefs.ContainsKey(key); }
 
         public static void SetInt(string key, int value) { Prefs[key] = value; Save(); }
+        public static void SetFloat(string key, float value) { Prefs[key] = value; Save(); }
         public static void SetString(string key, string value) { Prefs[key] = value ?? ""; Save(); }
         public static void DeleteKey(string key) { Prefs.Remove(key); Save(); }
         public static void DeleteAll() { Prefs.Clear(); Save(); }
@@ -53,7 +56,11 @@ namespace UnityEngine
         {
             var sb = new StringBuilder();
             foreach (var pair in Prefs)
-                sb.Append(pair.Value is int ? "i" : "s").Append('\t').Append(Escape(pair.Key)).Append('\t').Append(Escape(Convert.ToString(pair.Value, CultureInfo.InvariantCulture))).Append('\n');
+            {
+                string kind = pair.Value is int ? "i" : pair.Value is float ? "f" : "s";
+                string value = pair.Value is float f ? f.ToString("R", CultureInfo.InvariantCulture) : Convert.ToString(pair.Value, CultureInfo.InvariantCulture);
+                sb.Append(kind).Append('\t').Append(Escape(pair.Key)).Append('\t').Append(Escape(value)).Append('\n');
+            }
             File.WriteAllText(FilePath, sb.ToString());
         }
 

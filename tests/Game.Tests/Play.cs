@@ -1,0 +1,24 @@
+using System;
+using System.IO;
+using UnityEngine;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+/// <summary>Starts the game as the start program does, on a data folder of its own.</summary>
+public static class Play
+{
+    /// <summary>A fresh start on a new (or the given) data folder; runs the splash until it settles.</summary>
+    public static string Start(string dataFolder = null, float seconds = 8f)
+    {
+        dataFolder ??= Path.Combine(Path.GetTempPath(), "game-test-" + Guid.NewGuid().ToString("N"));
+        Environment.SetEnvironmentVariable("UNITY_PERSISTENT_DATA_PATH", dataFolder);
+        Engine.Reset();
+        PlayerPrefs.Reload();
+        Scene.Build();
+        Engine.Run(seconds);
+        return dataFolder;
+    }
+
+    public static string Do(string command) { return TextPlayer.Execute(command); }
+}
