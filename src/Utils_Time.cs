@@ -7,7 +7,7 @@ using UnityEngine;
 public static class Utils_Time
 {
     private static readonly DateTime Epoch = new DateTime(1970, 1, 1, 0, 0, 0, DateTimeKind.Utc);
-    private static TimeSpan lastTime;
+    private static TimeSpan lastTime = GetCurrentTime();
 
     public static TimeSpan GetCurrentTime()
     {
