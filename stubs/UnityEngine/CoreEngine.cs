@@ -77,10 +77,10 @@ namespace UnityEngine
             for (int i = 0; i < frames; i++) Frame();
         }
 
-        /// <summary>Destroys every object, the kept ones too (a test's fresh start).</summary>
+        /// <summary>Destroys every object, the kept ones too (a test's fresh start); assets stay loaded, as in a new scene.</summary>
         public static void Reset()
         {
-            foreach (GameObject go in scene.Where(g => g.transform.parentValue == null && !g.destroyed).ToList())
+            foreach (GameObject go in scene.Where(g => g.transform.parentValue == null && !g.destroyed && !g.isAsset).ToList())
                 DestroyNow(go);
             scene.Clear();
             destroyQueue.Clear();
