@@ -1,7 +1,7 @@
 // Stand-in for the player at the screen (part of the engine stand-in): reads one command a line, acts on the
 // UI under the "Canvas" object through Input and the event system as a tap or a drag would, and runs the
 // frames after it. Paths are relative to Canvas and name active objects only; the n-th active sibling of the
-// same name is written Name#n (n from 2).
+// same name is written Name#n (n from 2). `show` then lists the world outside Canvas (the fighters) by scene path.
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -78,6 +78,13 @@ namespace UnityEngine
             GameObject canvas = GameObject.Find("Canvas");
             if (canvas == null) Print("no Canvas");
             else Walk(canvas.transform, "");
+            foreach (GameObject root in Engine.Roots)
+                if (root != canvas && root.activeSelf)
+                {
+                    string about = Describe(root);
+                    if (about.Length > 0) Print(root.name + about);
+                    Walk(root.transform, root.name + "/");
+                }
         }
 
         private static void Walk(Transform parent, string prefix)
@@ -97,6 +104,10 @@ namespace UnityEngine
             if (text != null && text.text.Length > 0) sb.Append(" \"").Append(text.text.Replace("\r", "").Replace("\n", "\\n")).Append('"');
             Image image = On<Image>(go);
             if (image != null && image.sprite != null) sb.Append(" [image ").Append(image.sprite.name).Append(']');
+            TextMesh mesh = On<TextMesh>(go);
+            if (mesh != null && mesh.text.Length > 0) sb.Append(" \"").Append(mesh.text).Append('"');
+            SpriteRenderer sprite = On<SpriteRenderer>(go);
+            if (sprite != null && sprite.sprite != null) sb.Append(" [sprite ").Append(sprite.sprite.name).Append(']');
             Selectable selectable = On<Selectable>(go);
             if (selectable is Button) sb.Append(" [button]");
             else if (selectable is Toggle toggle) sb.Append(toggle.isOn ? " [toggle on]" : " [toggle off]");
@@ -197,6 +208,10 @@ namespace UnityEngine
             if (handler == null) { Print("not draggable: " + path); return; }
             GameObject dragged = handler.gameObject;
             Vector2 from = go.transform.position, to = target.transform.position;
+            // Placeholders have no layout (all sit at the Canvas centre), while a hand lies below what it is
+            // played on: the pointer ends over TARGET, at least the dragged object's height above its start.
+            float lift = dragged.transform is RectTransform rt ? rt.sizeDelta.y * rt.lossyScale.y : 0;
+            if (to.y < from.y + lift) to.y = from.y + lift;
             PointerEventData data = Pointer(from, go);
             data.pointerDrag = dragged;
             EventSystem.pointerTarget = go;

@@ -2,16 +2,9 @@ using Xunit;
 
 public class HomeTests
 {
-    /// <summary>Plays into the tutorial, ends it as the end of the trip does (flag, gold, repute, QuickSave), then starts again.</summary>
     private static string StartWithFinishedTutorial()
     {
-        string folder = Play.Start();
-        Global.InAdventure = false;
-        Global.SingleDatas.SetData("Tutorial_AllFinish", 1);
-        Global.SingleDatas.SetData("Gold", 1234);
-        Global.SingleDatas.SetData("Repute", 321);
-        Utils_GameSave.Instance.QuickSave();
-        Play.Start(folder);
+        Play.StartAtHome(1234, 321);
         return Play.Do("show");
     }
 

@@ -20,5 +20,17 @@ public static class Play
         return dataFolder;
     }
 
+    /// <summary>Plays into the tutorial, ends it as the end of the trip does (flag, gold, repute, QuickSave), then starts again at home.</summary>
+    public static string StartAtHome(int gold, int repute)
+    {
+        string folder = Start();
+        Global.InAdventure = false;
+        Global.SingleDatas.SetData("Tutorial_AllFinish", 1);
+        Global.SingleDatas.SetData("Gold", gold);
+        Global.SingleDatas.SetData("Repute", repute);
+        Utils_GameSave.Instance.QuickSave();
+        return Start(folder);
+    }
+
     public static string Do(string command) { return TextPlayer.Execute(command); }
 }

@@ -1,0 +1,17 @@
+using Xunit;
+public class I18Scratch
+{
+    [Fact]
+    public void MakeHome()
+    {
+        foreach (var f in new[] { "/tmp/i18-pdA", "/tmp/i18-pdB" })
+        {
+            System.IO.Directory.CreateDirectory(f);
+            Play.Start(f);
+            Global.InAdventure = false;
+            Global.SingleDatas.SetData("Tutorial_AllFinish", 1);
+            Global.SingleDatas.SetData("Gold", f.EndsWith("A") ? 111 : 222);
+            Utils_GameSave.Instance.QuickSave();
+        }
+    }
+}
