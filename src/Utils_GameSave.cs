@@ -117,12 +117,12 @@ public class Utils_GameSave : Singleton<Utils_GameSave>{
 	public static Save ConvertStringToSave(string str){
 		Save save = null;
 
-		// The format is chosen by the version last stored in PlayerPrefs, not by the file. Newer
-		// saves without a valid marker give null, so the backup is tried next.
-		if(PlayerPrefs.GetString("LocalVersion").Length>0 && float.Parse(PlayerPrefs.GetString("LocalVersion")) > 1.03f){
+		// A marked save (cloud saves always are) is read without its marker; otherwise the format
+		// is chosen by the version last stored in PlayerPrefs. Newer saves without a valid marker
+		// give null, so the backup is tried next.
+		if(CheckSave(str) || PlayerPrefs.GetString("LocalVersion").Length>0 && float.Parse(PlayerPrefs.GetString("LocalVersion")) > 1.03f){
 			if (CheckSave(str)) {
-				// Removes the trailing 10 characters, the length the marker check compares.
-				str = str.Remove (str.Length - 10, 10);
+				str = str.Remove (str.Length - 8, 8);
 				// decrypt and convert to save
 				save = JsonUtility.FromJson <Save>(Utils_Decrypt.Decrypt(str,Utils_Decrypt.GetKeyInString(string.Empty)));
 				stringIntKV data = save.SingAttributes.Find (x=>x.name == "IsCrack");
@@ -140,8 +140,7 @@ public class Utils_GameSave : Singleton<Utils_GameSave>{
 	/// <returns><c>true</c>, if save was checked, <c>false</c> otherwise.</returns>
 	/// <param name="saveData">Save data.</param>
 	public static bool CheckSave(string saveData){
-		// Compares the last 10 characters with the marker, so the string must be longer than 10.
-		if(saveData.Length>10 && saveData.Substring(saveData.Length - 10) == "DrareFen"){
+		if(saveData.Length>8 && saveData.Substring(saveData.Length - 8) == "DrareFen"){
 			return true;
 		}
 		return false;

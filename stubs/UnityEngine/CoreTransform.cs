@@ -61,7 +61,12 @@ namespace UnityEngine
 
         public int childCount { get { return children.Count; } }
 
-        public Transform GetChild(int index) { return children[index]; }
+        /// <summary>A placeholder grows the unnamed children its prefab holds up to index (named by their index).</summary>
+        public Transform GetChild(int index)
+        {
+            while (index >= children.Count && gameObject.IsPlaceholder && !destroyed) Grow(children.Count.ToString());
+            return children[index];
+        }
 
         public void SetParent(Transform p) { SetParent(p, true); }
 
@@ -115,17 +120,18 @@ namespace UnityEngine
             foreach (string part in path.Split('/'))
             {
                 Transform next = t.Child(part);
-                if (next == null)
-                {
-                    var go = new GameObject(part, true, true) { IsPlaceholder = true };
-                    go.transform.SetParentSilently(t);
-                    go.suspended = false;
-                    if (go.Live) Engine.Activate(go);
-                    next = go.transform;
-                }
-                t = next;
+                t = next == null ? t.Grow(part) : next;
             }
             return t;
+        }
+
+        private Transform Grow(string childName)
+        {
+            var go = new GameObject(childName, true, true) { IsPlaceholder = true };
+            go.transform.SetParentSilently(this);
+            go.suspended = false;
+            if (go.Live) Engine.Activate(go);
+            return go.transform;
         }
 
         /// <summary>Finds a descendant by path without growing anything.</summary>

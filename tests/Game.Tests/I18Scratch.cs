@@ -4,7 +4,7 @@ public class I18Scratch
     [Fact]
     public void MakeHome()
     {
-        foreach (var f in new[] { "/tmp/i18-pdA", "/tmp/i18-pdB" })
+        foreach (var f in new[] { System.Environment.GetEnvironmentVariable("I18_DIR") })
         {
             System.IO.Directory.CreateDirectory(f);
             Play.Start(f);

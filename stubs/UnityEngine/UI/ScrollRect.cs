@@ -17,28 +17,33 @@ namespace UnityEngine.UI
         private Vector2 lastPosition;
 
         public ScrollRectEvent onValueChanged { get; } = new ScrollRectEvent();
-        public RectTransform content { get { return m_Content; } set { m_Content = value; } }
+        /// <summary>A placeholder's scroll view has the children Unity makes a Scroll View with: Viewport/Content.</summary>
+        public RectTransform content
+        {
+            get { return m_Content != null || !gameObject.IsPlaceholder ? m_Content : m_Content = transform.Find("Viewport/Content") as RectTransform; }
+            set { m_Content = value; }
+        }
         public bool inertia { get { return m_Inertia; } set { m_Inertia = value; } }
 
         // How far the content (top-left anchored) reaches past the view.
-        private Vector2 Hidden { get { return m_Content.rect.size - ((RectTransform)transform).rect.size; } }
+        private Vector2 Hidden { get { return content.rect.size - ((RectTransform)transform).rect.size; } }
 
         /// <summary>1 with the content's top in view, 0 with its bottom.</summary>
         public float verticalNormalizedPosition
         {
-            get { return m_Content == null || Hidden.y <= 0 ? 1f : 1f - m_Content.anchoredPosition.y / Hidden.y; }
+            get { return content == null || Hidden.y <= 0 ? 1f : 1f - content.anchoredPosition.y / Hidden.y; }
             set
             {
-                if (m_Content == null) return;
-                m_Content.anchoredPosition = new Vector2(m_Content.anchoredPosition.x, (1f - value) * Math.Max(Hidden.y, 0f));
+                if (content == null) return;
+                content.anchoredPosition = new Vector2(content.anchoredPosition.x, (1f - value) * Math.Max(Hidden.y, 0f));
             }
         }
 
         // The content moved this frame: tell the listeners, as the scroll view does in LateUpdate.
         private void LateUpdate()
         {
-            if (m_Content == null || m_Content.anchoredPosition == lastPosition) return;
-            lastPosition = m_Content.anchoredPosition;
+            if (content == null || content.anchoredPosition == lastPosition) return;
+            lastPosition = content.anchoredPosition;
             float x = Hidden.x <= 0 ? 0f : -lastPosition.x / Hidden.x;
             onValueChanged.Invoke(new Vector2(x, verticalNormalizedPosition));
         }
