@@ -5,7 +5,7 @@ using UnityEngine.UI;
 
 /// <summary>
 /// Achievement gallery, the twin of TrophyView: rows of rowMax icons over AchievementControl's
-/// achievements, with the unlocked count. Unlocked icons show their mark; a click shows the tip.
+/// achievements, with the unlocked count. Unlocked icons show their mark; a click shows the tip with the progress.
 /// </summary>
 public class AchievementView : ViewBase<AchievementView>
 {
@@ -60,7 +60,8 @@ public class AchievementView : ViewBase<AchievementView>
                 Image icon = row.AchievementItems[i].GetComponent<Image>();
                 icon.sprite = SingletonComponent<AssetbundleLoader>.Instance.LoadSprite("achievement", achievement.Image);
                 icon.transform.Find("Image").gameObject.SetActive(achievement.Enable == 1);
-                icon.GetComponent<TipViewHelper>().Init(achievement.Name, achievement.Des, new Vector2(800, 200), Vector2.zero, Vector2.zero, 4);
+                // The tip's right title is the progress, e.g. "0/1" until reached.
+                icon.GetComponent<TipViewHelper>().Init(achievement.CurrentValue + "/" + achievement.DetermineValue, achievement.Name, achievement.Des, new Vector2(800, 200), Vector2.zero, Vector2.zero, 4);
             }
         }
         return item;

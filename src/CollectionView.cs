@@ -255,7 +255,7 @@ public class CollectionView : ViewBase<CollectionView>
                 CollectionItem item = contentTrans.GetChild(index).GetComponent<CollectionItem>();
                 foreach (CardView cv in item.CardItemList)
                 {
-                    if (!cv.transform.parent.gameObject.activeSelf)
+                    if (!cv.gameObject.activeSelf)
                     {
                         continue;
                     }
@@ -287,7 +287,7 @@ public class CollectionView : ViewBase<CollectionView>
                 CollectionItem item = contentTrans.GetChild(index).GetComponent<CollectionItem>();
                 foreach (CardView cv in item.CardItemList)
                 {
-                    if (!cv.transform.parent.gameObject.activeSelf)
+                    if (!cv.gameObject.activeSelf)
                     {
                         continue;
                     }

@@ -119,7 +119,6 @@ public class MapView : ViewBase<MapView>
             BottomText.Key = "UI_Text_Stage" + (Mode1Control.StageIndex + 1);
 
             ConfirmButton = transform.Find("BodyPanel/ConfirmButton").GetComponent<Button>();
-            ConfirmButton.tag = "ConfirmButton"; // the prefab's tag: LateUpdate keeps the selection for a tap on it
             ConfirmImage = transform.Find("BodyPanel/ConfirmButton/ButtonImage").GetComponent<Image>();
             ConfirmText = transform.Find("BodyPanel/ConfirmButton/Text").GetComponent<LocalizationListener>();
             ConfirmTextImage = transform.Find("BodyPanel/ConfirmButton/Image").GetComponent<Image>();

@@ -4,7 +4,7 @@
 // Billing: the store initialises but lists no product details, a purchase ends cancelled (unpaid), and a
 // restore or the unfinished-purchase query finds nothing; only a test may set TestPaid. The APK signature
 // is empty (there is no APK). Cloud save: a folder named by the CLOUD_SAVE_DIR environment variable; without
-// it the cloud stays off.
+// it the cloud stays off. When the folder cannot be read or written, the cloud call answers as failed.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -101,25 +101,32 @@ namespace Android
             return new DirectoryInfo(CloudDir).GetFiles().OrderBy(f => f.LastWriteTimeUtc);
         }
 
+        /// <summary>Sends what the call answers, or the failure answer when the folder fails it.</summary>
+        private static void Answer(Func<string> call, string failed)
+        {
+            try { Send(call()); } catch (IOException) { Send(failed); }
+        }
+
         public void CloudLogin(string fileName)
         {
             if (CloudDir == null) { Send("PL_CloudInit:Fail"); return; }
-            Directory.CreateDirectory(CloudDir);
-            Send("PL_CloudInit:success");
+            Answer(() => { Directory.CreateDirectory(CloudDir); return "PL_CloudInit:success"; }, "PL_CloudInit:Fail");
         }
 
         public void CloudUpload(string name, string data)
         {
             var file = new CloudFile(name, Environment.MachineName, DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss"), data);
-            File.WriteAllText(Path.Combine(CloudDir, name), JsonSerializer.Serialize(file, json));
-            Send("PL_CloudUpload:1");
+            Answer(() => { File.WriteAllText(Path.Combine(CloudDir, name), JsonSerializer.Serialize(file, json)); return "PL_CloudUpload:1"; }, "PL_CloudUpload:0");
         }
 
         /// <summary>The newest save's data, or "2" (no game stored yet).</summary>
         public void CloudDownload()
         {
-            FileInfo newest = CloudFiles().LastOrDefault();
-            Send("PL_CloudFetch:" + (newest == null ? "2" : JsonSerializer.Deserialize<CloudFile>(File.ReadAllText(newest.FullName)).data));
+            Answer(() =>
+            {
+                FileInfo newest = CloudFiles().LastOrDefault();
+                return "PL_CloudFetch:" + (newest == null ? "2" : JsonSerializer.Deserialize<CloudFile>(File.ReadAllText(newest.FullName)).data);
+            }, "PL_CloudFetch:Fail");
         }
 
         public void AllCloudDownload()

@@ -1,6 +1,7 @@
 // Stand-in for the Unity engine: assets (Texture, Texture2D, Sprite, Material, AudioClip), Resources and
 // AssetBundle. No assets are shipped, so every load gives a blank placeholder named after the asset: a
-// placeholder GameObject for a prefab, a blank 512x512 sprite, an empty clip or material.
+// placeholder GameObject for a prefab (with the parts its layout file lists, if it has one), a blank 512x512
+// sprite, an empty clip or material.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -54,8 +55,42 @@ namespace UnityEngine
         public static Object Load(string path, Type type)
         {
             if (!loaded.TryGetValue((path, type), out Object asset))
+            {
                 loaded[(path, type)] = asset = Placeholder(Path.GetFileName(path), type);
+                if (asset is GameObject prefab) Lay(prefab, Path.Combine(AppContext.BaseDirectory, "Resources", path + ".txt"));
+            }
             return asset;
+        }
+
+        /// <summary>
+        /// The parts of a prefab that its code finds by type, not by name (a placeholder grows only what is
+        /// named): Resources/PATH.txt beside the program, a line an object: its path ("." for the root), the
+        /// full names of the components on it, then field=value for the last one (for a component field, the
+        /// value is the path of the object in the prefab that holds it); before any component, tag=TAG sets
+        /// its tag, and !NAME names a component it does not hold (GetComponent grows none of that type there).
+        /// </summary>
+        private static void Lay(GameObject prefab, string file)
+        {
+            if (!File.Exists(file)) return;
+            foreach (string line in File.ReadAllLines(file))
+            {
+                string[] words = line.Split(' ', StringSplitOptions.RemoveEmptyEntries);
+                GameObject go = words[0] == "." ? prefab : prefab.transform.Find(words[0]).gameObject;
+                Component c = null;
+                foreach (string word in words.Skip(1))
+                {
+                    string[] pair = word.Split('=');
+                    if (word[0] == '!') go.absent.Add(word.Substring(1));
+                    else if (c == null && pair[0] == "tag") go.tag = pair[1];
+                    else if (pair.Length == 1)
+                        c = go.AddComponent(AppDomain.CurrentDomain.GetAssemblies().Select(a => a.GetType(word)).First(t => t != null));
+                    else
+                    {
+                        var f = c.GetType().GetField(pair[0], System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic);
+                        f.SetValue(c, typeof(Component).IsAssignableFrom(f.FieldType) ? prefab.transform.Find(pair[1]).GetComponent(f.FieldType) : pair[1]);
+                    }
+                }
+            }
         }
 
         /// <summary>Frees nothing: placeholders cost nothing to keep.</summary>

@@ -45,6 +45,7 @@ namespace UnityEngine
         public static GameObject CreatePlaceholder(string name)
         {
             var go = new GameObject(name, true, true) { IsPlaceholder = true, isAsset = true };
+            ((RectTransform)go.transform).SpanParentWidth();
             go.suspended = false;
             return go;
         }

@@ -18,6 +18,7 @@ namespace UnityEngine
         internal bool isAsset;
         internal bool suspended;
         internal bool dontDestroy;
+        internal HashSet<string> absent = new HashSet<string>();
 
         /// <summary>True for a blank stand-in of an asset that is not shipped, and each child it grows.</summary>
         public bool IsPlaceholder { get; internal set; }
@@ -128,7 +129,7 @@ namespace UnityEngine
         {
             foreach (Component c in components)
                 if (type.IsInstanceOfType(c)) return c;
-            if (IsPlaceholder && !destroyed && typeof(Component).IsAssignableFrom(type) && !type.IsAbstract)
+            if (IsPlaceholder && !absent.Contains(type.Name) && !destroyed && typeof(Component).IsAssignableFrom(type) && !type.IsAbstract)
                 return AddComponent(type);
             return null;
         }

@@ -133,6 +133,7 @@ namespace UnityEngine
         {
             var copy = new GameObject(source.name, suspended: true, rect: source.transform is RectTransform);
             copy.IsPlaceholder = source.IsPlaceholder;
+            copy.absent = source.absent;
             copy.tag = source.tag;
             copy.layer = source.layer;
             copy.activeSelfValue = source.activeSelf;

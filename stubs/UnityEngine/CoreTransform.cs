@@ -128,6 +128,7 @@ namespace UnityEngine
         private Transform Grow(string childName)
         {
             var go = new GameObject(childName, true, true) { IsPlaceholder = true };
+            ((RectTransform)go.transform).SpanParentWidth();
             go.transform.SetParentSilently(this);
             go.suspended = false;
             if (go.Live) Engine.Activate(go);
@@ -183,9 +184,28 @@ namespace UnityEngine
             set { localPosition = new Vector3(value.x, value.y, localPosition.z); }
         }
 
+        /// <summary>As Unity has it: sizeDelta plus the parent's size times the spread of the anchors.</summary>
         public Rect rect
         {
-            get { return new Rect(-sizeDelta.x * pivot.x, -sizeDelta.y * pivot.y, sizeDelta.x, sizeDelta.y); }
+            get
+            {
+                Vector2 size = sizeDelta;
+                if (parentValue is RectTransform p)
+                {
+                    Rect r = p.rect;
+                    size += new Vector2(r.width * (anchorMax.x - anchorMin.x), r.height * (anchorMax.y - anchorMin.y));
+                }
+                return new Rect(-size.x * pivot.x, -size.y * pivot.y, size.x, size.y);
+            }
+        }
+
+        /// <summary>A placeholder has no prefab to lay it out: it spans its parent's width, as panels and list
+        /// rows do, and keeps Unity's default height.</summary>
+        internal void SpanParentWidth()
+        {
+            anchorMin = new Vector2(0, 0.5f);
+            anchorMax = new Vector2(1, 0.5f);
+            sizeDelta = new Vector2(0, 100);
         }
 
         internal void CopyFrom(RectTransform other)

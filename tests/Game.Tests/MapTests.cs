@@ -2,20 +2,49 @@ using Xunit;
 
 public class MapTests
 {
-    [Fact]
-    public void Dev()
+    const string World = "WorldSelectView/BodyPanel/Scroll View/Viewport/Content/worldElement";
+
+    static string StartRun()
     {
-        foreach (var (name, gold, repute) in new[] { ("home", 0, 0), ("rich", 500, 150), ("poor", 100, 150) })
-        {
-            string folder = Play.Start();
-            Global.SingleDatas.SetData("Tutorial_AllFinish", 1);
-            Global.Gold = gold; Global.Repute = repute;
-            Global.InAdventure = false;
-            Utils_GameSave.Instance.QuickSave(false);
-            var dst = "/tmp/i11-" + name;
-            if (System.IO.Directory.Exists(dst)) System.IO.Directory.Delete(dst, true);
-            System.IO.Directory.CreateDirectory(dst);
-            foreach (var f in System.IO.Directory.GetFiles(folder)) System.IO.File.Copy(f, dst + "/" + System.IO.Path.GetFileName(f));
-        }
+        Play.Do("click " + World + "1");
+        Play.Do("click WorldSelectView/WorldInfoPanel/GoButton");
+        return Play.Do("wait 5") + Play.Do("show");
+    }
+
+    [Fact]
+    public void StartARunAndMoveOneNode()
+    {
+        Play.StartAtHome(0, 0);
+        Play.Do("click ModeView/BodyPanel/Mode1");
+        Assert.Contains("MapView/Viewport/Content/10_0/Image", StartRun()); // the boss island
+        int cost = Mode1Control.Layers[1].m_CheckPoints[0].actionPoint;
+        Play.Do("click MapView/Viewport/Content/1_0/Image");
+        Play.Do("click MapView/BodyPanel/ConfirmButton");
+        Assert.Equal(100 - cost, Mode1Control.ActionPoint);
+        Assert.Contains("BattleMainView/", Play.Do("wait 3") + Play.Do("show"));
+    }
+
+    [Fact]
+    public void GoBuysALockedWorldOnceReputeIsMet()
+    {
+        Play.StartAtHome(500, 150);
+        Play.Do("click ModeView/BodyPanel/Mode1");
+        Play.Do("click " + World + "2");
+        Play.Do("click WorldSelectView/WorldInfoPanel/GoButton");
+        Assert.Equal(200, Global.Gold);
+        Assert.Contains("GoButton/Text \"Set sail\"", Play.Do("show"));
+    }
+
+    [Fact]
+    public void AtZeroActionPointsAFailedRollSinksTheShip()
+    {
+        Play.StartAtHome(0, 0);
+        Play.Do("click ModeView/BodyPanel/Mode1");
+        StartRun();
+        Mode1Control.ActionPoint = 0;
+        Global.AdventureData.SetData("Sink_Probability", 125); // no roll of 0..124 is above it
+        Play.Do("click MapView/Viewport/Content/1_0/Image");
+        Play.Do("click MapView/BodyPanel/ConfirmButton");
+        Assert.Contains("EndoftripView/", Play.Do("wait 4") + Play.Do("show"));
     }
 }

@@ -14,6 +14,9 @@ public static class Play
         dataFolder ??= Path.Combine(Path.GetTempPath(), "game-test-" + Guid.NewGuid().ToString("N"));
         Environment.SetEnvironmentVariable("UNITY_PERSISTENT_DATA_PATH", dataFolder);
         Engine.Reset();
+        // Statics a new launch starts without: outside a battle, no unlock announcement queued.
+        Global.Inbattle = false;
+        ((System.Collections.IList)typeof(AchievementUnlockView).GetField("unlockImages", System.Reflection.BindingFlags.Static | System.Reflection.BindingFlags.NonPublic).GetValue(null)).Clear();
         PlayerPrefs.Reload();
         Scene.Build();
         Engine.Run(seconds);
