@@ -117,10 +117,9 @@ public class Utils_GameSave : Singleton<Utils_GameSave>{
 	public static Save ConvertStringToSave(string str){
 		Save save = null;
 
-		// A marked save (cloud saves always are) is read without its marker; otherwise the format
-		// is chosen by the version last stored in PlayerPrefs. Newer saves without a valid marker
-		// give null, so the backup is tried next.
-		if(CheckSave(str) || PlayerPrefs.GetString("LocalVersion").Length>0 && float.Parse(PlayerPrefs.GetString("LocalVersion")) > 1.03f){
+		// The format is chosen by the version last stored in PlayerPrefs, not by the file. Newer
+		// saves without a valid marker give null, so the backup is tried next.
+		if(PlayerPrefs.GetString("LocalVersion").Length>0 && float.Parse(PlayerPrefs.GetString("LocalVersion")) > 1.03f){
 			if (CheckSave(str)) {
 				str = str.Remove (str.Length - 8, 8);
 				// decrypt and convert to save

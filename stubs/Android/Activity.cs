@@ -34,11 +34,14 @@ namespace Android
                 GameObject.Find("SDKHelper")?.SendMessage("SDKCallback", msg);
         }
 
-        /// <summary>The build's version: the game's Global.version, else the BUILD_VERSION setting.</summary>
+        /// <summary>
+        /// The build's version, as the app's build file sets it: the version the game's own tables are cut
+        /// for (Global.version_f), unless the BUILD_VERSION setting names another.
+        /// </summary>
         private static string Version()
         {
-            return Type.GetType("Global, Game")?.GetField("version")?.GetValue(null) as string
-                ?? Environment.GetEnvironmentVariable("BUILD_VERSION");
+            return Environment.GetEnvironmentVariable("BUILD_VERSION")
+                ?? Convert.ToString(Type.GetType("Global, Game")?.GetField("version_f")?.GetValue(null), System.Globalization.CultureInfo.InvariantCulture);
         }
 
         // ---- platform ----
