@@ -67,7 +67,8 @@ namespace UnityEngine
         /// named): Resources/PATH.txt beside the program, a line an object: its path ("." for the root), the
         /// full names of the components on it, then field=value for the last one (for a component field, the
         /// value is the path of the object in the prefab that holds it); before any component, tag=TAG sets
-        /// its tag, and !NAME names a component it does not hold (GetComponent grows none of that type there).
+        /// its tag, `strict` makes it grow nothing (a slot its code fills itself), and !NAME names a component it
+        /// does not hold (GetComponent grows none of that type there).
         /// </summary>
         private static void Lay(GameObject prefab, string file)
         {
@@ -82,6 +83,7 @@ namespace UnityEngine
                     string[] pair = word.Split('=');
                     if (word[0] == '!') go.absent.Add(word.Substring(1));
                     else if (c == null && pair[0] == "tag") go.tag = pair[1];
+                    else if (c == null && word == "strict") go.IsPlaceholder = false;
                     else if (pair.Length == 1)
                         c = go.AddComponent(AppDomain.CurrentDomain.GetAssemblies().Select(a => a.GetType(word)).First(t => t != null));
                     else

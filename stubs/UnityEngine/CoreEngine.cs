@@ -228,9 +228,11 @@ namespace UnityEngine
                 foreach (GameObject g in tree)
                     foreach (MonoBehaviour mb in g.components.OfType<MonoBehaviour>().ToList())
                         if (mb.enabledValue && g.activeInHierarchy && !mb.destroyed) CallMessage(mb, "OnDisable", null);
+                // An object that an OnDestroy moved out of the tree (a pooled card taken back) lives on.
                 foreach (GameObject g in tree)
-                    foreach (Component c in g.components.ToList()) DestroyComponent(c);
-                foreach (GameObject g in tree) { g.destroyed = true; scene.Remove(g); }
+                    if (Under(g, go))
+                        foreach (Component c in g.components.ToList()) DestroyComponent(c);
+                foreach (GameObject g in go.Subtree(true).ToList()) { g.destroyed = true; scene.Remove(g); }
                 go.transform.SetParentSilently(null);
             }
             else if (obj is Transform t) DestroyNow(t.gameObject);
@@ -241,6 +243,13 @@ namespace UnityEngine
                 c.gameObject.RemoveComponent(c);
             }
             else obj.destroyed = true;
+        }
+
+        private static bool Under(GameObject g, GameObject root)
+        {
+            for (Transform t = g.transform; !ReferenceEquals(t, null); t = t.parent)
+                if (ReferenceEquals(t, root.transform)) return true;
+            return false;
         }
 
         private static void DestroyComponent(Component c)

@@ -1,0 +1,96 @@
+using System.Linq;
+using System.Text.RegularExpressions;
+using Xunit;
+
+/// <summary>The map's other nodes (event, shop, tavern), rewards and relics, from the tutorial's map.</summary>
+public class NodeTests
+{
+    static void Start()
+    {
+        Play.Start();
+        Play.Do("click TutorialView/BottomPanel/Button");
+        Play.Do("click TutorialView/BottomPanel/Button");
+    }
+
+    /// <summary>Puts the ship before a node of the type (holding the event given) and sails there on the map.</summary>
+    static void SailTo(int type, int eventID = 0)
+    {
+        var (p, q) = Mode1Control.Layers.SkipLast(1).SelectMany(l => l.m_CheckPoints)
+            .SelectMany(p => p.connectPointIndexs.Select(i => (p, q: Mode1Control.Layers[p.pointlayer + 1].m_CheckPoints[i])))
+            .First(pq => pq.q.type == type);
+        Mode1Control.currentPoint = p;
+        q.PointEventID = eventID;
+        Play.Do($"click MapView/Viewport/Content/{q.pointlayer}_{q.pointIndex}/Image");
+        Play.Do("click MapView/BodyPanel/ConfirmButton");
+        Play.Do("click TutorialView/BottomPanel/Button");
+    }
+
+    [Fact]
+    public void AnEventOptionOpensTheShopWhereACardIsBought()
+    {
+        Start();
+        SailTo(3, 1300);
+        Play.Do("click EventView/BodyPanel/OptionsPanel/1302");
+        Play.Do("click EventView/BodyPanel/OptionsPanel/1302/ItemButton(Clone)");
+        Play.Do("click TutorialView/BottomPanel/Button");
+        Play.Do("click ShopView/BodyPanel/ItemSets/ItemSet(Clone)/Item");
+        Play.Do("click ShopView/BodyPanel/ItemSets/ItemSet(Clone)/ItemButton");
+        int price = CardsFallDictionary.GetParam(AdventureData.Cards.Last().Card.ID).Price;
+        string shown = Play.Do("show");
+        Assert.Contains("ItemSet(Clone)/ItemButton/Text \"Sold out\"", shown);
+        Assert.Contains($"CoinsNum \"{50 - price}\"", shown);
+        Assert.Contains("Cards/NumImage/Text \"9\"", shown);
+        Play.Do("click ShopView/BodyPanel/Leave");
+        shown = Play.Do("show");
+        Assert.DoesNotContain("EventView/", shown); // the option's last effect closes the event
+        Assert.Contains("MapView/", shown);
+    }
+
+    [Fact]
+    public void TheTavernRemovesACardAndARewardAddsOne()
+    {
+        Start();
+        SailTo(1);
+        Play.Do("click TavernView/BodyPanel/ItemSet4");
+        Play.Do("click TutorialView/BottomPanel/Button");
+        Play.Do("click UpgradeOrRemoveCardsView/BodyPanel/ScrollView/Viewport/Content/Card(Clone)#5");
+        Play.Do("click UpgradeOrRemoveCardsView/BodyPanel/ConfirmButton");
+        Play.Do("wait 2");
+        Play.Do("click UpgradeOrRemoveCardsView/BodyPanel/CloseButton");
+        string shown = Play.Do("show");
+        Assert.Contains("CoinsNum \"0\"", shown); // the first removal costs 50
+        Assert.Contains("Cards/NumImage/Text \"7\"", shown);
+        Play.Do("click TavernView/BodyPanel/Leave");
+
+        ViewBase<RewardView>.Instance.Open(null, ViewBase<MapView>.Instance.Open); // as a won battle does
+        Play.Do("wait 1");
+        string pick = Regex.Match(Play.Do("show"), @"(RewardView/\S+/Card_Type/\S+) \[click\]").Groups[1].Value;
+        Play.Do("click " + pick);
+        Play.Do($"click {pick}/Button");
+        Play.Do("wait 2");
+        Assert.Equal(8, AdventureData.Cards.Count + AdventureData.Relics.Count); // a card or a relic
+        Assert.Contains("MapView/", Play.Do("show"));
+    }
+
+    [Fact]
+    public void WithFullSlotsABoughtRelicReplacesTheChosenOneAndItsDiscountEnds()
+    {
+        Start();
+        for (int id = 1; id <= 5; id++) AdventureControl.Instance.AddRelics(RelicsDictionary.GetParam(id)); // 5: shop prices -10%
+        AdventureControl.Instance.ChangeCoin(50);
+        Play.Do("wait 1");
+        SailTo(2);
+        int Price() => int.Parse(Regex.Match(Play.Do("show"), @"ItemSet\(Clone\)/ItemButton/Text ""(\d+)").Groups[1].Value);
+        int discounted = Price();
+        Play.Do("click ShopView/BodyPanel/ItemSets/ItemSet(Clone)#4/Item");
+        Play.Do("click ShopView/BodyPanel/ItemSets/ItemSet(Clone)#4/ItemButton");
+        Play.Do("click RelicsBrowseView/BodyPanel/Horizontal/Relics(Clone)#5");
+        Play.Do("click RelicsBrowseView/BodyPanel/Button");
+        Relics bought = AdventureData.Relics[4];
+        Assert.NotEqual(5, bought.ID);
+        Assert.Equal(100, AdventureData.Event_ShopDiscountsImprove);
+        string shown = Play.Do("show");
+        Assert.Contains($"Relies/Slot5/{bought.name} ", shown);
+        Assert.Contains($"CoinsNum \"{100 - bought.Buy * 90 / 100}\"", shown);
+    }
+}
