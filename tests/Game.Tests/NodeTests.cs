@@ -93,4 +93,28 @@ public class NodeTests
         Assert.Contains($"Relies/Slot5/{bought.name} ", shown);
         Assert.Contains($"CoinsNum \"{100 - bought.Buy * 90 / 100}\"", shown);
     }
+
+    [Fact]
+    public void Hero1005sTavernFusesTwoCardsIntoOne()
+    {
+        Play.StartAtHome(0, 0);
+        Global.CurrentSelectSkin = SkinDictionary.GetParam(1005); // as picking the hero does
+        Play.Do("click ModeView/BodyPanel/Mode1");
+        Play.Do("click WorldSelectView/BodyPanel/Scroll View/Viewport/Content/worldElement1");
+        Play.Do("click WorldSelectView/WorldInfoPanel/GoButton");
+        Play.Do("wait 5");
+        SailTo(1);
+        Assert.Contains("ItemSet4/RemoveCard/Text \"Fusion\"", Play.Do("show"));
+        Play.Do("click TavernView/BodyPanel/ItemSet4");
+        // Two of the three melee cards (2001): the one tag they share draws the world's only melee card.
+        Play.Do("click FusionView/BodyPanel/ScrollView/Viewport/Content/Card(Clone)");
+        Play.Do("click FusionView/BodyPanel/ScrollView/Viewport/Content/Card(Clone)#4");
+        Play.Do("click FusionView/BodyPanel/ConfirmButton");
+        Play.Do("wait 2");
+        Play.Do("click FusionView/BodyPanel/CloseButton");
+        Assert.Equal(new[] { 1001, 3002, 3001, 2001, 3002, 1001, 2001 }, AdventureData.Cards.Select(c => c.Card.ID));
+        string shown = Play.Do("show");
+        Assert.Contains("CoinsNum \"0\"", shown); // paid as a removal: 50
+        Assert.Contains("Cards/NumImage/Text \"7\"", shown);
+    }
 }
