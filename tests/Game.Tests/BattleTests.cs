@@ -48,4 +48,24 @@ public class BattleTests
         Assert.Contains("RewardView/", screen);
         Assert.DoesNotContain("BattleDeckView/", screen);
     }
+
+    [Fact]
+    public void CardPickedFromTheDrawPileLandsInTheHand()
+    {
+        // The Gunner's deck holds Rummage, dealt first: it opens a draw-pile picker, then the hand's upgrade picker.
+        Play.StartAtHome(1000, 100);
+        foreach (string command in new[] { "click ModeView/BodyPanel/HeroButton", "click HeroSelectView/BodyPanel/HeroSelect/Viewport/Content/1002",
+            "click HeroSelectView/BodyPanel/Button_Buy", "click MessageView_BuyHero/Button_Buy", "click HeroSelectView/BodyPanel/Button_Back", "click ModeView/BodyPanel/Mode1",
+            "click WorldSelectView/BodyPanel/Scroll View/Viewport/Content/worldElement1", "click WorldSelectView/WorldInfoPanel/GoButton", "wait 5" })
+            Play.Do(command);
+        int island = Array.FindIndex(Mode1Control.Layers[1].m_CheckPoints, p => p.type == 0);
+        Play.Do("click MapView/Viewport/Content/1_" + island + "/Image");
+        Play.Do("click MapView/BodyPanel/ConfirmButton");
+        Play.Do("wait 6");
+        Play.Do("drag BattleDeckView/HandCardDeck/CardSlot/Card(Clone) " + FirstEnemy().name);
+        BattleCardModel picked = UpgradeOrRemoveCardsView.Instance.cardBrowseGBs[0].GetBattleCardModel();
+        Play.Do("click UpgradeOrRemoveCardsView/BodyPanel/ScrollView/Viewport/Content/Card(Clone)");
+        Play.Do("click UpgradeOrRemoveCardsView/BodyPanel/ConfirmButton");
+        Assert.Contains(picked, BattleDeckView.Instance.GetAllHandCard());
+    }
 }
