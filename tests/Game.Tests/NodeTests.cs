@@ -12,12 +12,13 @@ public class NodeTests
         Play.Do("click TutorialView/BottomPanel/Button");
     }
 
-    /// <summary>Puts the ship before a node of the type (holding the event given) and sails there on the map.</summary>
+    /// <summary>Puts the ship before a node of the type (holding the event given) and sails there on the map.
+    /// Only a node lit from the start can be picked: one fed by nothing but an entry whirlpool stays dark.</summary>
     static void SailTo(int type, int eventID = 0)
     {
         var (p, q) = Mode1Control.Layers.SkipLast(1).SelectMany(l => l.m_CheckPoints)
             .SelectMany(p => p.connectPointIndexs.Select(i => (p, q: Mode1Control.Layers[p.pointlayer + 1].m_CheckPoints[i])))
-            .First(pq => pq.q.type == type);
+            .First(pq => pq.q.type == type && pq.q.ShowState);
         Mode1Control.currentPoint = p;
         q.PointEventID = eventID;
         Play.Do($"click MapView/Viewport/Content/{q.pointlayer}_{q.pointIndex}/Image");
