@@ -10,12 +10,7 @@ namespace UnityEngine
     public static class Time
     {
         public static float time { get; internal set; }
-        public static float deltaTime { get; internal set; } = Engine.FrameStep;
-        public static float unscaledDeltaTime { get { return Engine.FrameStep; } }
-        public static float unscaledTime { get; internal set; }
-        public static float realtimeSinceStartup { get { return unscaledTime; } }
-        public static float timeScale { get; set; } = 1f;
-        public static float fixedDeltaTime { get; set; } = 0.02f;
+        public static float deltaTime { get { return Engine.FrameStep; } }
         public static int frameCount { get; internal set; }
     }
 
@@ -53,9 +48,7 @@ namespace UnityEngine
         // ---- the frame loop ----
         public static void Frame()
         {
-            Time.deltaTime = FrameStep * Time.timeScale;
             Time.time += Time.deltaTime;
-            Time.unscaledTime += FrameStep;
             Time.frameCount++;
             List<MonoBehaviour> live = LiveBehaviours();
             foreach (MonoBehaviour mb in live)

@@ -177,9 +177,7 @@ namespace UnityEngine
 
     public static class Random
     {
-        private static System.Random rng = new System.Random();
-
-        public static void InitState(int seed) { rng = new System.Random(seed); }
+        private static readonly System.Random rng = new System.Random();
 
         /// <summary>An int from min up to max, max left out (min when they are equal).</summary>
         public static int Range(int min, int max) { return max <= min ? min : rng.Next(min, max); }

@@ -44,15 +44,13 @@ namespace UnityEngine
         public static float GetFloat(string key, float defaultValue) { return Prefs.TryGetValue(key, out object v) && v is float f ? f : defaultValue; }
         public static string GetString(string key) { return GetString(key, ""); }
         public static string GetString(string key, string defaultValue) { return Prefs.TryGetValue(key, out object v) && v is string s ? s : defaultValue; }
-        public static bool HasKey(string key) { return Prefs.ContainsKey(key); }
 
         public static void SetInt(string key, int value) { Prefs[key] = value; Save(); }
         public static void SetFloat(string key, float value) { Prefs[key] = value; Save(); }
         public static void SetString(string key, string value) { Prefs[key] = value ?? ""; Save(); }
-        public static void DeleteKey(string key) { Prefs.Remove(key); Save(); }
         public static void DeleteAll() { Prefs.Clear(); Save(); }
 
-        public static void Save()
+        private static void Save()
         {
             var sb = new StringBuilder();
             foreach (var pair in Prefs)
