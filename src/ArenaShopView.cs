@@ -338,7 +338,7 @@ public class ArenaShopView : ViewBase<ArenaShopView>
     {
         if (SingletonComponent<AdventureControl>.Instance.CheckCoin(price))
         {
-            if (SingletonComponent<AdventureControl>.Instance.UseCoin(price * AdventureData.Event_ShopDiscountsImprove / 100))
+            if (SingletonComponent<AdventureControl>.Instance.UseCoin(price))
             {
                 SingletonComponent<AdventureControl>.Instance.AddCard(cv.GetBattleCardModel());
                 iv.soldOut = true;
@@ -363,7 +363,7 @@ public class ArenaShopView : ViewBase<ArenaShopView>
             // directly.
             if (AdventureData.Relics.Count < AdventureData.RelicsMax)
             {
-                if (SingletonComponent<AdventureControl>.Instance.UseCoin(price * AdventureData.Event_ShopDiscountsImprove / 100))
+                if (SingletonComponent<AdventureControl>.Instance.UseCoin(price))
                 {
                     SingletonComponent<AdventureControl>.Instance.AddRelics(rv.Relics);
                     iv.soldOut = true;
@@ -388,7 +388,7 @@ public class ArenaShopView : ViewBase<ArenaShopView>
     /// </summary>
     private void BuyRelics_Replace(int price, ItemView iv)
     {
-        if (SingletonComponent<AdventureControl>.Instance.UseCoin(price * AdventureData.Event_ShopDiscountsImprove / 100))
+        if (SingletonComponent<AdventureControl>.Instance.UseCoin(price))
         {
             iv.soldOut = true;
             Refresh();

@@ -3,7 +3,8 @@ using UnityEngine;
 
 /// <summary>
 /// Music and sound effects, each on its own AudioSource of this object. Clip names are Resources paths
-/// such as "SOUNDTRACKS/MENU". Mute and volume are kept in PlayerPrefs.
+/// such as "SOUNDTRACKS/MENU". Mute is kept in PlayerPrefs; the volumes are the save's settings
+/// (Global.BgmVolume / Global.SoundVolume, 0-100), 0-1 on the sliders.
 /// </summary>
 public class AudioManager : SingletonComponent<AudioManager>
 {
@@ -18,8 +19,6 @@ public class AudioManager : SingletonComponent<AudioManager>
         soundSource = gameObject.AddComponent<AudioSource>();
         bgmSource.mute = PlayerPrefs.GetInt("BgmMuteState") == 1;
         soundSource.mute = PlayerPrefs.GetInt("SoundsMuteState") == 1;
-        bgmSource.volume = PlayerPrefs.GetFloat("BgmVolume", 1f);
-        soundSource.volume = PlayerPrefs.GetFloat("SoundVolume", 1f);
     }
 
     public bool BgmMuteState
@@ -36,14 +35,25 @@ public class AudioManager : SingletonComponent<AudioManager>
 
     public float BgmVolume
     {
-        get { return bgmSource.volume; }
-        set { bgmSource.volume = value; PlayerPrefs.SetFloat("BgmVolume", value); }
+        get { return Global.BgmVolume / 100f; }
+        set { bgmSource.volume = value; Global.BgmVolume = Mathf.RoundToInt(value * 100); SaveSettings(); }
     }
 
     public float SoundVolume
     {
-        get { return soundSource.volume; }
-        set { soundSource.volume = value; PlayerPrefs.SetFloat("SoundVolume", value); }
+        get { return Global.SoundVolume / 100f; }
+        set { soundSource.volume = value; Global.SoundVolume = Mathf.RoundToInt(value * 100); SaveSettings(); }
+    }
+
+    /// <summary>
+    /// At home the save is written at once; in a run the next save (the map's) keeps the volumes.
+    /// </summary>
+    private void SaveSettings()
+    {
+        if (!Global.InAdventure)
+        {
+            Singleton<Utils_GameSave>.Instance.QuickSave();
+        }
     }
 
     /// <summary>
@@ -87,6 +97,7 @@ public class AudioManager : SingletonComponent<AudioManager>
         {
             yield return new WaitForSeconds(delay);
         }
+        source.volume = source == bgmSource ? BgmVolume : SoundVolume;
         if (oneShot == null)
         {
             source.Play();

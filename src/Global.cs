@@ -251,11 +251,11 @@ public class Global
     {
         get
         {
-            return SingleDatas.GetValue("SoundVolume");
+            return SingleDatas.GetValue("SoundsVolume");
         }
         set
         {
-            SingleDatas.SetData("SoundVolume", value);
+            SingleDatas.SetData("SoundsVolume", value);
         }
     }
 

@@ -173,6 +173,9 @@ namespace UnityEngine
         public static float Clamp01(float value) { return Clamp(value, 0f, 1f); }
 
         public static float Lerp(float a, float b, float t) { return a + (b - a) * Clamp01(t); }
+
+        /// <summary>Rounds to the nearest int, a half to the even one.</summary>
+        public static int RoundToInt(float f) { return (int)Math.Round(f); }
     }
 
     public static class Random

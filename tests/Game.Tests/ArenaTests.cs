@@ -4,8 +4,8 @@ using Xunit;
 
 public class ArenaTests
 {
-    [Fact]
-    public void FloorWonOffersLootWhoseChoiceLeadsOn()
+    /// <summary>The arena's first floor, from home, fought card by card to its loot.</summary>
+    private static string WinTheFirstFloor()
     {
         // The arena opens at start only when it was the last mode played.
         string folder = Play.StartAtHome(1234, 321);
@@ -14,14 +14,14 @@ public class ArenaTests
         Play.Do("click ArenaMainView/BodyPanel/Button_Play");
         Play.Do("wait 6");
         Assert.Contains("BattleMainView/ArenaFlag/Text \"1\"", Play.Do("show"));
-        for (int turn = 0; turn < 10 && Global.Inbattle; turn++)
-        {
-            for (int slot = 1; slot <= 5 && BattleControl.Instance._battleEnemyViews.Count > 0; slot++)
-                Play.Do("drag BattleDeckView/HandCardDeck/CardSlot" + (slot > 1 ? "#" + slot : "") + "/Card(Clone) " + BattleControl.Instance._battleEnemyViews[0].name);
-            Play.Do(Global.Inbattle ? "click BattleMainView/EndTurnButton" : "wait 1");
-            Play.Do("wait 8");
-        }
-        string loot = Play.Do("show");
+        Play.Fight();
+        return Play.Do("show");
+    }
+
+    [Fact]
+    public void FloorWonOffersLootWhoseChoiceLeadsOn()
+    {
+        string loot = WinTheFirstFloor();
         Assert.Contains("LootActionView/BodyPanel/ItemView(Clone)/ItemSlot/CommonAnimator/Shuffle/Card_Type/ArenaShop [image 512512] [click]", loot);
         // Slot 0 is drawn from the first three options of the floor's row, the other two from the rest.
         Assert.Contains("OptionsPanel/ItemView(Clone)/ItemSlot/CommonAnimator/Shuffle/Card_Type/1501 ", loot);
@@ -35,5 +35,23 @@ public class ArenaTests
         Assert.DoesNotContain("LootActionView/", next);
         // The next floor's fight, unless this floor drew the event of its ten.
         Assert.True(next.Contains("BattleMainView/ArenaFlag/Text \"2\"") || next.Contains("EventView/"), next);
+    }
+
+    /// <summary>The arena shop shows its prices with Merchant's Seal's discount and charges what it shows.</summary>
+    [Fact]
+    public void TheArenaShopChargesThePriceItShows()
+    {
+        WinTheFirstFloor();
+        AdventureControl.Instance.AddRelics(RelicsDictionary.GetParam(5)); // Merchant's Seal: prices -10%
+        Play.Do("click LootActionView/BodyPanel/ItemView(Clone)/ItemSlot/CommonAnimator/Shuffle/Card_Type/ArenaShop");
+        Play.Do("click LootActionView/BodyPanel/ItemView(Clone)/ItemButton");
+        Play.Do("wait 3");
+        string shop = Play.Do("show");
+        Match item = Regex.Match(shop, @"(ArenaShopView/BodyPanel/ItemSets/ItemView\(Clone\)(#\d)?)/ItemButton/Text ""(\d+)""");
+        int before = AdventureData.Coins.GetValue(), shown = int.Parse(item.Groups[3].Value);
+        Play.Do("click " + item.Groups[1].Value + "/ItemSlot/CommonAnimator/Shuffle/Card_Type/Card(Clone)");
+        Play.Do("click " + item.Groups[1].Value + "/ItemButton");
+        Assert.True(before >= shown, shop);
+        Assert.Equal(before - shown, AdventureData.Coins.GetValue());
     }
 }

@@ -36,4 +36,16 @@ public static class Play
     }
 
     public static string Do(string command) { return TextPlayer.Execute(command); }
+
+    /// <summary>Plays the hand, card by card, onto the first enemy and ends the turn, until the fight is over.</summary>
+    public static void Fight()
+    {
+        for (int turn = 0; turn < 10 && Global.Inbattle; turn++)
+        {
+            for (int slot = 1; slot <= 5 && BattleControl.Instance._battleEnemyViews.Count > 0; slot++)
+                Do("drag BattleDeckView/HandCardDeck/CardSlot" + (slot > 1 ? "#" + slot : "") + "/Card(Clone) " + BattleControl.Instance._battleEnemyViews[0].name);
+            Do(Global.Inbattle ? "click BattleMainView/EndTurnButton" : "wait 1");
+            Do("wait 8");
+        }
+    }
 }

@@ -40,4 +40,21 @@ public class SettingsTests
         Assert.Contains("\"Enjoying the voyage?\"", screen);
         Assert.DoesNotContain("\"Welcome aboard\"", screen);
     }
+
+    /// <summary>A new save starts the music at 55 and the sound at 70; a moved slider is kept in the save.</summary>
+    [Fact]
+    public void AMovedVolumeSliderIsKeptInTheSave()
+    {
+        string folder = Play.StartAtHome(0, 0);
+        Play.Do("click PlayerStateView/Top/SetButton");
+        string screen = Play.Do("show");
+        Assert.Contains("Panel_Music/Slider [slider 0.55]", screen);
+        Assert.Contains("Panel_Sound/Slider [slider 0.7]", screen);
+        Play.Do("set SetView/BodyPanel/Panel/Panel_Music/Slider 0.3");
+
+        Play.Start(folder);
+        Assert.Equal(30, Global.BgmVolume);
+        Play.Do("click PlayerStateView/Top/SetButton");
+        Assert.Contains("Panel_Music/Slider [slider 0.3]", Play.Do("show"));
+    }
 }
