@@ -1,4 +1,5 @@
 using System;
+using System.Text.RegularExpressions;
 using Xunit;
 
 public class BattleTests
@@ -33,20 +34,34 @@ public class BattleTests
         Assert.Contains("\"" + (health - 6) + "/" + health + "\"", Play.Do("show"));
     }
 
+    /// <summary>
+    /// World 1's first stage: from a layer-9 island the ship sails to the boss, the fight is won, the
+    /// reward taken, and BossOverView's Continue starts the level's next stage on a new map.
+    /// </summary>
     [Fact]
-    public void FightPlayedCardByCardIsWon()
+    public void BossWonThenContinueStartsTheNextStage()
     {
-        EnterBattle();
-        for (int turn = 0; turn < 10 && BattleControl.Instance._battleEnemyViews.Count > 0; turn++)
-        {
-            for (int slot = 1; slot <= 5 && BattleControl.Instance._battleEnemyViews.Count > 0; slot++)
-                Play.Do("drag BattleDeckView/HandCardDeck/CardSlot" + (slot > 1 ? "#" + slot : "") + "/Card(Clone) " + FirstEnemy().name);
-            if (Global.Inbattle) Play.Do("click BattleMainView/EndTurnButton");
-            Play.Do("wait 8");
-        }
-        string screen = Play.Do("show");
-        Assert.Contains("RewardView/", screen);
-        Assert.DoesNotContain("BattleDeckView/", screen);
+        Play.StartAtHome(0, 0);
+        Play.Do("click ModeView/BodyPanel/Mode1");
+        Play.Do("click WorldSelectView/BodyPanel/Scroll View/Viewport/Content/worldElement1");
+        Play.Do("click WorldSelectView/WorldInfoPanel/GoButton");
+        Play.Do("wait 5");
+        Mode1Control.currentPoint = Array.Find(Mode1Control.Layers[9].m_CheckPoints, p => p.connectPointIndexs.Length > 0);
+        Play.Do("click MapView/Viewport/Content/10_0/Image");
+        Play.Do("click MapView/BodyPanel/ConfirmButton");
+        Play.Do("wait 6");
+        Assert.Equal(3, Global.AdventureData.GetValue("BossTeam"));
+        Play.Fight();
+        string pick = Regex.Match(Play.Do("show"), @"(RewardView/\S+/Card_Type/\S+) \[click\]").Groups[1].Value;
+        Play.Do("click " + pick);
+        Play.Do("click " + pick + "/Button");
+        Assert.Contains("BossOverView/BodyPanel/Continue/Image [click]", Play.Do("wait 3") + Play.Do("show"));
+        Play.Do("click BossOverView/BodyPanel/Continue/Image");
+        Play.Do("click BossOverView/BodyPanel/Continue/Button");
+        string screen = Play.Do("wait 5") + Play.Do("show");
+        Assert.DoesNotContain("BossOverView/", screen);
+        Assert.Contains("MapView/BottomBackGround/Bottom/Text \"Stage 2\"", screen);
+        Assert.Equal(1000, Mode1Control.StageID);
     }
 
     [Fact]
