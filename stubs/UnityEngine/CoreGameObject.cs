@@ -1,6 +1,8 @@
 // Stand-in for the Unity engine: GameObject, Component and Behaviour with Unity's lifecycle (Awake and
 // OnEnable at once, Start before the first Update, OnDisable/OnDestroy), messages and tags. A placeholder
-// object (an asset that is not shipped) grows the children and components asked of it.
+// object (an asset that is not shipped) grows the children and components asked of it, except that a UI object
+// (under a Canvas) grows none of the game's scripts that its code attaches by hand to world objects (as it does
+// a fighter's): no UI prefab holds one, so a check for one there finds none.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -19,6 +21,7 @@ namespace UnityEngine
         internal bool suspended;
         internal bool dontDestroy;
         internal HashSet<string> absent = new HashSet<string>();
+        private static readonly HashSet<Type> worldScripts = new HashSet<Type>();
 
         /// <summary>True for a blank stand-in of an asset that is not shipped, and each child it grows.</summary>
         public bool IsPlaceholder { get; internal set; }
@@ -74,11 +77,25 @@ namespace UnityEngine
         // ---- components ----
         public T AddComponent<T>() where T : Component { return (T)AddComponent(typeof(T)); }
 
-        public Component AddComponent(Type type)
+        public Component AddComponent(Type type) { return AddComponent(type, true); }
+
+        private Component AddComponent(Type type, bool byHand)
         {
             Component c = AddComponentSilently(type);
-            if (Live) Engine.ComponentAdded(c);
+            if (!Live) return c;
+            if (byHand && type.Assembly != typeof(GameObject).Assembly && !InCanvas) worldScripts.Add(type);
+            Engine.ComponentAdded(c);
             return c;
+        }
+
+        private bool InCanvas
+        {
+            get
+            {
+                for (Transform t = transformValue; t != null; t = t.parentValue)
+                    if (t.gameObject.components.Any(c => c is Canvas)) return true;
+                return false;
+            }
         }
 
         internal Component AddComponentSilently(Type type)
@@ -129,8 +146,9 @@ namespace UnityEngine
         {
             foreach (Component c in components)
                 if (type.IsInstanceOfType(c)) return c;
-            if (IsPlaceholder && !absent.Contains(type.Name) && !destroyed && typeof(Component).IsAssignableFrom(type) && !type.IsAbstract)
-                return AddComponent(type);
+            if (IsPlaceholder && !absent.Contains(type.Name) && !destroyed && typeof(Component).IsAssignableFrom(type) && !type.IsAbstract
+                && !(worldScripts.Contains(type) && InCanvas))
+                return AddComponent(type, false);
             return null;
         }
 

@@ -83,4 +83,16 @@ public class BattleTests
         Play.Do("click UpgradeOrRemoveCardsView/BodyPanel/ConfirmButton");
         Assert.Contains(picked, BattleDeckView.Instance.GetAllHandCard());
     }
+
+    [Fact]
+    public void CardDroppedOnTheDrawPileGoesBackToTheHand()
+    {
+        EnterBattle();
+        CharacterView enemy = FirstEnemy();
+        int health = enemy.characterInBattleModel.health.GetValue();
+        Play.Do("drag BattleDeckView/HandCardDeck/CardSlot/Card(Clone) BattleDeckView/DrawCardDeck/Deck_Back1");
+        Assert.Contains("CardSlot/Card(Clone)/Shuffle/Card_Type/Attack/Text \"6\"", Play.Do("show"));
+        Play.Do("drag BattleDeckView/HandCardDeck/CardSlot/Card(Clone) " + enemy.name);
+        Assert.Equal(health - 6, enemy.characterInBattleModel.health.GetValue());
+    }
 }
