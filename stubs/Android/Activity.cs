@@ -4,7 +4,7 @@
 // Billing: the store initialises but lists no product details, a purchase ends cancelled (unpaid), and a
 // restore or the unfinished-purchase query finds nothing; only a test may set TestPaid. The APK signature
 // is empty (there is no APK). Cloud save: a folder named by the CLOUD_SAVE_DIR environment variable; without
-// it the cloud stays off. When the folder cannot be read or written, the cloud call answers as failed.
+// it the cloud stays off. When the store fails a call in any way, the call answers as failed.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -35,13 +35,18 @@ namespace Android
         }
 
         /// <summary>
-        /// The build's version, as the app's build file sets it: the version the game's own tables are cut
-        /// for (Global.version_f), unless the BUILD_VERSION setting names another.
+        /// The build's version, as the app's build file sets it (the version the game's tables are cut for),
+        /// unless the BUILD_VERSION setting names another.
         /// </summary>
         private static string Version()
         {
-            return Environment.GetEnvironmentVariable("BUILD_VERSION")
-                ?? Convert.ToString(Type.GetType("Global, Game")?.GetField("version_f")?.GetValue(null), System.Globalization.CultureInfo.InvariantCulture);
+            return Environment.GetEnvironmentVariable("BUILD_VERSION") ?? "1.25";
+        }
+
+        /// <summary>The version the store offers: the ONLINE_VERSION setting, else the build's own.</summary>
+        private static string OnlineVersion()
+        {
+            return Environment.GetEnvironmentVariable("ONLINE_VERSION") ?? Version();
         }
 
         // ---- platform ----
@@ -52,7 +57,7 @@ namespace Android
 
         public void GetBuild() { Send("PL_GetBuild:" + Version()); }
 
-        public void GetOnlineBuild() { Send("PL_GetOnlineBuild:" + Version()); }
+        public void GetOnlineBuild() { Send("PL_GetOnlineBuild:" + OnlineVersion()); }
 
         public void GetDeviceInfo()
         {
@@ -104,10 +109,16 @@ namespace Android
             return new DirectoryInfo(CloudDir).GetFiles().OrderBy(f => f.LastWriteTimeUtc);
         }
 
-        /// <summary>Sends what the call answers, or the failure answer when the folder fails it.</summary>
+        /// <summary>
+        /// Sends what the call answers, or the failure answer when the store fails it in any way (a folder that
+        /// cannot be read or written, a broken file), as a lost connection would; a null failure answer sends
+        /// nothing, as a connection lost before the answer.
+        /// </summary>
         private static void Answer(Func<string> call, string failed)
         {
-            try { Send(call()); } catch (IOException) { Send(failed); }
+            string answer;
+            try { answer = call(); } catch (Exception) { answer = failed; }
+            if (answer != null) Send(answer);
         }
 
         public void CloudLogin(string fileName)
@@ -132,10 +143,14 @@ namespace Android
             }, "PL_CloudFetch:Fail");
         }
 
+        /// <summary>Every stored save; the game reads any answer as that list, so a failure sends none (its wait view times out).</summary>
         public void AllCloudDownload()
         {
-            var all = CloudFiles().Select(f => JsonSerializer.Deserialize<CloudFile>(File.ReadAllText(f.FullName))).ToArray();
-            Send("PL_CloudFetchAll:" + JsonSerializer.Serialize(new { allSaveFile = all }, json));
+            Answer(() =>
+            {
+                var all = CloudFiles().Select(f => JsonSerializer.Deserialize<CloudFile>(File.ReadAllText(f.FullName))).ToArray();
+                return "PL_CloudFetchAll:" + JsonSerializer.Serialize(new { allSaveFile = all }, json);
+            }, null);
         }
     }
 }
