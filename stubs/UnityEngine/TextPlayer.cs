@@ -115,6 +115,8 @@ namespace UnityEngine
             else if (On<IPointerClickHandler>(go) != null) sb.Append(" [click]");
             if (selectable != null && !selectable.IsInteractable()) sb.Append(" [disabled]");
             if (On<IDragHandler>(go) != null) sb.Append(" [drag]");
+            // A shown image without a sprite still lists its object.
+            if (sb.Length == 0 && image != null) sb.Append(" [image]");
             return sb.ToString();
         }
 
