@@ -67,8 +67,8 @@ namespace UnityEngine
         /// named): Resources/PATH.txt beside the program, a line an object: its path ("." for the root), the
         /// full names of the components on it, then field=value for the last one (for a component field, the
         /// value is the path of the object in the prefab that holds it); before any component, tag=TAG sets
-        /// its tag, `strict` makes it grow nothing (a slot its code fills itself), and !NAME names a component it
-        /// does not hold (GetComponent grows none of that type there).
+        /// its tag, `strict` makes it grow nothing (a slot its code fills itself), `hidden` makes it start
+        /// inactive, and !NAME names a component it does not hold (GetComponent grows none of that type there).
         /// </summary>
         private static void Lay(GameObject prefab, string file)
         {
@@ -84,12 +84,14 @@ namespace UnityEngine
                     if (word[0] == '!') go.absent.Add(word.Substring(1));
                     else if (c == null && pair[0] == "tag") go.tag = pair[1];
                     else if (c == null && word == "strict") go.IsPlaceholder = false;
+                    else if (c == null && word == "hidden") go.activeSelfValue = false;
                     else if (pair.Length == 1)
                         c = go.AddComponent(AppDomain.CurrentDomain.GetAssemblies().Select(a => a.GetType(word)).First(t => t != null));
                     else
                     {
                         var f = c.GetType().GetField(pair[0], System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic);
-                        f.SetValue(c, typeof(Component).IsAssignableFrom(f.FieldType) ? prefab.transform.Find(pair[1]).GetComponent(f.FieldType) : pair[1]);
+                        f.SetValue(c, typeof(Component).IsAssignableFrom(f.FieldType) ? prefab.transform.Find(pair[1]).GetComponent(f.FieldType)
+                            : Convert.ChangeType(pair[1], f.FieldType, System.Globalization.CultureInfo.InvariantCulture));
                     }
                 }
             }
