@@ -20,4 +20,20 @@ public class CollectionTests
         Assert.Contains("TipView/HaveTittleTip/Image/Text_Tittle \"Setting Sail\"", screen);
         Assert.Contains("TipView/HaveTittleTip/Image/Text_Tittle_Right \"1/1\"", screen);
     }
+
+    [Fact]
+    public void SearchNarrowsTheUpgradedListToTheChosenHerosCards()
+    {
+        Play.StartAtHome(0, 0);
+        Play.Do("click PlayerStateView/Top/Collection/CollectButton");
+        Play.Do("click CollectionView/BodyPanel/Melee");
+        Play.Do("click CollectionView/BodyPanel/Upgrade");
+        Assert.Contains("CollectionView/BodyPanel/Text \"0/2\"", Play.Do("show"));
+        Play.Do("click CollectionView/BodyPanel/Search");
+        Play.Do("click CollectionFilterView/BodyPanel/1");
+        string screen = Play.Do("show");
+        Assert.DoesNotContain("CollectionFilterView/", screen);
+        Assert.Contains("Search/Background/Text \"Corsair\"", screen);
+        Assert.Contains("CollectionView/BodyPanel/Text \"0/1\"", screen); // 12001 of the Corsair's 2001, not 901
+    }
 }

@@ -1,5 +1,6 @@
 using System.Linq;
 using System.Text.RegularExpressions;
+using UnityEngine;
 using Xunit;
 
 /// <summary>The map's other nodes (event, shop, tavern), rewards and relics, from the tutorial's map.</summary>
@@ -10,6 +11,15 @@ public class NodeTests
         Play.Start();
         Play.Do("click TutorialView/BottomPanel/Button");
         Play.Do("click TutorialView/BottomPanel/Button");
+    }
+
+    /// <summary>From home, sets sail on the world: its map is charted at random.</summary>
+    static void SetSail(int world = 1)
+    {
+        Play.Do("click ModeView/BodyPanel/Mode1");
+        Play.Do("click WorldSelectView/BodyPanel/Scroll View/Viewport/Content/worldElement" + world);
+        Play.Do("click WorldSelectView/WorldInfoPanel/GoButton");
+        Play.Do("wait 5");
     }
 
     /// <summary>Puts the ship before a node of the type (holding the event given) and sails there on the map.
@@ -48,28 +58,42 @@ public class NodeTests
     }
 
     [Fact]
-    public void TheTavernRemovesACardAndARewardAddsOne()
+    public void TheTavernRemovesTheChosenCard()
     {
         Start();
         SailTo(1);
         Play.Do("click TavernView/BodyPanel/ItemSet4");
         Play.Do("click TutorialView/BottomPanel/Button");
+        BattleCardModel chosen = UpgradeOrRemoveCardsView.Instance.cardBrowseGBs[4].GetBattleCardModel();
         Play.Do("click UpgradeOrRemoveCardsView/BodyPanel/ScrollView/Viewport/Content/Card(Clone)#5");
         Play.Do("click UpgradeOrRemoveCardsView/BodyPanel/ConfirmButton");
         Play.Do("wait 2");
         Play.Do("click UpgradeOrRemoveCardsView/BodyPanel/CloseButton");
+        Assert.DoesNotContain(chosen, AdventureData.Cards);
         string shown = Play.Do("show");
         Assert.Contains("CoinsNum \"0\"", shown); // the first removal costs 50
         Assert.Contains("Cards/NumImage/Text \"7\"", shown);
-        Play.Do("click TavernView/BodyPanel/Leave");
+    }
 
-        ViewBase<RewardView>.Instance.Open(null, ViewBase<MapView>.Instance.Open); // as a won battle does
-        Play.Do("wait 1");
-        string pick = Regex.Match(Play.Do("show"), @"(RewardView/\S+/Card_Type/\S+) \[click\]").Groups[1].Value;
+    [Fact]
+    public void WorldTwosFirstWonFightGivesTheRewardPicked()
+    {
+        Play.StartAtHome(300, 100);
+        SetSail(2); // Go buys the locked world first, then sets sail
+        Play.Do("click WorldSelectView/WorldInfoPanel/GoButton");
+        Play.Do("wait 5");
+        Play.Do("click MapView/Viewport/Content/1_0/Image");
+        Play.Do("click MapView/BodyPanel/ConfirmButton");
+        Play.Do("wait 5");
+        Play.Fight();
+        Transform offered = ViewBase<RewardView>.Instance.transform.Find("BodyPanel/Horizontal/CommonAnimator(Clone)/Shuffle/Card_Type").GetChild(0);
+        object reward = offered.name == "Card(Clone)" ? offered.GetComponent<CardView>().GetBattleCardModel() : offered.GetComponent<RelicsView>().Relics;
+        string pick = "RewardView/BodyPanel/Horizontal/CommonAnimator(Clone)/Shuffle/Card_Type/" + offered.name;
         Play.Do("click " + pick);
         Play.Do($"click {pick}/Button");
         Play.Do("wait 2");
-        Assert.Equal(8, AdventureData.Cards.Count + AdventureData.Relics.Count); // a card or a relic
+        Assert.Contains(reward, AdventureData.Cards.Concat<object>(AdventureData.Relics));
+        Assert.Equal(9, AdventureData.Cards.Count + AdventureData.Relics.Count);
         Assert.Contains("MapView/", Play.Do("show"));
     }
 
