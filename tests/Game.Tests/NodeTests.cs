@@ -1,9 +1,10 @@
+using System;
 using System.Linq;
 using System.Text.RegularExpressions;
 using UnityEngine;
 using Xunit;
 
-/// <summary>The map's other nodes (event, shop, tavern), rewards and relics, from the tutorial's map.</summary>
+/// <summary>The map's other nodes (event, shop, tavern), rewards and relics, on the tutorial's map or a voyage's.</summary>
 public class NodeTests
 {
     static void Start()
@@ -22,38 +23,73 @@ public class NodeTests
         Play.Do("wait 5");
     }
 
-    /// <summary>Puts the ship before a node of the type (holding the event given) and sails there on the map.
+    /// <summary>Puts the ship before a node the target accepts and sails there on the map; false when the map has none.
     /// Only a node lit from the start can be picked: one fed by nothing but an entry whirlpool stays dark.</summary>
-    static void SailTo(int type, int eventID = 0)
+    static bool SailTo(Func<CheckPoint, bool> target)
     {
         var (p, q) = Mode1Control.Layers.SkipLast(1).SelectMany(l => l.m_CheckPoints)
             .SelectMany(p => p.connectPointIndexs.Select(i => (p, q: Mode1Control.Layers[p.pointlayer + 1].m_CheckPoints[i])))
-            .First(pq => pq.q.type == type && pq.q.ShowState);
+            .FirstOrDefault(pq => pq.q.ShowState && target(pq.q));
+        if (q == null) return false;
         Mode1Control.currentPoint = p;
-        q.PointEventID = eventID;
         Play.Do($"click MapView/Viewport/Content/{q.pointlayer}_{q.pointIndex}/Image");
         Play.Do("click MapView/BodyPanel/ConfirmButton");
         Play.Do("click TutorialView/BottomPanel/Button");
+        return true;
+    }
+
+    static void SailTo(int type) { SailTo(q => q.type == type); }
+
+    /// <summary>Sets sail on new voyages until the map holds an event island whose event offers the option, and sails there.</summary>
+    static void SailToAnEventOffering(int option)
+    {
+        for (int voyage = 0; voyage < 20; voyage++)
+        {
+            Play.StartAtHome(0, 0);
+            SetSail();
+            if (SailTo(q => q.type == 3 && EventConfigDictionary.GetParam(q.PointEventID).RandomEventOptions[0].EventOptionsID.Contains(option)))
+                return;
+        }
+    }
+
+    static void TakeOption(int option)
+    {
+        Play.Do($"click EventView/BodyPanel/OptionsPanel/{option}");
+        Play.Do($"click EventView/BodyPanel/OptionsPanel/{option}/ItemButton(Clone)");
     }
 
     [Fact]
     public void AnEventOptionOpensTheShopWhereACardIsBought()
     {
-        Start();
-        SailTo(3, 1300);
-        Play.Do("click EventView/BodyPanel/OptionsPanel/1302");
-        Play.Do("click EventView/BodyPanel/OptionsPanel/1302/ItemButton(Clone)");
-        Play.Do("click TutorialView/BottomPanel/Button");
+        SailToAnEventOffering(1302);
+        TakeOption(1302);
+        Card offered = ViewBase<ShopView>.Instance.transform.Find("BodyPanel/ItemSets/ItemSet(Clone)/Item").GetComponent<CardView>().GetBattleCardModel().Card;
         Play.Do("click ShopView/BodyPanel/ItemSets/ItemSet(Clone)/Item");
         Play.Do("click ShopView/BodyPanel/ItemSets/ItemSet(Clone)/ItemButton");
-        int price = CardsFallDictionary.GetParam(AdventureData.Cards.Last().Card.ID).Price;
+        Assert.Equal(offered.ID, AdventureData.Cards.Last().Card.ID);
         string shown = Play.Do("show");
         Assert.Contains("ItemSet(Clone)/ItemButton/Text \"Sold out\"", shown);
-        Assert.Contains($"CoinsNum \"{50 - price}\"", shown);
+        Assert.Contains($"CoinsNum \"{50 - CardsFallDictionary.GetParam(offered.ID).Price}\"", shown);
         Assert.Contains("Cards/NumImage/Text \"9\"", shown);
         Play.Do("click ShopView/BodyPanel/Leave");
         shown = Play.Do("show");
         Assert.DoesNotContain("EventView/", shown); // the option's last effect closes the event
+        Assert.Contains("MapView/", shown);
+    }
+
+    [Fact]
+    public void AnEventFightWonShowsItsNextEventWhoseOptionLeadsBackToTheMap()
+    {
+        SailToAnEventOffering(2102);
+        TakeOption(2102);
+        Play.Do("wait 5");
+        Play.Fight();
+        Assert.Contains("EventView/BodyPanel/Text \"The pirates are beaten. Their hold is yours.\"", Play.Do("wait 3") + Play.Do("show"));
+        int coins = AdventureData.Coins.GetValue();
+        TakeOption(1);
+        Assert.Equal(coins + 20, AdventureData.Coins.GetValue());
+        string shown = Play.Do("show");
+        Assert.DoesNotContain("EventView/", shown);
         Assert.Contains("MapView/", shown);
     }
 
@@ -122,12 +158,11 @@ public class NodeTests
     [Fact]
     public void Hero1005sTavernFusesTwoCardsIntoOne()
     {
-        Play.StartAtHome(0, 0);
-        Global.CurrentSelectSkin = SkinDictionary.GetParam(1005); // as picking the hero does
-        Play.Do("click ModeView/BodyPanel/Mode1");
-        Play.Do("click WorldSelectView/BodyPanel/Scroll View/Viewport/Content/worldElement1");
-        Play.Do("click WorldSelectView/WorldInfoPanel/GoButton");
-        Play.Do("wait 5");
+        Play.StartAtHome(300, 0);
+        foreach (string command in new[] { "click ModeView/BodyPanel/HeroButton", "click HeroSelectView/BodyPanel/HeroSelect/Viewport/Content/1005",
+            "click HeroSelectView/BodyPanel/Button_Buy", "click MessageView_BuyHero/Button_Buy", "click HeroSelectView/BodyPanel/Button_Back" })
+            Play.Do(command);
+        SetSail();
         SailTo(1);
         Assert.Contains("ItemSet4/RemoveCard/Text \"Fusion\"", Play.Do("show"));
         Play.Do("click TavernView/BodyPanel/ItemSet4");
