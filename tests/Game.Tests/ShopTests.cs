@@ -32,22 +32,41 @@ public class ShopTests
         Assert.Equal(850, Global.Gold);
     }
 
-    [Fact]
-    public void AMoneyPurchaseEndsUnpaid()
+    /// <summary>With a network (money prices need one); the store is set back to unpaid after.</summary>
+    private static void Online(Action run)
     {
         Environment.SetEnvironmentVariable("UNITY_NETWORK", "1");
-        try
-        {
-            Play.StartAtHome(1000, 100);
-            Play.Do("click ModeView/BodyPanel/ShopButton");
-            Play.Do("click " + Shop + "CoinsContent/MainShopItem(Clone)/Button");
-            Assert.Equal(1000, Global.Gold);
-            Assert.DoesNotContain("WaitView", Play.Do("show"));
-            // The same tap with a store that answers paid grants the pouch: the tap did reach the store.
-            Android.Activity.TestPaid = true;
-            Play.Do("click " + Shop + "CoinsContent/MainShopItem(Clone)/Button");
-            Assert.Equal(1500, Global.Gold);
-        }
+        try { run(); }
         finally { Environment.SetEnvironmentVariable("UNITY_NETWORK", null); Android.Activity.TestPaid = false; }
     }
+
+    [Fact]
+    public void AMoneyPurchaseEndsUnpaid() => Online(() =>
+    {
+        Play.StartAtHome(1000, 100);
+        Play.Do("click ModeView/BodyPanel/ShopButton");
+        Play.Do("click " + Shop + "CoinsContent/MainShopItem(Clone)/Button");
+        Assert.Equal(1000, Global.Gold);
+        Assert.DoesNotContain("WaitView", Play.Do("show"));
+        // The same tap with a store that answers paid grants the pouch: the tap did reach the store.
+        Android.Activity.TestPaid = true;
+        Play.Do("click " + Shop + "CoinsContent/MainShopItem(Clone)/Button");
+        Assert.Equal(1500, Global.Gold);
+    });
+
+    [Fact]
+    public void AHeroSoldForMoneyGoesStraightToTheStoreAndEndsUnpaid() => Online(() =>
+    {
+        Play.StartAtHome(1000, 100);
+        Play.Do("click ModeView/BodyPanel/HeroButton");
+        Play.Do("click " + Hero + "HeroSelect/Viewport/Content/1006");
+        Assert.Contains(Hero + "Button_Buy/Text \"$ 2.99\"", Play.Do("show"));
+        Play.Do("click " + Hero + "Button_Buy");
+        Assert.Equal(0, Global.UnlockDatas.GetValue("Hero_1006"));
+        Assert.DoesNotContain("MessageView_BuyHero", Play.Do("show")); // no gold dialog: item 1006 is sold by the store
+        Android.Activity.TestPaid = true;
+        Play.Do("click " + Hero + "Button_Buy");
+        Assert.Equal(1, Global.UnlockDatas.GetValue("Hero_1006"));
+        Assert.Equal(1000, Global.Gold);
+    });
 }
