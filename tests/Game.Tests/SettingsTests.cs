@@ -1,3 +1,4 @@
+using System.Text.RegularExpressions;
 using Xunit;
 
 public class SettingsTests
@@ -56,5 +57,16 @@ public class SettingsTests
         Assert.Equal(30, Global.BgmVolume);
         Play.Do("click PlayerStateView/Top/SetButton");
         Assert.Contains("Panel_Music/Slider [slider 0.3]", Play.Do("show"));
+    }
+
+    [Fact]
+    public void TheGlossaryListsEveryTermAndWorksOutItsFormulas()
+    {
+        Play.StartAtHome(0, 0);
+        Play.Do("click PlayerStateView/Top/SetButton");
+        Play.Do("click SetView/BodyPanel/Panel/Button_Glossary");
+        string screen = Play.Do("show");
+        Assert.Equal(GlossaryDictionary.GetParamList().Count, Regex.Matches(screen, @"/GlossaryRowItem\(Clone\)(#\d+)? """).Count);
+        Assert.Contains("Upgrade</color>: An upgraded card is stronger: Cutlass Slash deals 9 damage.\"", screen); // from [6+3]
     }
 }
