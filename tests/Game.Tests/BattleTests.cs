@@ -21,19 +21,6 @@ public class BattleTests
 
     private static CharacterView FirstEnemy() { return BattleControl.Instance._battleEnemyViews[0]; }
 
-    [Fact]
-    public void CardDraggedOntoAnEnemyHurtsIt()
-    {
-        EnterBattle();
-        CharacterView enemy = FirstEnemy();
-        int health = enemy.characterInBattleModel.health.GetValue();
-        // The tutorial deck is not shuffled: the first card is a 6-damage melee attack.
-        Assert.Contains("CardSlot/Card(Clone)/Shuffle/Card_Type/Attack/Text \"6\"", Play.Do("show"));
-        Play.Do("drag BattleDeckView/HandCardDeck/CardSlot/Card(Clone) " + enemy.name);
-        Assert.Equal(health - 6, enemy.characterInBattleModel.health.GetValue());
-        Assert.Contains("\"" + (health - 6) + "/" + health + "\"", Play.Do("show"));
-    }
-
     /// <summary>
     /// World 1's first stage: from a layer-9 island the ship sails to the boss, the fight is won, the
     /// reward taken, and BossOverView's Continue starts the level's next stage on a new map.
@@ -85,14 +72,16 @@ public class BattleTests
     }
 
     [Fact]
-    public void CardDroppedOnTheDrawPileGoesBackToTheHand()
+    public void CardDroppedOnTheDrawPileGoesBackToTheHandAndThenHurtsAnEnemy()
     {
         EnterBattle();
         CharacterView enemy = FirstEnemy();
         int health = enemy.characterInBattleModel.health.GetValue();
         Play.Do("drag BattleDeckView/HandCardDeck/CardSlot/Card(Clone) BattleDeckView/DrawCardDeck/Deck_Back1");
+        // The tutorial deck is not shuffled: the first card is a 6-damage melee attack.
         Assert.Contains("CardSlot/Card(Clone)/Shuffle/Card_Type/Attack/Text \"6\"", Play.Do("show"));
         Play.Do("drag BattleDeckView/HandCardDeck/CardSlot/Card(Clone) " + enemy.name);
         Assert.Equal(health - 6, enemy.characterInBattleModel.health.GetValue());
+        Assert.Contains("\"" + (health - 6) + "/" + health + "\"", Play.Do("show"));
     }
 }
