@@ -477,6 +477,8 @@ public class AdventureControl : SingletonComponent<AdventureControl>
         }
         // Enable is set to 0 on the shared config so this whirlpool is not drawn again by the
         // Enable filter; the save keeps that state.
+        if (result == null)
+            return null;
         result.Enable = 0;
         // The MaelStromConfig is converted to an EventConfig by a JSON round trip; only fields
         // with matching names carry over, and the caller gets a separate copy.
@@ -556,15 +558,15 @@ public class AdventureControl : SingletonComponent<AdventureControl>
         {
             // Scope "1" prefixes the key with card ID and deck ID so the value belongs to that
             // card instance; otherwise the attribute key is used bare.
-            if (strs[i * 2] == "1")
+            if (strs[i] == "1")
             {
                 string sourceKey = source.Card.ID + "_" + source.DeckID + "_" +
-                    AttributeInterPreter.ConvorStringAttribute(strs[i * 2 + 2], BattleHelper.GetHeroData(), BattleHelper.GetHeroData(), source);
+                    AttributeInterPreter.ConvorStringAttribute(strs[i + 2], BattleHelper.GetHeroData(), BattleHelper.GetHeroData(), source);
                 string targetKey = target.Card.ID + "_" + target.DeckID + "_" +
-                    AttributeInterPreter.ConvorStringAttribute(strs[i * 2 + 2], BattleHelper.GetHeroData(), BattleHelper.GetHeroData(), target);
+                    AttributeInterPreter.ConvorStringAttribute(strs[i + 2], BattleHelper.GetHeroData(), BattleHelper.GetHeroData(), target);
                 // Store flag "1" copies within AdventureData, which lasts the whole run; any other
                 // value uses FightData.
-                if (strs[i * 2 + 1] == "1")
+                if (strs[i + 1] == "1")
                 {
                     Global.AdventureData.SetData(targetKey, Global.AdventureData.GetValue(sourceKey));
                 }
@@ -575,9 +577,9 @@ public class AdventureControl : SingletonComponent<AdventureControl>
             }
             else
             {
-                string sourceKey = AttributeInterPreter.ConvorStringAttribute(strs[i * 2 + 2], BattleHelper.GetHeroData(), BattleHelper.GetHeroData(), source);
-                string targetKey = AttributeInterPreter.ConvorStringAttribute(strs[i * 2 + 2], BattleHelper.GetHeroData(), BattleHelper.GetHeroData(), target);
-                if (strs[i * 2 + 1] == "1")
+                string sourceKey = AttributeInterPreter.ConvorStringAttribute(strs[i + 2], BattleHelper.GetHeroData(), BattleHelper.GetHeroData(), source);
+                string targetKey = AttributeInterPreter.ConvorStringAttribute(strs[i + 2], BattleHelper.GetHeroData(), BattleHelper.GetHeroData(), target);
+                if (strs[i + 1] == "1")
                 {
                     Global.AdventureData.SetData(targetKey, Global.AdventureData.GetValue(sourceKey));
                 }
