@@ -15,11 +15,13 @@ public class AssetbundleLoader : SingletonComponent<AssetbundleLoader>
     public Dictionary<string, SpriteBundle> AsyncAssetDir;
     private Sprite DefaultSprite;
     private bool AsyncWorkState;
+    private List<string> AsyncOrder;
 
     public AssetbundleLoader()
     {
         AssetDir = new Dictionary<string, SpriteBundle>();
         AsyncAssetDir = new Dictionary<string, SpriteBundle>();
+        AsyncOrder = new List<string>();
     }
     /// <summary>
     /// 查询资源是否加载完毕
@@ -74,7 +76,12 @@ public class AssetbundleLoader : SingletonComponent<AssetbundleLoader>
     public void StopAllAsync()
     {
         StopAllCoroutines();
+        foreach (SpriteBundle bundle in AsyncAssetDir.Values)
+        {
+            bundle.Release();
+        }
         AsyncAssetDir.Clear();
+        AsyncOrder.Clear();
         AsyncWorkState = false;
     }
     /// <summary>
@@ -90,14 +97,17 @@ public class AssetbundleLoader : SingletonComponent<AssetbundleLoader>
                 // The first queued entry is the one whose coroutine is running, so it has to be
                 // stopped before a sync load replaces it; any other queued entry is simply
                 // dropped.
-                if (AsyncAssetDir.First().Key != name)
+                if (AsyncOrder[0] != name)
                 {
                     AsyncAssetDir.Remove(name);
+                    AsyncOrder.Remove(name);
                 }
                 else
                 {
                     StopAllCoroutines();
+                    AsyncAssetDir[name].Release();
                     AsyncAssetDir.Remove(name);
+                    AsyncOrder.Remove(name);
                     AsyncWorkState = false;
                     LoadNextAsyncAsset();
                 }
@@ -125,6 +135,7 @@ public class AssetbundleLoader : SingletonComponent<AssetbundleLoader>
             {
                 SpriteBundle bundle = new SpriteBundle();
                 AsyncAssetDir.Add(name, bundle);
+                AsyncOrder.Add(name);
                 LoadNextAsyncAsset();              
             }           
         }
@@ -140,6 +151,7 @@ public class AssetbundleLoader : SingletonComponent<AssetbundleLoader>
             if (AsyncAssetDir.ContainsKey(name))
             {
                 AsyncAssetDir.Remove(name);
+                AsyncOrder.Remove(name);
             }
             AssetDir.Add(name, spriteBundle);
         }
@@ -167,8 +179,8 @@ public class AssetbundleLoader : SingletonComponent<AssetbundleLoader>
             if (!AsyncWorkState)
             {
                 AsyncWorkState = true;
-                var firstData = AsyncAssetDir.First();
-                StartCoroutine(AsyncLoadCoroutine(firstData.Key, firstData.Value));
+                string firstName = AsyncOrder[0];
+                StartCoroutine(AsyncLoadCoroutine(firstName, AsyncAssetDir[firstName]));
             }
         }
     }
@@ -263,6 +275,7 @@ public class SpriteBundle
 {
     public Dictionary<string, Sprite> SpriteDir;
     public bool isFinish;
+    private AssetBundleCreateRequest LoadRequest;
     public SpriteBundle(string path)
     {
         LoadAsset(path);
@@ -317,6 +330,7 @@ public class SpriteBundle
             Utils_Time.AddTimeSpan("AnyscLoad"+path);
             isFinish = false;
             AssetBundleCreateRequest BundleCreateRequest = AssetBundle.LoadFromFileAsync(path);
+            LoadRequest = BundleCreateRequest;
             yield return BundleCreateRequest;
             AssetBundle assetBundle = BundleCreateRequest.assetBundle;
             if (assetBundle == null)
@@ -325,6 +339,7 @@ public class SpriteBundle
                 yield break;
             }
             AddBundleAssetToDir(assetBundle);
+            LoadRequest = null;
             Utils_Time.AddTimeSpan("AnyscLoad" + path);
             BundleCreateRequest = null;
         }
@@ -345,7 +360,7 @@ public class SpriteBundle
         {
             Sprite sprite = assetBundle.LoadAsset<Sprite>(names[i]);
             // Keyed by sprite name, not by asset path, so on a name clash the first asset wins.
-            if (SpriteDir.ContainsKey(sprite.name))
+            if (sprite == null || SpriteDir.ContainsKey(sprite.name))
             {
                 continue;
             }
@@ -360,6 +375,15 @@ public class SpriteBundle
 
     public void Release()
     {
+        if (LoadRequest != null)
+        {
+            AssetBundle pendingBundle = LoadRequest.assetBundle;
+            if (pendingBundle != null)
+            {
+                pendingBundle.Unload(false);
+            }
+            LoadRequest = null;
+        }
         if (SpriteDir != null)
         {
             SpriteDir.Clear();
