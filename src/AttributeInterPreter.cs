@@ -122,9 +122,8 @@ public class AttributeInterPreter
 		}
 		catch (Exception ex)
 		{
-			// Reading card.Card.ID here throws if card is null, so logging needs a card even
-			// though evaluation does not.
-			UnityEngine.Debug.LogError(string.Format("值转换有问题：{0}--{1}--{2}", str, ex, card.Card.ID));
+			// Logging reports a card ID of 0 when no card is given.
+			UnityEngine.Debug.LogError(string.Format("值转换有问题：{0}--{1}--{2}", str, ex, (card == null) ? 0 : card.Card.ID));
 			return 0;
 		}
 	}
@@ -141,7 +140,7 @@ public class AttributeInterPreter
 		}
 		catch (Exception ex)
 		{
-			UnityEngine.Debug.LogError(string.Format("值转换有问题：{0}--{1}--{2}", str, ex, card.Card.ID));
+			UnityEngine.Debug.LogError(string.Format("值转换有问题：{0}--{1}--{2}", str, ex, (card == null) ? 0 : card.Card.ID));
 			return str;
 		}
 	}
@@ -500,12 +499,16 @@ public class AttributeInterPreter
 					break;
 				case "DR_Fight_GetSpeData":
 					{
-						// When the action has a source card the key prefix stays empty and the
-						// lookup key becomes "_" + values[1].
+						// When the action has a source card that card string is the key prefix,
+						// and the lookup key becomes prefix + "_" + values[1].
 						string key2 = string.Empty;
 						if (highAction == null || string.IsNullOrEmpty(highAction.SourceCard))
 						{
 							key2 = card.Card.ID + "_" + card.DeckID;
+						}
+						else
+						{
+							key2 = highAction.SourceCard;
 						}
 						result = Global.FightData.GetValue(key2 + "_" + values[1]);
 						break;
@@ -516,6 +519,10 @@ public class AttributeInterPreter
 						if (highAction == null || string.IsNullOrEmpty(highAction.SourceCard))
 						{
 							key = card.Card.ID + "_" + card.DeckID;
+						}
+						else
+						{
+							key = highAction.SourceCard;
 						}
 						result = Global.AdventureData.GetValue(key + "_" + values[1]);
 						break;
