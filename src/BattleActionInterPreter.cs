@@ -556,8 +556,9 @@ public class BattleActionInterPreter : SingletonComponent<BattleActionInterPrete
 								{
 									// attributes[1] holds the duration expression and is evaluated
 									// for each buff target.
-									newHighAction.BuffDuration = AttributeInterPreter.ConvorStringToInt(attributes[1], sourceCharacter.characterInBattleModel, targetView.characterInBattleModel, TriggerCard, highAction, TriggerAction);
-									targetView.characterInBattleModel.AddListener(newHighAction, sourceCharacter, targetView, TriggerCard);
+									HighAction targetHighAction = HighActionTree.CloneHighAction(newHighAction);
+									targetHighAction.BuffDuration = AttributeInterPreter.ConvorStringToInt(attributes[1], sourceCharacter.characterInBattleModel, targetView.characterInBattleModel, TriggerCard, highAction, TriggerAction);
+									targetView.characterInBattleModel.AddListener(targetHighAction, sourceCharacter, targetView, TriggerCard);
 								}
 							}
 						}
@@ -854,7 +855,7 @@ public class BattleActionInterPreter : SingletonComponent<BattleActionInterPrete
 				int value0_Clone = AttributeInterPreter.ConvorStringToInt(baseAction.values[0], sourceCharacter.characterInBattleModel, targetCharacter.characterInBattleModel, TriggerCard, highAction, TriggerAction);
 				BattleCardState nextState0 = (BattleCardState)Enum.ToObject(typeof(BattleCardState), value0_Clone);
 				ViewBase<BattleDeckView>.Instance.AddOneNewCardNoEvent(CardDictionary.GetNewParam(TriggerCard.Card.ID), nextState0, CallBack);
-				break;
+				return;
 			case TC_UpgradeCard:
 				// Upgrading replaces the card data with a fresh copy of its upgrade, and only when
 				// an upgrade exists.
@@ -897,7 +898,7 @@ public class BattleActionInterPreter : SingletonComponent<BattleActionInterPrete
 
 				BattleCardState nowState = BattleCardState.DECK;
 				nextState = (BattleCardState)Enum.ToObject(typeof(BattleCardState), value1);
-				ViewBase<BattleDeckView>.Instance.DrawCardToOtherDeck(value0, nowState, CallBack);
+				ViewBase<BattleDeckView>.Instance.DrawCardToOtherDeck(value0, nextState, CallBack);
 				break;
 			case TD_Deck_DrawCard:
 				value0 = AttributeInterPreter.ConvorStringToInt(baseAction.values[0], sourceCharacter.characterInBattleModel, targetCharacter.characterInBattleModel, TriggerCard, highAction, TriggerAction);
@@ -915,6 +916,7 @@ public class BattleActionInterPreter : SingletonComponent<BattleActionInterPrete
 				value4 = Utils_Mathf.StrToInt(baseAction.values[4]);
 				// The list holds the hand cards that may be discarded, filtered by card type.
 				List<CardView> canDropCard = ViewBase<BattleDeckView>.Instance.ShowCanDisCard(value2);
+				int canDropCount = canDropCard.Count;
 				// Extra eligible cards are removed at random until value0 are left. For example, 5
 				// eligible and 2 to drop removes 3 at random, so 2 random cards are dropped.
 				if (value0 > canDropCard.Count)
@@ -929,7 +931,7 @@ public class BattleActionInterPreter : SingletonComponent<BattleActionInterPrete
 				}
 				// In easy mode, when every eligible card must go anyway, the choice is skipped and
 				// the cards are dropped at once.
-				if (Global.EasyModel && value0 >= canDropCard.Count)
+				if (Global.EasyModel && value0 >= canDropCount)
 				{
 					value3 = 0;
 				}
@@ -1005,7 +1007,7 @@ public class BattleActionInterPreter : SingletonComponent<BattleActionInterPrete
 							break;
 					}
 					// A type of 9 ignores the card type.
-					cards = cards.FindAll(x => (Utils_Card.CheckCardHasUpgrad(x.Card) && (int)x.Card.CardType == value2) || value2 == 9);  //9代表不计算卡牌类型
+					cards = cards.FindAll(x => Utils_Card.CheckCardHasUpgrad(x.Card) && ((int)x.Card.CardType == value2 || value2 == 9));  //9代表不计算卡牌类型
 					if (cards.Count > 0)
 					{
 						// The count is capped at the number of candidates. Automatic mode trims
@@ -1398,7 +1400,7 @@ public class BattleActionInterPreter : SingletonComponent<BattleActionInterPrete
 			case TH_UseAmmo:
 				HighAction mockAction = new HighAction();
 				mockAction.currentWordActionValue = value0;
-				sourceCharacter.characterInBattleModel.EventListener(EventTriggerEnum.UseAmmo, sourceCharacter, targetCharacter, TriggerCard, highAction);
+				sourceCharacter.characterInBattleModel.EventListener(EventTriggerEnum.UseAmmo, sourceCharacter, targetCharacter, TriggerCard, mockAction);
 				SingletonComponent<BattleControl>.Instance.Ammo.ChangeValue(-value0);
 				break;
 			case TH_AddMoney:
