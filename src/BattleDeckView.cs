@@ -399,7 +399,7 @@ public class BattleDeckView : ViewBase<BattleDeckView>
                 {
                     // Cards whose draw event has middle actions go through M_HAND, so they are
                     // turned face up in the middle before reaching the hand.
-                    if (deckCards[i].Card.DrawEvent.middleActions1 != null || deckCards[i].Card.DrawEvent.middleActions2 != null)
+                    if (deckCards[i].Card.DrawEvent != null && (deckCards[i].Card.DrawEvent.middleActions1 != null || deckCards[i].Card.DrawEvent.middleActions2 != null))
                     {
                         ChangeCardDeckState(deckCards[i], null, BattleCardState.M_HAND, () =>
                         {
@@ -1432,7 +1432,7 @@ public class BattleDeckView : ViewBase<BattleDeckView>
             //当前缩放状态刷新
             if (browseType == 1)
             {
-                ViewBase<CardBrowseView>.Instance.ShowCards(GetAllDeckCard());
+                ViewBase<CardBrowseView>.Instance.ShowCards(GetFakeDeckCard());
             }
             else
             {
