@@ -508,7 +508,14 @@ public class BattleHelper
             {
                 if (item != null)
                 {
-                    item.characterInBattleModel.EventListener(eventTriggerEnum2, item, item, card, higherEffect, null);
+                    try
+                    {
+                        item.characterInBattleModel.EventListener(eventTriggerEnum2, item, item, card, higherEffect, null);
+                    }
+                    catch (System.Exception e)
+                    {
+                        Debug.LogException(e);
+                    }
                 }
             }
         }
@@ -544,7 +551,14 @@ public class BattleHelper
             {
                 if (item != null)
                 {
-                    item.characterInBattleModel.EventListener(eventTriggerEnum2, item, item, card, higherEffect, null); 
+                    try
+                    {
+                        item.characterInBattleModel.EventListener(eventTriggerEnum2, item, item, card, higherEffect, null);
+                    }
+                    catch (System.Exception e)
+                    {
+                        Debug.LogException(e);
+                    }
                 }
             }
         }

@@ -107,6 +107,7 @@ namespace UnityEngine
         public static void Log(object message) { Send(message, LogType.Log); }
         public static void LogWarning(object message) { Send(message, LogType.Warning); }
         public static void LogError(object message) { Send(message, LogType.Error); }
+        public static void LogException(System.Exception exception) { Send(exception, LogType.Exception); }
 
         private static void Send(object message, LogType type)
         {
