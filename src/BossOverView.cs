@@ -29,9 +29,11 @@ public class BossOverView : ViewBase<BossOverView>
 		ContinueImage = base.transform.Find("BodyPanel/Continue/Image").gameObject;
 		LeaveButton = base.transform.Find("BodyPanel/Leave/Button").GetComponent<Button>();
 		ContinueButton = base.transform.Find("BodyPanel/Continue/Button").GetComponent<Button>();
-		// Listeners are added on every Open without being removed first, so opening this view
-		// again stacks extra handlers.
+		// Listeners are removed before being added on every Open, so opening this view
+		// again does not stack extra handlers.
+		LeaveButton.onClick.RemoveListener(Event_Leave);
 		LeaveButton.onClick.AddListener(Event_Leave);
+		ContinueButton.onClick.RemoveListener(Event_Continue);
 		ContinueButton.onClick.AddListener(Event_Continue);
 		SelectComponent selectComponent = LeaveImage.AddComponent<SelectComponent>();
 		SelectGroup.AddElement(selectComponent);
