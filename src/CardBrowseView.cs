@@ -88,6 +88,7 @@ public class CardBrowseView : ViewBase<CardBrowseView>
 		{
 			// Stays disabled until the select group reports that enough cards are selected,
 			// through OnSelectEnough.
+			ConfirmButton.gameObject.SetActive(true);
 			ConfirmButton.interactable = false;
 			ConfirmButton.onClick.RemoveAllListeners();
 			ConfirmButton.onClick.AddListener(delegate
