@@ -155,7 +155,7 @@ public class CardView : MonoBehaviour
         SetUpOrDown(0);
         // First sighting of a card during an adventure marks it found and unlocks its achievement
         // entry once. The "FoundCard_" flag then stops a repeat on later refreshes.
-        if (Global.InAdventure && Global.UnlockDatas.GetValue("FoundCard_" + card.ID) < 1)
+        if (card != null && Global.InAdventure && Global.UnlockDatas.GetValue("FoundCard_" + card.ID) < 1)
         {
             int ocountID = 0;
             // IDs above 10000 are taken as variants of base card ID-10000. A base card with an
@@ -190,8 +190,7 @@ public class CardView : MonoBehaviour
         AmmoText.enabled = true;
         nameText.enabled = true;
 
-        // Checked only after the found-card block above, which already reads card.ID from the
-        // argument.
+        // Checked only after the found-card block above, which skips a null argument.
         if (_card == null)
         {
             Destroy(gameObject);
@@ -785,7 +784,7 @@ public class CardView : MonoBehaviour
     /// </summary>
     void OnApplicationPause(bool pause)
     {
-        if (pause)
+        if (pause && ViewBase<BattleDeckView>.isInit && ViewBase<BattleDeckView>.Instance.CurrentDrag == this)
         {
             BreakDrag();
         }
@@ -793,7 +792,7 @@ public class CardView : MonoBehaviour
 
     void OnApplicationFocus(bool focus)
     {
-        if (!focus)
+        if (!focus && ViewBase<BattleDeckView>.isInit && ViewBase<BattleDeckView>.Instance.CurrentDrag == this)
         {
             BreakDrag();
         }
