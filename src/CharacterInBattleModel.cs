@@ -504,7 +504,10 @@ public class CharacterInBattleModel
     /// </summary>
     public void RemoveCondition(HighAction highAction)
     {
-        list_CharacterCondition.Remove(highAction);
+        if (!list_CharacterCondition.Remove(highAction))
+        {
+            return;
+        }
 
         //处理一触发消失时
         EventListener(EventTriggerEnum.RemoveCondition, BattleHelper.GetCharacterViewByModel(this), BattleHelper.GetCharacterViewByModel(this), null, highAction);
