@@ -96,8 +96,9 @@ public class CharacterStateBar : MonoBehaviour
         LastConditionlist = new List<HighAction>();
 
         // Shrinks the fill area when tempMax is negative; maxHealth 60 and tempMax -20 give
-        // 280*60/80 = 210. tempMax equal to maxHealth divides by zero.
-        int sizeX = Mathf.Clamp(280 * maxHealth/(-tempMax+maxHealth),0,280);
+        // 280*60/80 = 210. tempMax equal to maxHealth keeps the full width.
+        int sizeDivisor = -tempMax + maxHealth;
+        int sizeX = sizeDivisor == 0 ? 280 : Mathf.Clamp(280 * maxHealth/sizeDivisor,0,280);
         FillArea.sizeDelta = new Vector2(sizeX, 50);
         // Keeps the shortened fill area flush left; width 210 shifts it by -35.
         FillArea.anchoredPosition = new Vector2((sizeX-280)/2, 0);
