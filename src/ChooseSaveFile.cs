@@ -23,6 +23,8 @@ public class ChooseSaveFile : ViewBase<ChooseSaveFile>
 
 	private Button Button_SaveHistory;
 
+	private Save CurrentCloud;
+
 	public void Open(Save local, Save Cloud)
 	{
 		if (!ViewBase<ChooseSaveFile>.isInit)
@@ -36,41 +38,45 @@ public class ChooseSaveFile : ViewBase<ChooseSaveFile>
 			Button_Cloud = base.transform.Find("Button_Cloud").GetComponent<Button>();
 			Button_Local = base.transform.Find("Button_Local").GetComponent<Button>();
 			Button_SaveHistory = base.transform.Find("Button_SaveHistory").GetComponent<Button>();
-			// Listeners and texts are set up only on the first open, so later opens keep the first
-			// call's saves and the first cloud save captured by UseCloud.
-			try
-			{
-				// List.Find gives null when a key is missing, so .value throws; the empty catch
-				// then leaves that text and any after it unchanged.
-				LocalGold.text = local.SingAttributes.Find((stringIntKV x) => x.name == "Gold").value.ToString();
-				LocalRepute.text = local.SingAttributes.Find((stringIntKV x) => x.name == "Repute").value.ToString();
-				CloudGold.text = Cloud.SingAttributes.Find((stringIntKV x) => x.name == "Gold").value.ToString();
-				CloudRepute.text = Cloud.SingAttributes.Find((stringIntKV x) => x.name == "Repute").value.ToString();
-			}
-			catch
-			{
-			}
-			try
-			{
-				// A missing Playtime entry shows as 00:00:00.
-				LocalTime.text = Utils_Time.SecondToHours(local.SingAttributes.Find((stringIntKV x) => x.name == "Playtime").value).ToString();
-			}
-			catch
-			{
-				LocalTime.text = "00:00:00";
-			}
-			try
-			{
-				CloudTime.text = Utils_Time.SecondToHours(Cloud.SingAttributes.Find((stringIntKV x) => x.name == "Playtime").value).ToString();
-			}
-			catch
-			{
-				CloudTime.text = "00:00:00";
-			}
+		}
+		CurrentCloud = Cloud;
+		// Listeners are set up only on the first open; texts and the cloud save used by
+		// UseCloud are refreshed on every open.
+		try
+		{
+			// List.Find gives null when a key is missing, so .value throws; the empty catch
+			// then leaves that text and any after it unchanged.
+			LocalGold.text = local.SingAttributes.Find((stringIntKV x) => x.name == "Gold").value.ToString();
+			LocalRepute.text = local.SingAttributes.Find((stringIntKV x) => x.name == "Repute").value.ToString();
+			CloudGold.text = Cloud.SingAttributes.Find((stringIntKV x) => x.name == "Gold").value.ToString();
+			CloudRepute.text = Cloud.SingAttributes.Find((stringIntKV x) => x.name == "Repute").value.ToString();
+		}
+		catch
+		{
+		}
+		try
+		{
+			// A missing Playtime entry shows as 00:00:00.
+			LocalTime.text = Utils_Time.SecondToHours(local.SingAttributes.Find((stringIntKV x) => x.name == "Playtime").value).ToString();
+		}
+		catch
+		{
+			LocalTime.text = "00:00:00";
+		}
+		try
+		{
+			CloudTime.text = Utils_Time.SecondToHours(Cloud.SingAttributes.Find((stringIntKV x) => x.name == "Playtime").value).ToString();
+		}
+		catch
+		{
+			CloudTime.text = "00:00:00";
+		}
+		if (!ViewBase<ChooseSaveFile>.isInit)
+		{
 			Button_Local.onClick.AddListener(SingletonComponent<Utils_CloudSave>.Instance.UseLocal);
 			Button_Cloud.onClick.AddListener(delegate
 			{
-				SingletonComponent<Utils_CloudSave>.Instance.UseCloud(Cloud);
+				SingletonComponent<Utils_CloudSave>.Instance.UseCloud(CurrentCloud);
 			});
 			Button_SaveHistory.onClick.AddListener(delegate
 			{
