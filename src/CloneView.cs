@@ -177,7 +177,7 @@ public class CloneView : ViewBase<CloneView>
 				else
 				{
 					ClearBrowse();
-					Open(cardlist_clone);
+					Open(cardlist_clone, UseType, Num, targetState, OnClose);
 				}
 			}));
 		});
