@@ -422,10 +422,11 @@ public class CollectionView : ViewBase<CollectionView>
                         {
                             // A card counts as found only if it has a nonzero ID, a fall entry and
                             // an unlock flag of 1. Upgraded IDs are checked under their own key
-                            // here.
+                            // and under their base card's key.
                             if (showCards[i].Card.ID != 0 &&
                                 CardsFallDictionary.GetParam(showCards[i].Card.ID) != null &&
-                                Global.UnlockDatas.GetValue("FoundCard_" + showCards[i].Card.ID) == 1)
+                                (Global.UnlockDatas.GetValue("FoundCard_" + showCards[i].Card.ID) == 1 ||
+                                 Global.UnlockDatas.GetValue("FoundCard_" + (showCards[i].Card.ID - 10000)) == 1))
                             {
                                 FoundItemCount++;
                             }
