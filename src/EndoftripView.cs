@@ -261,7 +261,7 @@ public class EndoftripView : ViewBase<EndoftripView> {
             Global.SingleDatas.AddData("DefeatBosses", Global.AdventureData.GetValue("BossCount"));
             Global.SingleDatas.AddData("Playtime", time);
             // A stored 0 means no record yet, so any time replaces it.
-            if (time < Global.SingleDatas.GetValue("FastestVictory") || Global.SingleDatas.GetValue("FastestVictory") == 0) {
+            if (isWin == 1 && (time < Global.SingleDatas.GetValue("FastestVictory") || Global.SingleDatas.GetValue("FastestVictory") == 0)) {
                 Global.SingleDatas.SetData("FastestVictory", time);
             }
             if (isWin == 1) {

@@ -20,10 +20,12 @@ public class TripTests
         Play.Do("click MapView/Viewport/Content/1_" + island + "/Image");
         Play.Do("click MapView/BodyPanel/ConfirmButton");
         Play.Do("wait 3");
+        AdventureData.startTime -= TimeSpan.FromMinutes(5); // the trip has gone on for five minutes
         Play.Do("click BattleMainView/SettingButton");
         Play.Do("click SetViewInGame/BodyPanel/Panel/Button_Quit");
         Play.Do("wait 3");
         Assert.Contains("EndoftripView/BodyPanel/SummerPanel/Image_Rewards/GoldImage/Num \"2\"", Play.Do("show"));
+        Assert.Equal(0, Global.SingleDatas.GetValue("FastestVictory")); // a lost trip is no fastest victory
         Play.Do("click EndoftripView/BodyPanel/SummerPanel/ContinueButton");
         Play.Do("click UnlockRewardView/Button");
         Play.Do("wait 3");
