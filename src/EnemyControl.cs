@@ -50,6 +50,10 @@ public class EnemyControl : MonoBehaviour
     {
         float timeDelay = 0.5f;
         EnemyAction enemyAction = GetNextTurnAction();
+        if (enemyAction == null)
+        {
+            return timeDelay;
+        }
         switch (enemyAction.actionType)
         {
             case EnemyActionTypeEnum.Melee://近战
@@ -83,6 +87,11 @@ public class EnemyControl : MonoBehaviour
     public void DoNextAction(CharacterView source, CharacterView target, UnityEngine.Events.UnityAction Callback)
     {
         EnemyAction action = GetNextTurnAction();
+        if (action == null)
+        {
+            if (Callback != null) Callback();
+            return;
+        }
 
         //调用效果树解释器执行一回合动作
         SingletonComponent<BattleControl>.Instance.InterPreterMultiHighAction(action.TurnActions, source, target, null, Callback);
