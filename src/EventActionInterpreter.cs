@@ -313,9 +313,8 @@ public class EventActionInterpreter : SingletonComponent<EventActionInterpreter>
                 case AddRelicsToBar:
                     Relics relicsTobar = RelicsDictionary.GetParam(AttributeInterPreter.ConvorStringToInt(baseActions[i].values[0], BattleHelper.GetHeroData(), BattleHelper.GetHeroData(), null, null, null));
                     SingletonComponent<AdventureControl>.Instance.AddRelics(relicsTobar);
-                    // Nothing in this case sets eventfinish back to true, so the loop waits on it
-                    // without end, and neither later actions nor CallBack run.
-                    eventfinish = false;
+                    // The relic is added directly with no view to wait on, so the loop moves on.
+                    eventfinish = true;
                     break;
                 case RemoveRelics:  //添加减少任意珍宝效果
                     Relics loseRelics = RelicsDictionary.GetParam(Utils_Mathf.StrToInt(baseActions[i].values[0]));
@@ -488,12 +487,11 @@ public class EventActionInterpreter : SingletonComponent<EventActionInterpreter>
                 //游戏开始时奖励选择
                 case GameStartSelectOneReward:
                     // The reward values are stored for the start of the run and are not shown
-                    // here. eventfinish stays false, so the loop waits on it without end, and
-                    // neither later actions nor CallBack run.
+                    // here, so there is nothing to wait on and the loop moves on.
                     OnceReward onceReward = new OnceReward();
                     onceReward.value = baseActions[i].values;
                     AdventureData.GameStartReward.Add(onceReward);
-                    eventfinish = false;
+                    eventfinish = true;
                     break;
                 case UpgradeTriggerCard:
                     // This acts on the card that triggered the event, so battlecard must not be
