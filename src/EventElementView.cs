@@ -62,8 +62,11 @@ public class EventElementView : MonoBehaviour
     public void SetEnableState(bool state)
     {
         eventImage.sprite = SingletonComponent<AssetbundleLoader>.Instance.LoadSprite("eventicon", "ChooseCard_Notavailable");
-        // Assumes the option has a price button; an option without one throws here.
-        itemButton.gameObject.SetActive(false);
+        // Options without a price button have no button to hide.
+        if (itemButton != null)
+        {
+            itemButton.gameObject.SetActive(false);
+        }
         eventText.gameObject.SetActive(false);
     }
 
