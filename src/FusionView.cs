@@ -101,7 +101,7 @@ public class FusionView : ViewBase<FusionView>
 		selectGroup.InitComponent(false, 2, 2, OnSelectElenent, AddorRemoveOneElement);
 
 		// Event mode hides the close button, so the player must finish a fusion to leave.
-		if (UseType == 1) HeroStateView.StaticRefresh();
+		if (UseType == 1) { HeroStateView.StaticRefresh(); CloseButton.gameObject.SetActive(true); }
 		else CloseButton.gameObject.SetActive(false);
 
 		if (HeroStateView.isInit) HeroStateView.Instance.HideBottomButton(false);
@@ -286,7 +286,7 @@ public class FusionView : ViewBase<FusionView>
 			cardBrowseGBs.Remove(selectCard2);
 			// Reopens with the updated deck, letting the player fuse again without leaving the
 			// tavern.
-			StartCoroutine(CommonAnimatorView.Instance.IE_FusionCard(selectCard, selectCard2, () => { Open(AdventureData.Cards, UseType); }));
+			StartCoroutine(CommonAnimatorView.Instance.IE_FusionCard(selectCard, selectCard2, () => { Open(AdventureData.Cards, UseType, targetState, OnClose); }));
 		}
 		else
 		{
