@@ -20,7 +20,7 @@ public class LocalizationManager : SingletonComponent<LocalizationManager>
     /// <summary>
     /// 最终语言ID
     /// </summary>
-    public static int lastLanguageID = 0;
+    public static int lastLanguageID = -1;
     /// <summary>
     /// 监听器
     /// </summary>
@@ -229,9 +229,9 @@ public class LocalizationManager : SingletonComponent<LocalizationManager>
     {
         if (!isInit)
         {
-            // On first use before Awake, lastLanguageID is still 0, so this picks the language
+            // On first use before Awake, no language is loaded yet, so this picks the language
             // from the system setting.
-            SingletonComponent<LocalizationManager>.Instance.SetLanguage(lastLanguageID);
+            SingletonComponent<LocalizationManager>.Instance.SetLanguage(Math.Max(lastLanguageID, 0));
             isInit = true;
         }
         return SingletonComponent<LocalizationManager>.Instance._GetParam(key);
@@ -245,7 +245,7 @@ public class LocalizationManager : SingletonComponent<LocalizationManager>
     {
         if (!isInit)
         {
-            SingletonComponent<LocalizationManager>.Instance.SetLanguage(lastLanguageID);
+            SingletonComponent<LocalizationManager>.Instance.SetLanguage(Math.Max(lastLanguageID, 0));
             isInit = true;
         }
         if (!localizationListeners.Contains(listener))
