@@ -141,6 +141,7 @@ public class MainShopItemView : MonoBehaviour
                             // For type 2 the owned badge appears only while that hero is the
                             // selected skin.
                             AlreadyOwned.gameObject.SetActive(Global.CurrentSelectSkin.HeroID == itemInfo.ItemID);
+                            AlreadyOwned.sprite = Already;
 
                         }
                         else if (itemInfo.Type == 3)
