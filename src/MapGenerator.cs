@@ -103,12 +103,12 @@ public class MapGenerator
     public static void GoAllCanGo(string passroad, CheckPoint checkPoint, List<Layer> layers)
     {
         passroad += (checkPoint.pointlayer + "_" + checkPoint.pointIndex + "_" + checkPoint.type + "|");
-        if (checkPoint.pointlayer < layers.Count)
+        if (checkPoint.pointlayer < layers.Count - 1)
         {
             for (int i = 0; i < checkPoint.connectPointIndexs.Length; i++)
             {
                 int passCheckPointindex = checkPoint.connectPointIndexs[i];
-                CheckPoint passCheckPoint = layers[checkPoint.pointlayer].m_CheckPoints[passCheckPointindex];
+                CheckPoint passCheckPoint = layers[checkPoint.pointlayer + 1].m_CheckPoints[passCheckPointindex];
                 GoAllCanGo(passroad, passCheckPoint, layers);
             }
         }
