@@ -49,6 +49,7 @@ public class MessageView_AskSyncSave : ViewBase<MessageView_AskSyncSave>
 	/// </summary>
 	public override void Close()
 	{
+		CancelInvoke("Close");
 		if (CallBack != null)
 			CallBack();
 
