@@ -22,8 +22,8 @@ public class MessageView_BuyHero : ViewBase<MessageView_BuyHero>
         cancelEvent = CancelEvent;
 
         GameObject panelObject = gameObject;
-        // AddListener is called on every open and the listeners are never cleared, so listeners
-        // from earlier opens stay on the buttons.
+        // AddListener is called on every open and the panel's listeners are never cleared, so
+        // listeners from earlier opens stay on the panel.
         panelObject.GetComponent<Button>().onClick.AddListener(Close);
         // The backdrop is sized to the full screen so a tap anywhere outside the panel closes the
         // dialog.
@@ -42,6 +42,9 @@ public class MessageView_BuyHero : ViewBase<MessageView_BuyHero>
         itemImage.sprite = SingletonComponent<AssetbundleLoader>.Instance.LoadSprite("shop", "ShopBuy_Hero_" + itemInfo.ItemID);
         itemImage.SetNativeSize();
 
+        cancelButton.onClick.RemoveAllListeners();
+        buyButton.onClick.RemoveAllListeners();
+        buyButton.gameObject.SetActive(true);
         cancelButton.onClick.AddListener(Close);
         if (CancelEvent != null) cancelButton.onClick.AddListener(CancelEvent);
 
