@@ -28,6 +28,7 @@ public class MessageView_BuyPackage : ViewBase<MessageView_BuyPackage>
         LocalizationListener itemNameText = panelObject.transform.Find("Text").GetComponent<LocalizationListener>();
         LocalizationListener buyText = panelObject.transform.Find("Button_Buy/Text").GetComponent<LocalizationListener>();
         Button buyButton = panelObject.transform.Find("Button_Buy").GetComponent<Button>();
+        buyButton.onClick.RemoveAllListeners();
         Button cancelButton = panelObject.transform.Find("Button_Close").GetComponent<Button>();
         Button detalButton = panelObject.transform.Find("Button_Detal").GetComponent<Button>();
 
