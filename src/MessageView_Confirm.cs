@@ -23,17 +23,17 @@ public class MessageView_Confirm : ViewBase<MessageView_Confirm>
         {
             MessagePanel = transform.Find("MessagePanel");
             ConfirmButton = transform.Find("Button").GetComponent<Button>();
-            Text messageText = MessagePanel.Find("Text").GetComponent<Text>();
-            messageText.text = body;
-            this.CallBack = CallBack;
-
             ConfirmButton.onClick.RemoveAllListeners();
             ConfirmButton.onClick.AddListener(Close);
-            // A time of 0 means no auto-close; otherwise Close is invoked after that many seconds.
-            if (time > 0)
-            {
-                Invoke("Close", time);
-            }
+        }
+        Text messageText = MessagePanel.Find("Text").GetComponent<Text>();
+        messageText.text = body;
+        this.CallBack = CallBack;
+        CancelInvoke("Close");
+        // A time of 0 means no auto-close; otherwise Close is invoked after that many seconds.
+        if (time > 0)
+        {
+            Invoke("Close", time);
         }
 		Open();
 	}
@@ -46,6 +46,7 @@ public class MessageView_Confirm : ViewBase<MessageView_Confirm>
 	public override void Close()
 	{
 		// Every close path, including the timed one, fires the callback.
+		CancelInvoke("Close");
 		if (CallBack != null) CallBack();
 		base.Close();
 	}
