@@ -81,9 +81,10 @@ public class Mode1Control : SingletonComponent<Mode1Control>
             // Missing layers get 3 to 6 action points and the difficulty of the layer at the
             // current midpoint of the list.
             var newLayer = new LayerConfig();
-            AdventureData.layerConfigs.Add(newLayer);
             newLayer.ActionPointRange = new int[] { 3, 6 };
-            newLayer.Difficulty = AdventureData.layerConfigs[AdventureData.layerConfigs.Count / 2].Difficulty;
+            if (AdventureData.layerConfigs.Count > 0)
+                newLayer.Difficulty = AdventureData.layerConfigs[AdventureData.layerConfigs.Count / 2].Difficulty;
+            AdventureData.layerConfigs.Add(newLayer);
         }
         #endregion
         #endregion
