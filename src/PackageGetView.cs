@@ -39,8 +39,8 @@ public class PackageGetView : ViewBase<PackageGetView> {
     public void OpenPackage(MainShopItemInfo mainShopItemInfo, UnityAction OnInit = null, UnityAction CloseEvent = null) {
         Open(OnInit, CloseEvent);
         this.mainShopItemInfo = mainShopItemInfo;
-        // Each call adds another listener, so opening packages repeatedly stacks reveal handlers
-        // on the same button.
+        // The reveal handler is attached once, however many packages are opened.
+        Unlock_Reward.Find("Shuffle/Card_Type").GetComponent<Button>().onClick.RemoveListener(PlayPackageAnimation);
         Unlock_Reward.Find("Shuffle/Card_Type").GetComponent<Button>().onClick.AddListener(PlayPackageAnimation);
         Unlock_Reward.Find("Shuffle/Card_Type").GetComponent<Image>().sprite = SingletonComponent<AssetbundleLoader>.Instance.LoadSprite("shop", mainShopItemInfo.SpriteName);
         // Close stays hidden until the package is revealed.
