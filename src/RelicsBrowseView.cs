@@ -73,9 +73,11 @@ public class RelicsBrowseView : ViewBase<RelicsBrowseView>
             this.CallBack = CallBack;
         }
 
+        confirmButtonState = false;
         confirmButtonText.SetText("UI_Text_Leave");
-        // Listener is added on every open without clearing, so earlier opens' handlers stay
+        // Listener from an earlier open is removed before adding, so only one handler stays
         // attached.
+        confirmButton.onClick.RemoveListener(OnConfirmEvent);
         confirmButton.onClick.AddListener(OnConfirmEvent);
 
         for (int i = 0; i < relicss.Length; i++)
