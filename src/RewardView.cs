@@ -480,6 +480,7 @@ public class RewardView : ViewBase<RewardView>
         if (OnGetReward != null)
         {
             OnGetReward();
+            OnGetReward = null;
         }
 
         CanCheck(true);
