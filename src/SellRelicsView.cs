@@ -57,6 +57,12 @@ public class SellRelicsView : ViewBase<SellRelicsView>
 
         base.Open(null);
 
+        for (int i = 0; i < allShopItem.Count; i++)
+        {
+            allShopItem[i].RelicsView.transform.parent.gameObject.SetActive(false);
+        }
+        allShopItem.Clear();
+
         // With no relics only the empty-list title is shown.
         if (relicss.Length == 0)
         {
