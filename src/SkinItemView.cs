@@ -13,6 +13,7 @@ public class SkinItemView:MonoBehaviour
         MainShopItemInfo = mainShopItemInfo;
         transform.Find("Image").GetComponent<Image>().sprite = SingletonComponent<AssetbundleLoader>.Instance.LoadSprite("shop", MainShopItemInfo.SpriteName);
         Button skinButton = transform.Find("Image").GetComponent<Button>();
+        skinButton.onClick.RemoveListener(OnClickWhenDonotHaveHero);
         AlreadyOwned = transform.Find("AlreadyOwned").GetComponent<Image>();
         AlreadyOwned.gameObject.SetActive(false);
 
