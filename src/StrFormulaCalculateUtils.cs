@@ -36,6 +36,10 @@ public class StrFormulaCalculateUtils
             string formulaStr = str.Substring(indexStart, indexEnd - indexStart + 1);
             //计算式计算
             string formulaResult = calculate(formulaStr);
+            if (formulaResult.StartsWith("-") && str.IndexOf('[') < indexStart)
+            {
+                formulaResult = "(0" + formulaResult + ")";
+            }
             //结果替换
             str = str.Replace(formulaStr, formulaResult);
         }
