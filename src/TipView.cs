@@ -394,10 +394,9 @@ public class TipView : ViewBase<TipView>
             {
                 Destroy(item.gameObject);
             }
-            // The upgrade slot is hidden when upgradeAmmo is 99, so its "X" branch below never
-            // runs. It is also hidden when both the base and upgrade ammo are 0. An upgradeAmmo of
-            // -1 is still displayed as a number.
-            if (upgradeAmmo == 99 || (upgradeAmmo == 0 && ammo == 0))
+            // The upgrade slot is hidden when upgradeAmmo is -1, and 99 is shown as "X". It is
+            // also hidden when both the base and upgrade ammo are 0.
+            if (upgradeAmmo == -1 || (upgradeAmmo == 0 && ammo == 0))
             {
                 upammoObj.gameObject.SetActive(false);
             }
