@@ -217,10 +217,10 @@ public class TipViewHelper : MonoBehaviour, IPointerClickHandler
                 // Here wndPos is the offset from Init, not an absolute position, so tipPos is
                 // recalculated from the trigger on every tap.
                 tipPos = GetWndPos(size, new Vector2(100, 100), wndPos);
-                title1 = string.Format("<Size=50><color=#F7EFD8FF>{0}</color></size>", LocalizationManager.GetParam(title1));
+                string tipTitle = string.Format("<Size=50><color=#F7EFD8FF>{0}</color></size>", LocalizationManager.GetParam(title1));
                 tipBody = LocalizationManager.GetParam(body1);
                 tipStyle = 1;
-                ViewBase<TipView>.Instance.ShowTip(triggerPos, tipStyle, tipPos, arrowPos, title1, tipBody, title2, body2, true);
+                ViewBase<TipView>.Instance.ShowTip(triggerPos, tipStyle, tipPos, arrowPos, tipTitle, tipBody, title2, body2, true);
                 break;
 
             case 4:
