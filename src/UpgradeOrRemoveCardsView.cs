@@ -329,16 +329,16 @@ public class UpgradeOrRemoveCardsView : ViewBase<UpgradeOrRemoveCardsView>
                     break;
                 case 5:
                     //选择单个目标移出卡牌区
-                    ViewBase<BattleDeckView>.Instance.ChangeCardDeckState(battleCardModel, null, targetState, CallBack);
-                    Close();
+                    ViewBase<BattleDeckView>.Instance.ChangeCardDeckState(battleCardModel, null, targetState, i == selectGroup.selectedList.Count - 1 ? CallBack : null);
+                    if (i == selectGroup.selectedList.Count - 1) Close();
                     break;
                 case 11:
                     battleCardModel.FreeAmmoTem = freeAmmo;
-                    Close();
+                    if (i == selectGroup.selectedList.Count - 1) Close();
                     break;
                 case 12:
                     battleCardModel.FreeAmmo = freeAmmo;
-                    Close();
+                    if (i == selectGroup.selectedList.Count - 1) Close();
                     break;
                 case 21:
                     UpgradeOneCard(card, () =>
