@@ -1,5 +1,6 @@
 using System.Collections;
 using System.Collections.Generic;
+using System.Globalization;
 
 using UnityEngine;
 
@@ -300,7 +301,7 @@ public class Utils_CloudSave : SingletonComponent<Utils_CloudSave>
                     {
                         //可能存檔不一樣
                         //看存檔新舊
-                        if (float.Parse(savetest.SaveVersion) > float.Parse(localSave.SaveVersion))
+                        if (float.Parse(savetest.SaveVersion, CultureInfo.InvariantCulture) > float.Parse(localSave.SaveVersion, CultureInfo.InvariantCulture))
                         {
                             MessageView.ShowConfirmMessage(LocalizationManager.GetParam("UI_Text_CloudVersionHigherThanLocal"), 0, null);
                             SyncState = SyncFail;
