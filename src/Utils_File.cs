@@ -177,10 +177,10 @@ public class Utils_File
         {
             string file = Path.Combine(path, fileName);
 
-            string str = System.IO.File.ReadAllText(file, System.Text.Encoding.UTF8);
+            byteArray = System.IO.File.ReadAllBytes(file);
+            string str = System.Text.Encoding.UTF8.GetString(byteArray);
 
             Debug.Log(str);
-            byteArray = System.Text.Encoding.UTF8.GetBytes(str);
         }
         catch (Exception e)
         {
@@ -292,6 +292,7 @@ public class Utils_File
         if (info.Exists)
         {
             info.CopyTo(clone, true);
+            return true;
         }
         return false;
     }
