@@ -96,6 +96,8 @@ public class Utils_Log : SingletonComponent<Utils_Log>
                 if (!info.isPost)
                 {
                     info.isPost = true;
+                    int idx = logList.FindIndex(x => x.log == info.log && x.stackTrace == info.stackTrace);
+                    if (idx >= 0) logList[idx] = info;
                     if (!info.log.Contains("AndroidJavaException"))
                     {
                         str += JsonUtility.ToJson(info) + ",";
