@@ -66,9 +66,12 @@ public class Utils_Reward{
 		newList = all.FindAll(x=> !AdventureData.ShowCards.Contains(x));
 
 		// When every card has been shown, this falls back to cards not in ShowingCards. If that is
-		// empty as well, the index call has no valid range.
+		// empty as well, the whole filtered pool is used.
 		if(newList.Count == 0){
 			newList = all.FindAll(x=> !AdventureData.ShowingCards.Contains(x));
+		}
+		if(newList.Count == 0){
+			newList = all;
 		}
 		CardsFall cardsFall = newList[Utils_Mathf.Range_Reward (0, newList.Count)];
 
@@ -159,10 +162,12 @@ public class Utils_Reward{
 			retRelics = GetRelicsNoRepeat (rare,rewardConfig,GetWay);
 		} else {
 			// The last fallback only excludes owned relics and those in ShowingRelics; if nothing
-			// is left, the index call has no valid range.
+			// is left, no relic is returned.
 			allShowRelics = Utils_List.ConcatList<Relics>(AdventureData.Relics, AdventureData.ShowingRelics);
 			showAllList = all.FindAll(x=> !allShowRelics.Contains(x));
-			retRelics = showAllList[ Utils_Mathf.Range_Reward ( 0, showAllList.Count) ];
+			if (showAllList.Count > 0) {
+				retRelics = showAllList[ Utils_Mathf.Range_Reward ( 0, showAllList.Count) ];
+			}
 		}
 		if (retRelics != null) {
 			AdventureData.ShowRelics.Add (retRelics);
