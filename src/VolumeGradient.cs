@@ -15,6 +15,7 @@ public class VolumeGradient : MonoBehaviour
     void Awake()
     {
         Audsce = GetComponent<AudioSource>();
+        GradientValue = Audsce.volume;
     }
 
     /// <summary>
