@@ -27,6 +27,7 @@ public class WaitView : ViewBase<WaitView>
 
     public override void Close()
     {
+        CancelInvoke("TimeOutThenClose");
         if(OnClose!=null) OnClose.Invoke();
         base.Close();
     }
