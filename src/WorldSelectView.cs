@@ -43,10 +43,9 @@ public class WorldSelectView : ViewBase<WorldSelectView>
 			for (int i = 0; i < worldConfig.Count; i++)
 			{
 				GameObject tempWorldElement = SingletonComponent<PrefabManager>.Instance.GetPrefabIns("Prefab/ViewElement/WorldElement", Vector3.zero, Vector3.one, ContentTransform);
-				// Elements are named "worldElement" plus a 1-based position, and Event_worldInfo
-				// finds them by world ID. The two match only while world IDs run 1, 2, 3 and so on
-				// in list order.
-				tempWorldElement.name = "worldElement" + (i + 1);
+				// Elements are named "worldElement" plus the world ID, and Event_worldInfo
+				// finds them by world ID.
+				tempWorldElement.name = "worldElement" + worldConfig[i].ID;
 
 				WorldConfig worldC = worldConfig[i];
 				RefreshWorldElement(worldC, tempWorldElement);
