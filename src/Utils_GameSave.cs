@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.IO;
 using UnityEngine.Analytics;
 using System;
+using System.Globalization;
 
 
 /// <summary>
@@ -44,7 +45,7 @@ public class Utils_GameSave : Singleton<Utils_GameSave>{
 						};
 						// Versions above 1.03 append a marker that loading strips before
 						// decrypting. SaveVersion must parse as a float, or this throws.
-						if (float.Parse (save.SaveVersion) > 1.03f) {
+						if (float.Parse (save.SaveVersion, CultureInfo.InvariantCulture) > 1.03f) {
 								strArr [0] = strArr [0] + "DrareFen";
 								Utils_File.CreateFile (GetSavePath (), FileName, strArr);
 						} else {
@@ -119,7 +120,7 @@ public class Utils_GameSave : Singleton<Utils_GameSave>{
 
 		// The format is chosen by the version last stored in PlayerPrefs, not by the file. Newer
 		// saves without a valid marker give null, so the backup is tried next.
-		if(PlayerPrefs.GetString("LocalVersion").Length>0 && float.Parse(PlayerPrefs.GetString("LocalVersion")) > 1.03f){
+		if(PlayerPrefs.GetString("LocalVersion").Length>0 && float.Parse(PlayerPrefs.GetString("LocalVersion"), CultureInfo.InvariantCulture) > 1.03f){
 			if (CheckSave(str)) {
 				str = str.Remove (str.Length - 8, 8);
 				// decrypt and convert to save
@@ -262,7 +263,7 @@ public class Save
 	public static bool ComparedSave(Save savelocal,Save savecloud){
 		bool ret = false;
 		try{
-			if (savelocal.SaveVersion == savecloud.SaveVersion || float.Parse (savelocal.SaveVersion) > float.Parse (savecloud.SaveVersion)) {
+			if (savelocal.SaveVersion == savecloud.SaveVersion || float.Parse (savelocal.SaveVersion, CultureInfo.InvariantCulture) > float.Parse (savecloud.SaveVersion, CultureInfo.InvariantCulture)) {
 				if (savecloud.SaveMachine == savelocal.SaveMachine) {
 					if(savecloud.SaveDate == savelocal.SaveDate){
 						ret = true;
