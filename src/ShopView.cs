@@ -32,21 +32,21 @@ public class ShopView : ViewBase<ShopView>
 		// stack duplicate onClick handlers.
 		if (!ViewBase<ShopView>.isInit)
 		{
-			((UnityEngine.Component)base.transform.Find("BackgroundImage")).GetComponent<UnityEngine.UI.Image>().sprite = SingletonComponent<AssetbundleLoader>.Instance.LoadSprite("backgrounds_images", "Market_bk");
-			MapButton = ((UnityEngine.Component)base.transform.Find("BodyPanel/CheckMapButton")).GetComponent<UnityEngine.UI.Button>();
-			LeaveButton = ((UnityEngine.Component)base.transform.Find("BodyPanel/Leave")).GetComponent<UnityEngine.UI.Button>();
-			((UnityEngine.Events.UnityEvent)LeaveButton.onClick).AddListener(new UnityEngine.Events.UnityAction(Close));
-			UpgradeButton = ((UnityEngine.Component)base.transform.Find("BodyPanel/upgrade")).GetComponent<UnityEngine.UI.Button>();
+			base.transform.Find("BackgroundImage").GetComponent<UnityEngine.UI.Image>().sprite = SingletonComponent<AssetbundleLoader>.Instance.LoadSprite("backgrounds_images", "Market_bk");
+			MapButton = base.transform.Find("BodyPanel/CheckMapButton").GetComponent<UnityEngine.UI.Button>();
+			LeaveButton = base.transform.Find("BodyPanel/Leave").GetComponent<UnityEngine.UI.Button>();
+			LeaveButton.onClick.AddListener(new UnityEngine.Events.UnityAction(Close));
+			UpgradeButton = base.transform.Find("BodyPanel/upgrade").GetComponent<UnityEngine.UI.Button>();
 			// Stock is rolled only during first-time setup, so reopening the view shows the same
 			// items with refreshed prices.
 			RefreshItem();
 			if (Global.Mode == 1)
 			{
-				((UnityEngine.Events.UnityEvent)MapButton.onClick).AddListener(new UnityEngine.Events.UnityAction(CheckMapEvent));
+				MapButton.onClick.AddListener(new UnityEngine.Events.UnityAction(CheckMapEvent));
 			}
 			else
 			{
-				((UnityEngine.Component)MapButton).gameObject.SetActive(false);
+				MapButton.gameObject.SetActive(false);
 			}
 		}
 		TutorialOnInit();
@@ -58,18 +58,18 @@ public class ShopView : ViewBase<ShopView>
 
 	public void RefreshItem()
 	{
-		((UnityEngine.Events.UnityEventBase)UpgradeButton.onClick).RemoveAllListeners();
-		((UnityEngine.Events.UnityEvent)UpgradeButton.onClick).AddListener(new UnityEngine.Events.UnityAction(OpenUpGradeCard));
+		UpgradeButton.onClick.RemoveAllListeners();
+		UpgradeButton.onClick.AddListener(new UnityEngine.Events.UnityAction(OpenUpGradeCard));
 		// A new SelectGroup component is added on every call and is never removed here.
-		ItemSelectGroup = ((UnityEngine.Component)this).gameObject.AddComponent<SelectGroup>();
-		ItemSelectGroup.InitComponent(1, 1, (UnityEngine.Events.UnityAction<bool, UnityEngine.GameObject>)TipView.OnUnselectElement);
+		ItemSelectGroup = gameObject.AddComponent<SelectGroup>();
+		ItemSelectGroup.InitComponent(1, 1, TipView.OnUnselectElement);
 		Utils_Transform.DeleteAllChild(base.transform.Find("BodyPanel/ItemSets"));
 		// Card views are returned to the pool after the item sets are deleted, so pooled objects
 		// are released rather than destroyed.
-		CardView[] componentsInChildren = ((UnityEngine.Component)base.transform).GetComponentsInChildren<CardView>();
+		CardView[] componentsInChildren = base.transform.GetComponentsInChildren<CardView>();
 		for (int i = 0; i < componentsInChildren.Length; i++)
 		{
-			SingletonComponent<PrefabManager>.Instance.CardPrefabPool.Release(((UnityEngine.Component)componentsInChildren[i]).gameObject);
+			SingletonComponent<PrefabManager>.Instance.CardPrefabPool.Release(componentsInChildren[i].gameObject);
 		}
 		// Level is 1-based; Level 0 or a level past the config count would index out of range.
 		RewardConfig currentRewardConfig = AdventureData.rewardConfigs[AdventureData.Level - 1];
@@ -93,17 +93,17 @@ public class ShopView : ViewBase<ShopView>
 			// Cards sit 260 units apart starting at x = -680: -680, -420, -160.
 			UnityEngine.Transform transform = SingletonComponent<PrefabManager>.Instance.GetItemSetPrefab(new UnityEngine.Vector3(-680 + 260 * l, 0f, 0f), UnityEngine.Vector3.one, base.transform.Find("BodyPanel/ItemSets")).transform;
 			CardView cardPrefab = SingletonComponent<PrefabManager>.Instance.GetCardPrefab(new BattleCardModel(array[l], BattleCardState.DECK, true, 0), new UnityEngine.Vector3(0f, 0f, 0f), UnityEngine.Vector3.one, transform);
-			((UnityEngine.Object)((UnityEngine.Component)cardPrefab).gameObject).name = "Item";
-			((UnityEngine.Component)cardPrefab).GetComponent<TipViewHelper>().Init(GameFlow.Shop, 1, array[l]);
-			SelectComponent selectComponent = ((UnityEngine.Component)cardPrefab).gameObject.AddComponent<SelectComponent>();
+			cardPrefab.gameObject.name = "Item";
+			cardPrefab.GetComponent<TipViewHelper>().Init(GameFlow.Shop, 1, array[l]);
+			SelectComponent selectComponent = cardPrefab.gameObject.AddComponent<SelectComponent>();
 			selectComponent.canDoubleClick = false;
 			ItemSelectGroup.AddElement(selectComponent);
 			// OnSelected runs its handlers in the order combined: view highlight, state change,
 			// then the buy button toggle added below.
-			selectComponent.OnSelected = (UnityEngine.Events.UnityAction<bool>)System.Delegate.Combine(selectComponent.OnSelected, new UnityEngine.Events.UnityAction<bool>(((UnityEngine.Component)selectComponent).GetComponent<CardView>().OnSelected));
+			selectComponent.OnSelected = (UnityEngine.Events.UnityAction<bool>)System.Delegate.Combine(selectComponent.OnSelected, new UnityEngine.Events.UnityAction<bool>(selectComponent.GetComponent<CardView>().OnSelected));
 			selectComponent.OnSelected = (UnityEngine.Events.UnityAction<bool>)System.Delegate.Combine(selectComponent.OnSelected, new UnityEngine.Events.UnityAction<bool>(selectComponent.ChangeState));
 			UnityEngine.GameObject itemButtonPrefab = SingletonComponent<PrefabManager>.Instance.GetItemButtonPrefab(new UnityEngine.Vector3(0f, -230f, 0f), UnityEngine.Vector3.one, transform);
-			((UnityEngine.Object)itemButtonPrefab).name = "ItemButton";
+			itemButtonPrefab.name = "ItemButton";
 			ItemButton itemButton = itemButtonPrefab.AddComponent<ItemButton>();
 			Item item = new Item(1, cardPrefab, null, itemButton, false, num);
 			allShopItem[l] = item;
@@ -126,15 +126,15 @@ public class ShopView : ViewBase<ShopView>
 			UnityEngine.Transform transform = SingletonComponent<PrefabManager>.Instance.GetItemSetPrefab(new UnityEngine.Vector3(160 + 260 * m, 0f, 0f), UnityEngine.Vector3.one, base.transform.Find("BodyPanel/ItemSets")).transform;
 			RelicsView relicsView = SingletonComponent<PrefabManager>.Instance.GetItemSetRelics(new UnityEngine.Vector3(0f, 0f, 0f), UnityEngine.Vector3.one, transform).AddComponent<RelicsView>();
 			relicsView.SetRelices(relics);
-			((UnityEngine.Object)((UnityEngine.Component)relicsView).gameObject).name = "Item";
-			((UnityEngine.Component)relicsView).GetComponent<TipViewHelper>().Init(GameFlow.Shop, 2, null, relics);
-			SelectComponent selectComponent2 = ((UnityEngine.Component)relicsView).gameObject.AddComponent<SelectComponent>();
+			relicsView.gameObject.name = "Item";
+			relicsView.GetComponent<TipViewHelper>().Init(GameFlow.Shop, 2, null, relics);
+			SelectComponent selectComponent2 = relicsView.gameObject.AddComponent<SelectComponent>();
 			selectComponent2.canDoubleClick = false;
 			ItemSelectGroup.AddElement(selectComponent2);
-			selectComponent2.OnSelected = (UnityEngine.Events.UnityAction<bool>)System.Delegate.Combine(selectComponent2.OnSelected, new UnityEngine.Events.UnityAction<bool>(((UnityEngine.Component)selectComponent2).GetComponent<RelicsView>().OnSelected));
+			selectComponent2.OnSelected = (UnityEngine.Events.UnityAction<bool>)System.Delegate.Combine(selectComponent2.OnSelected, new UnityEngine.Events.UnityAction<bool>(selectComponent2.GetComponent<RelicsView>().OnSelected));
 			selectComponent2.OnSelected = (UnityEngine.Events.UnityAction<bool>)System.Delegate.Combine(selectComponent2.OnSelected, new UnityEngine.Events.UnityAction<bool>(selectComponent2.ChangeState));
 			UnityEngine.GameObject itemButtonPrefab2 = SingletonComponent<PrefabManager>.Instance.GetItemButtonPrefab(new UnityEngine.Vector3(0f, -230f, 0f), UnityEngine.Vector3.one, transform);
-			((UnityEngine.Object)itemButtonPrefab2).name = "ItemButton";
+			itemButtonPrefab2.name = "ItemButton";
 			ItemButton itemButton2 = itemButtonPrefab2.AddComponent<ItemButton>();
 			Item item2 = new Item(2, null, relicsView, itemButton2, false, buy);
 			// Offset by 3 so relics occupy slots 3 and 4 after the cards.
@@ -177,7 +177,7 @@ public class ShopView : ViewBase<ShopView>
 					BackGroundImageName = string.Empty
 				};
 				item.ItemButton.InitItemButton(stateA2, stateA2);
-				((UnityEngine.Behaviour)((UnityEngine.Component)item.ItemButton).GetComponent<PlaySounds>()).enabled = false;
+				item.ItemButton.GetComponent<PlaySounds>().enabled = false;
 			}
 			else if (SingletonComponent<AdventureControl>.Instance.CheckCoin(num))
 			{
@@ -306,10 +306,10 @@ public class ShopView : ViewBase<ShopView>
 		// set straight away so it shows once.
 		if (Global.SingleDatas.GetValue("Tutorial_AllFinish") == 0 && Global.SingleDatas.GetValue("Tutorial_Shop") == 0)
 		{
-			((UnityEngine.Component)LeaveButton).gameObject.SetActive(false);
+			LeaveButton.gameObject.SetActive(false);
 			ViewBase<TutorialView>.Instance.OpenNoMask("Tutorial_Shop", UnityEngine.Vector2.zero, delegate
 			{
-				((UnityEngine.Component)LeaveButton).gameObject.SetActive(true);
+				LeaveButton.gameObject.SetActive(true);
 			});
 			Global.SingleDatas.SetData("Tutorial_Shop", 1);
 		}
@@ -317,7 +317,7 @@ public class ShopView : ViewBase<ShopView>
 
 	public void OpenUpGradeCard()
 	{
-		((UnityEngine.Component)LeaveButton).gameObject.SetActive(true);
+		LeaveButton.gameObject.SetActive(true);
 		ItemSelectGroup.UnselectAll();
 		TipView.HideTip();
 		System.Collections.Generic.List<BattleCardModel> upGradelist = AdventureData.Cards.FindAll((BattleCardModel x) => Utils_Card.CheckCardHasUpgrad(x.Card));
@@ -335,10 +335,10 @@ public class ShopView : ViewBase<ShopView>
 	public override void Close()
 	{
 		TipView.HideTip();
-		CardView[] componentsInChildren = ((UnityEngine.Component)base.transform).GetComponentsInChildren<CardView>();
+		CardView[] componentsInChildren = base.transform.GetComponentsInChildren<CardView>();
 		for (int i = 0; i < componentsInChildren.Length; i++)
 		{
-			SingletonComponent<PrefabManager>.Instance.CardPrefabPool.Release(((UnityEngine.Component)componentsInChildren[i]).gameObject);
+			SingletonComponent<PrefabManager>.Instance.CardPrefabPool.Release(componentsInChildren[i].gameObject);
 		}
 		if (OnClose != null)
 		{
@@ -352,9 +352,9 @@ public class ShopView : ViewBase<ShopView>
 	{
 		ViewBase<MapView>.Instance.Open_CheckMap(delegate
 		{
-			((UnityEngine.Component)this).gameObject.SetActive(true);
+			gameObject.SetActive(true);
 		});
-		((UnityEngine.Component)this).gameObject.SetActive(false);
+		gameObject.SetActive(false);
 	}
 
 	public override void Doback()
