@@ -14,12 +14,12 @@ public class SupportView : ViewBase<SupportView>
 		// Listeners are attached only on first open to avoid duplicate handlers.
 		if (!ViewBase<SupportView>.isInit)
 		{
-			BackImage = ((UnityEngine.Component)base.transform.Find("BodyPanel/Image")).GetComponent<UnityEngine.UI.Image>();
+			BackImage = base.transform.Find("BodyPanel/Image").GetComponent<UnityEngine.UI.Image>();
 			BackImage.sprite = SingletonComponent<AssetbundleLoader>.Instance.LoadSprite("Element_Big", "Tip_supportus");
-			Button_buy = ((UnityEngine.Component)base.transform.Find("BodyPanel/Button")).GetComponent<UnityEngine.UI.Button>();
-			((UnityEngine.Events.UnityEvent)Button_buy.onClick).AddListener(BuyAdmiral);
-			Button_Close = ((UnityEngine.Component)base.transform.Find("BodyPanel/Button_Close")).GetComponent<UnityEngine.UI.Button>();
-			((UnityEngine.Events.UnityEvent)Button_Close.onClick).AddListener(Close);
+			Button_buy = base.transform.Find("BodyPanel/Button").GetComponent<UnityEngine.UI.Button>();
+			Button_buy.onClick.AddListener(BuyAdmiral);
+			Button_Close = base.transform.Find("BodyPanel/Button_Close").GetComponent<UnityEngine.UI.Button>();
+			Button_Close.onClick.AddListener(Close);
 		}
 		base.Open(OnInit);
 	}
@@ -33,7 +33,7 @@ public class SupportView : ViewBase<SupportView>
 	{
 		// Hero selection opens before this view and ModeView close, so it is already on screen
 		// when they go away.
-		ViewBase<HeroSelectView>.Instance.Open((UnityEngine.Events.UnityAction)null, 1006);
+		ViewBase<HeroSelectView>.Instance.Open(null, 1006);
 		ViewBase<ModeView>.TryClose();
 		Close();
 	}
