@@ -66,35 +66,35 @@ public class ShopView : ViewBase<ShopView>
 		Utils_Transform.DeleteAllChild(base.transform.Find("BodyPanel/ItemSets"));
 		// Card views are returned to the pool after the item sets are deleted, so pooled objects
 		// are released rather than destroyed.
-		CardView[] componentsInChildren = base.transform.GetComponentsInChildren<CardView>();
-		for (int i = 0; i < componentsInChildren.Length; i++)
+		CardView[] cardViews = base.transform.GetComponentsInChildren<CardView>();
+		for (int i = 0; i < cardViews.Length; i++)
 		{
-			SingletonComponent<PrefabManager>.Instance.CardPrefabPool.Release(componentsInChildren[i].gameObject);
+			SingletonComponent<PrefabManager>.Instance.CardPrefabPool.Release(cardViews[i].gameObject);
 		}
 		// Level is 1-based; Level 0 or a level past the config count would index out of range.
 		RewardConfig currentRewardConfig = AdventureData.rewardConfigs[AdventureData.Level - 1];
-		Card[] array = new Card[3];
-		Relics[] array2 = new Relics[2];
+		Card[] cards = new Card[3];
+		Relics[] relicsOnSale = new Relics[2];
 		for (int j = 0; j < 3; j++)
 		{
 			int rarity = Utils_Reward.MathfCardReward(currentRewardConfig);
-			array[j] = Utils_Reward.GetRewardCard(rarity, currentRewardConfig, 2);
+			cards[j] = Utils_Reward.GetRewardCard(rarity, currentRewardConfig, 2);
 		}
 		for (int k = 0; k < 2; k++)
 		{
 			int relicsRarity = Utils_Reward.MathfRelicsReward(currentRewardConfig);
 			// Relic draws avoid duplicates and may return null, which the placement loop below
 			// skips.
-			array2[k] = Utils_Reward.GetRelicsNoRepeat(relicsRarity, currentRewardConfig, 2);
+			relicsOnSale[k] = Utils_Reward.GetRelicsNoRepeat(relicsRarity, currentRewardConfig, 2);
 		}
 		for (int l = 0; l < 3; l++)
 		{
-			int num = CardsFallDictionary.GetParam(array[l].ID).Price;
+			int price = CardsFallDictionary.GetParam(cards[l].ID).Price;
 			// Cards sit 260 units apart starting at x = -680: -680, -420, -160.
-			UnityEngine.Transform transform = SingletonComponent<PrefabManager>.Instance.GetItemSetPrefab(new UnityEngine.Vector3(-680 + 260 * l, 0f, 0f), UnityEngine.Vector3.one, base.transform.Find("BodyPanel/ItemSets")).transform;
-			CardView cardPrefab = SingletonComponent<PrefabManager>.Instance.GetCardPrefab(new BattleCardModel(array[l], BattleCardState.DECK, true, 0), new UnityEngine.Vector3(0f, 0f, 0f), UnityEngine.Vector3.one, transform);
+			UnityEngine.Transform itemSet = SingletonComponent<PrefabManager>.Instance.GetItemSetPrefab(new UnityEngine.Vector3(-680 + 260 * l, 0f, 0f), UnityEngine.Vector3.one, base.transform.Find("BodyPanel/ItemSets")).transform;
+			CardView cardPrefab = SingletonComponent<PrefabManager>.Instance.GetCardPrefab(new BattleCardModel(cards[l], BattleCardState.DECK, true, 0), new UnityEngine.Vector3(0f, 0f, 0f), UnityEngine.Vector3.one, itemSet);
 			cardPrefab.gameObject.name = "Item";
-			cardPrefab.GetComponent<TipViewHelper>().Init(GameFlow.Shop, 1, array[l]);
+			cardPrefab.GetComponent<TipViewHelper>().Init(GameFlow.Shop, 1, cards[l]);
 			SelectComponent selectComponent = cardPrefab.gameObject.AddComponent<SelectComponent>();
 			selectComponent.canDoubleClick = false;
 			ItemSelectGroup.AddElement(selectComponent);
@@ -102,10 +102,10 @@ public class ShopView : ViewBase<ShopView>
 			// then the buy button toggle added below.
 			selectComponent.OnSelected = (UnityEngine.Events.UnityAction<bool>)System.Delegate.Combine(selectComponent.OnSelected, new UnityEngine.Events.UnityAction<bool>(selectComponent.GetComponent<CardView>().OnSelected));
 			selectComponent.OnSelected = (UnityEngine.Events.UnityAction<bool>)System.Delegate.Combine(selectComponent.OnSelected, new UnityEngine.Events.UnityAction<bool>(selectComponent.ChangeState));
-			UnityEngine.GameObject itemButtonPrefab = SingletonComponent<PrefabManager>.Instance.GetItemButtonPrefab(new UnityEngine.Vector3(0f, -230f, 0f), UnityEngine.Vector3.one, transform);
+			UnityEngine.GameObject itemButtonPrefab = SingletonComponent<PrefabManager>.Instance.GetItemButtonPrefab(new UnityEngine.Vector3(0f, -230f, 0f), UnityEngine.Vector3.one, itemSet);
 			itemButtonPrefab.name = "ItemButton";
 			ItemButton itemButton = itemButtonPrefab.AddComponent<ItemButton>();
-			Item item = new Item(1, cardPrefab, null, itemButton, false, num);
+			Item item = new Item(1, cardPrefab, null, itemButton, false, price);
 			allShopItem[l] = item;
 			// Each iteration declares its own item, so each closure captures that slot's Item
 			// instead of the last one.
@@ -116,32 +116,32 @@ public class ShopView : ViewBase<ShopView>
 		}
 		for (int m = 0; m < 2; m++)
 		{
-			Relics relics = array2[m];
+			Relics relics = relicsOnSale[m];
 			if (relics == null)
 			{
 				continue;
 			}
-			int buy = relics.Buy;
+			int price = relics.Buy;
 			// Relics continue the row at x = 160 and 420, to the right of the cards.
-			UnityEngine.Transform transform = SingletonComponent<PrefabManager>.Instance.GetItemSetPrefab(new UnityEngine.Vector3(160 + 260 * m, 0f, 0f), UnityEngine.Vector3.one, base.transform.Find("BodyPanel/ItemSets")).transform;
-			RelicsView relicsView = SingletonComponent<PrefabManager>.Instance.GetItemSetRelics(new UnityEngine.Vector3(0f, 0f, 0f), UnityEngine.Vector3.one, transform).AddComponent<RelicsView>();
+			UnityEngine.Transform itemSet = SingletonComponent<PrefabManager>.Instance.GetItemSetPrefab(new UnityEngine.Vector3(160 + 260 * m, 0f, 0f), UnityEngine.Vector3.one, base.transform.Find("BodyPanel/ItemSets")).transform;
+			RelicsView relicsView = SingletonComponent<PrefabManager>.Instance.GetItemSetRelics(new UnityEngine.Vector3(0f, 0f, 0f), UnityEngine.Vector3.one, itemSet).AddComponent<RelicsView>();
 			relicsView.SetRelices(relics);
 			relicsView.gameObject.name = "Item";
 			relicsView.GetComponent<TipViewHelper>().Init(GameFlow.Shop, 2, null, relics);
-			SelectComponent selectComponent2 = relicsView.gameObject.AddComponent<SelectComponent>();
-			selectComponent2.canDoubleClick = false;
-			ItemSelectGroup.AddElement(selectComponent2);
-			selectComponent2.OnSelected = (UnityEngine.Events.UnityAction<bool>)System.Delegate.Combine(selectComponent2.OnSelected, new UnityEngine.Events.UnityAction<bool>(selectComponent2.GetComponent<RelicsView>().OnSelected));
-			selectComponent2.OnSelected = (UnityEngine.Events.UnityAction<bool>)System.Delegate.Combine(selectComponent2.OnSelected, new UnityEngine.Events.UnityAction<bool>(selectComponent2.ChangeState));
-			UnityEngine.GameObject itemButtonPrefab2 = SingletonComponent<PrefabManager>.Instance.GetItemButtonPrefab(new UnityEngine.Vector3(0f, -230f, 0f), UnityEngine.Vector3.one, transform);
-			itemButtonPrefab2.name = "ItemButton";
-			ItemButton itemButton2 = itemButtonPrefab2.AddComponent<ItemButton>();
-			Item item2 = new Item(2, null, relicsView, itemButton2, false, buy);
+			SelectComponent selectComponent = relicsView.gameObject.AddComponent<SelectComponent>();
+			selectComponent.canDoubleClick = false;
+			ItemSelectGroup.AddElement(selectComponent);
+			selectComponent.OnSelected = (UnityEngine.Events.UnityAction<bool>)System.Delegate.Combine(selectComponent.OnSelected, new UnityEngine.Events.UnityAction<bool>(selectComponent.GetComponent<RelicsView>().OnSelected));
+			selectComponent.OnSelected = (UnityEngine.Events.UnityAction<bool>)System.Delegate.Combine(selectComponent.OnSelected, new UnityEngine.Events.UnityAction<bool>(selectComponent.ChangeState));
+			UnityEngine.GameObject itemButtonPrefab = SingletonComponent<PrefabManager>.Instance.GetItemButtonPrefab(new UnityEngine.Vector3(0f, -230f, 0f), UnityEngine.Vector3.one, itemSet);
+			itemButtonPrefab.name = "ItemButton";
+			ItemButton itemButton = itemButtonPrefab.AddComponent<ItemButton>();
+			Item item = new Item(2, null, relicsView, itemButton, false, price);
 			// Offset by 3 so relics occupy slots 3 and 4 after the cards.
-			allShopItem[m + 3] = item2;
-			selectComponent2.OnSelected = (UnityEngine.Events.UnityAction<bool>)System.Delegate.Combine(selectComponent2.OnSelected, (UnityEngine.Events.UnityAction<bool>)delegate(bool state)
+			allShopItem[m + 3] = item;
+			selectComponent.OnSelected = (UnityEngine.Events.UnityAction<bool>)System.Delegate.Combine(selectComponent.OnSelected, (UnityEngine.Events.UnityAction<bool>)delegate(bool state)
 			{
-				OnSelectItem(state, item2);
+				OnSelectItem(state, item);
 			});
 		}
 		RefresPrice();
@@ -165,31 +165,31 @@ public class ShopView : ViewBase<ShopView>
 			}
 			// Event_ShopDiscountsImprove is a percentage with integer division rounding down:
 			// price 75 at 80 gives 60, and 100 would leave prices unchanged.
-			int num = item.Price * AdventureData.Event_ShopDiscountsImprove / 100;
+			int price = item.Price * AdventureData.Event_ShopDiscountsImprove / 100;
 			// Sold items get the same label in both states and no confirm action, so they cannot
 			// be bought twice.
 			if (item.IsSold)
 			{
-				ItemButtonState stateA2 = new ItemButtonState
+				ItemButtonState soldState = new ItemButtonState
 				{
 					text = "UI_Text_SoldOut",
 					Color = Utils_Color.Yellow_Text,
 					BackGroundImageName = string.Empty
 				};
-				item.ItemButton.InitItemButton(stateA2, stateA2);
+				item.ItemButton.InitItemButton(soldState, soldState);
 				item.ItemButton.GetComponent<PlaySounds>().enabled = false;
 			}
-			else if (SingletonComponent<AdventureControl>.Instance.CheckCoin(num))
+			else if (SingletonComponent<AdventureControl>.Instance.CheckCoin(price))
 			{
-				ItemButtonState stateA3 = new ItemButtonState
+				ItemButtonState stateA = new ItemButtonState
 				{
-					text = num + "[Icon_Coin]",
+					text = price + "[Icon_Coin]",
 					Color = Utils_Color.Yellow_Text,
 					BackGroundImageName = string.Empty
 				};
 				ItemButtonState stateB = new ItemButtonState
 				{
-					text = num + "[Icon_Coin]",
+					text = price + "[Icon_Coin]",
 					Color = Utils_Color.Black_Text,
 					BackGroundImageName = "Button_02",
 					ConfirmEvent = delegate
@@ -198,19 +198,19 @@ public class ShopView : ViewBase<ShopView>
 					},
 					needBig = true
 				};
-				item.ItemButton.InitItemButton(stateA3, stateB);
+				item.ItemButton.InitItemButton(stateA, stateB);
 			}
 			else
 			{
 				ItemButtonState stateA = new ItemButtonState
 				{
-					text = num + "[Icon_Coin]",
+					text = price + "[Icon_Coin]",
 					Color = Utils_Color.Black_Text,
 					BackGroundImageName = string.Empty
 				};
 				ItemButtonState stateB = new ItemButtonState
 				{
-					text = num + "[Icon_Coin]",
+					text = price + "[Icon_Coin]",
 					Color = Utils_Color.Red_Text,
 					BackGroundImageName = "Button_03",
 					ConfirmEvent = ViewBase<HeroStateView>.Instance.TipNotEnoughCoin,
@@ -243,18 +243,18 @@ public class ShopView : ViewBase<ShopView>
 	{
 		// Recomputed at purchase time so a discount that changed since the last refresh still
 		// applies.
-		int num = item.Price * AdventureData.Event_ShopDiscountsImprove / 100;
+		int price = item.Price * AdventureData.Event_ShopDiscountsImprove / 100;
 		if (item.ItemType == 1)
 		{
 			// Cards skip the coin check here because BuyCard spends coins only if UseCoin
 			// succeeds.
-			BuyCard(num, item);
+			BuyCard(price, item);
 		}
-		else if (SingletonComponent<AdventureControl>.Instance.CheckCoin(num))
+		else if (SingletonComponent<AdventureControl>.Instance.CheckCoin(price))
 		{
 			if (AdventureData.Relics.Count < AdventureData.RelicsMax)
 			{
-				BuyRelics(num, item);
+				BuyRelics(price, item);
 			}
 			else
 			{
@@ -262,7 +262,7 @@ public class ShopView : ViewBase<ShopView>
 				// the swap callback does the charging.
 				SingletonComponent<AdventureControl>.Instance.ReplaceRelics(item.RelicsView.Relics, delegate
 				{
-					BuyRelics_Replace(num, item);
+					BuyRelics_Replace(price, item);
 				});
 			}
 		}
@@ -335,10 +335,10 @@ public class ShopView : ViewBase<ShopView>
 	public override void Close()
 	{
 		TipView.HideTip();
-		CardView[] componentsInChildren = base.transform.GetComponentsInChildren<CardView>();
-		for (int i = 0; i < componentsInChildren.Length; i++)
+		CardView[] cardViews = base.transform.GetComponentsInChildren<CardView>();
+		for (int i = 0; i < cardViews.Length; i++)
 		{
-			SingletonComponent<PrefabManager>.Instance.CardPrefabPool.Release(componentsInChildren[i].gameObject);
+			SingletonComponent<PrefabManager>.Instance.CardPrefabPool.Release(cardViews[i].gameObject);
 		}
 		if (OnClose != null)
 		{
