@@ -80,8 +80,8 @@ public class StageConfigDictionary : Singleton<StageConfigDictionary>
                     try
                     {
                         // An invalid row is logged and skipped rather than stopping the load.
-                        var characterConfig = JsonUtility.FromJson<StageConfig>(allContent[i]); ;
-                        AddParam(allContent[i], characterConfig.ID, characterConfig);
+                        var stageConfig = JsonUtility.FromJson<StageConfig>(allContent[i]); ;
+                        AddParam(allContent[i], stageConfig.ID, stageConfig);
                     }
                     catch
                     {
@@ -94,18 +94,18 @@ public class StageConfigDictionary : Singleton<StageConfigDictionary>
         {
             Table.Clear();
             ParamList.Clear();
-            foreach (var variable in TableStr)
+            foreach (var entry in TableStr)
             {
-                var characterConfig = JsonUtility.FromJson<StageConfig>(variable.Value);
-                if (Table.ContainsKey(characterConfig.ID))
+                var stageConfig = JsonUtility.FromJson<StageConfig>(entry.Value);
+                if (Table.ContainsKey(stageConfig.ID))
                 {
                     // No {0} in the format string, so the ID is dropped from the log.
-                    Debug.LogError(string.Format("出现了重复key:StageConfig,请及时检查", characterConfig.ID));
+                    Debug.LogError(string.Format("出现了重复key:StageConfig,请及时检查", stageConfig.ID));
                 }
                 else
                 {
-                    Table.Add(characterConfig.ID, characterConfig);
-                    ParamList.Add(characterConfig);
+                    Table.Add(stageConfig.ID, stageConfig);
+                    ParamList.Add(stageConfig);
                 }
             }
         }
@@ -168,9 +168,9 @@ public class StageConfigDictionary : Singleton<StageConfigDictionary>
     {
         StageConfig[] values = new StageConfig[Table.Count];
         int index = 0;
-        foreach (var variable in Table)
+        foreach (var entry in Table)
         {
-            values[index] = variable.Value;
+            values[index] = entry.Value;
             index++;
         }
         return values;
@@ -203,12 +203,12 @@ public class StageConfigDictionary : Singleton<StageConfigDictionary>
         {
             Singleton<StageConfigDictionary>.Instance.InitDictionary();
         }
-        List<string> list = new List<string>();
-        foreach (var variable in TableStr)
+        List<string> rows = new List<string>();
+        foreach (var entry in TableStr)
         {
-            list.Add(variable.Value);
+            rows.Add(entry.Value);
         }
-        return list.ToArray();
+        return rows.ToArray();
     }
 
 }
