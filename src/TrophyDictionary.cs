@@ -75,8 +75,8 @@ public class TrophyDictionary : Singleton<TrophyDictionary>
                     try
                     {
                         // A bad row is logged and skipped.
-                        var characterConfig = JsonUtility.FromJson<Trophy>(allContent[i]); ;
-                        AddParam(allContent[i], characterConfig.ID, characterConfig);
+                        var trophy = JsonUtility.FromJson<Trophy>(allContent[i]); ;
+                        AddParam(allContent[i], trophy.ID, trophy);
                     }
                     catch
                     {
@@ -89,18 +89,18 @@ public class TrophyDictionary : Singleton<TrophyDictionary>
         {
             Table.Clear();
             ParamList.Clear();
-            foreach (var variable in TableStr)
+            foreach (var entry in TableStr)
             {
-                var characterConfig = JsonUtility.FromJson<Trophy>(variable.Value);
-                if (Table.ContainsKey(characterConfig.ID))
+                var trophy = JsonUtility.FromJson<Trophy>(entry.Value);
+                if (Table.ContainsKey(trophy.ID))
                 {
                     // The format string lacks {0}, so the ID is not printed.
-                    Debug.LogError(string.Format("出现了重复key:Trophy,请及时检查", characterConfig.ID));
+                    Debug.LogError(string.Format("出现了重复key:Trophy,请及时检查", trophy.ID));
                 }
                 else
                 {
-                    Table.Add(characterConfig.ID, characterConfig);
-                    ParamList.Add(characterConfig);
+                    Table.Add(trophy.ID, trophy);
+                    ParamList.Add(trophy);
                 }
             }
         }
@@ -159,9 +159,9 @@ public class TrophyDictionary : Singleton<TrophyDictionary>
     {
         Trophy[] values = new Trophy[Table.Count];
         int index = 0;
-        foreach (var variable in Table)
+        foreach (var entry in Table)
         {
-            values[index] = variable.Value;
+            values[index] = entry.Value;
             index++;
         }
         return values;
@@ -194,12 +194,12 @@ public class TrophyDictionary : Singleton<TrophyDictionary>
         {
             Singleton<TrophyDictionary>.Instance.InitDictionary();
         }
-        List<string> list = new List<string>();
-        foreach (var variable in TableStr)
+        List<string> rows = new List<string>();
+        foreach (var entry in TableStr)
         {
-            list.Add(variable.Value);
+            rows.Add(entry.Value);
         }
-        return list.ToArray();
+        return rows.ToArray();
     }
 
 }
