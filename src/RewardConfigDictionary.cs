@@ -62,8 +62,8 @@ public class RewardConfigDictionary : Singleton<RewardConfigDictionary>
                     {
                         // A malformed line throws here and is only logged, so one bad row skips
                         // that entry and loading carries on.
-                        var characterConfig = JsonUtility.FromJson<RewardConfig>(allContent[i]); ;
-                        AddParam(allContent[i], characterConfig.ID, characterConfig);
+                        var rewardConfig = JsonUtility.FromJson<RewardConfig>(allContent[i]); ;
+                        AddParam(allContent[i], rewardConfig.ID, rewardConfig);
                     }
                     catch
                     {
@@ -76,19 +76,19 @@ public class RewardConfigDictionary : Singleton<RewardConfigDictionary>
         {
             Table.Clear();
             ParamList.Clear();
-            foreach (var variable in TableStr)
+            foreach (var entry in TableStr)
             {
-                var characterConfig = JsonUtility.FromJson<RewardConfig>(variable.Value);
+                var rewardConfig = JsonUtility.FromJson<RewardConfig>(entry.Value);
                 // TableStr is keyed by the same ID, so a duplicate cannot occur here in practice.
                 // The log text has no placeholder, so the ID is not printed.
-                if (Table.ContainsKey(characterConfig.ID))
+                if (Table.ContainsKey(rewardConfig.ID))
                 {
-                    Debug.LogError(string.Format("出现了重复key:RewardConfig,请及时检查", characterConfig.ID));
+                    Debug.LogError(string.Format("出现了重复key:RewardConfig,请及时检查", rewardConfig.ID));
                 }
                 else
                 {
-                    Table.Add(characterConfig.ID, characterConfig);
-                    ParamList.Add(characterConfig);
+                    Table.Add(rewardConfig.ID, rewardConfig);
+                    ParamList.Add(rewardConfig);
                 }
             }
         }
@@ -150,9 +150,9 @@ public class RewardConfigDictionary : Singleton<RewardConfigDictionary>
     {
         RewardConfig[] values = new RewardConfig[Table.Count];
         int index = 0;
-        foreach (var variable in Table)
+        foreach (var entry in Table)
         {
-            values[index] = variable.Value;
+            values[index] = entry.Value;
             index++;
         }
         return values;
@@ -185,12 +185,12 @@ public class RewardConfigDictionary : Singleton<RewardConfigDictionary>
         {
             Singleton<RewardConfigDictionary>.Instance.InitDictionary();
         }
-        List<string> list = new List<string>();
-        foreach (var variable in TableStr)
+        List<string> rows = new List<string>();
+        foreach (var entry in TableStr)
         {
-            list.Add(variable.Value);
+            rows.Add(entry.Value);
         }
-        return list.ToArray();
+        return rows.ToArray();
     }
 
 }
