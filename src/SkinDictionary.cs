@@ -76,8 +76,8 @@ public class SkinDictionary : Singleton<SkinDictionary>
                     {
                         // A parse failure is caught and logged with the raw line, and that row is
                         // skipped.
-                        var characterConfig = JsonUtility.FromJson<Skin>(allContent[i]); ;
-                        AddParam(allContent[i], characterConfig.ID, characterConfig);
+                        var skin = JsonUtility.FromJson<Skin>(allContent[i]); ;
+                        AddParam(allContent[i], skin.ID, skin);
                     }
                     catch
                     {
@@ -90,19 +90,19 @@ public class SkinDictionary : Singleton<SkinDictionary>
         {
             Table.Clear();
             ParamList.Clear();
-            foreach (var variable in TableStr)
+            foreach (var entry in TableStr)
             {
-                var characterConfig = JsonUtility.FromJson<Skin>(variable.Value);
-                if (Table.ContainsKey(characterConfig.ID))
+                var skin = JsonUtility.FromJson<Skin>(entry.Value);
+                if (Table.ContainsKey(skin.ID))
                 {
                     // The format string has no {0}, so the duplicate ID is not included in the
                     // message.
-                    Debug.LogError(string.Format("出现了重复key:Skin,请及时检查", characterConfig.ID));
+                    Debug.LogError(string.Format("出现了重复key:Skin,请及时检查", skin.ID));
                 }
                 else
                 {
-                    Table.Add(characterConfig.ID, characterConfig);
-                    ParamList.Add(characterConfig);
+                    Table.Add(skin.ID, skin);
+                    ParamList.Add(skin);
                 }
             }
         }
@@ -165,9 +165,9 @@ public class SkinDictionary : Singleton<SkinDictionary>
     {
         Skin[] values = new Skin[Table.Count];
         int index = 0;
-        foreach (var variable in Table)
+        foreach (var entry in Table)
         {
-            values[index] = variable.Value;
+            values[index] = entry.Value;
             index++;
         }
         return values;
@@ -200,12 +200,12 @@ public class SkinDictionary : Singleton<SkinDictionary>
         {
             Singleton<SkinDictionary>.Instance.InitDictionary();
         }
-        List<string> list = new List<string>();
-        foreach (var variable in TableStr)
+        List<string> rows = new List<string>();
+        foreach (var entry in TableStr)
         {
-            list.Add(variable.Value);
+            rows.Add(entry.Value);
         }
-        return list.ToArray();
+        return rows.ToArray();
     }
 
 }
