@@ -188,7 +188,7 @@ public class StrFormulaCalculateUtils
 
     private static bool isOp(string str)
     {
-        bool bret = false;
+        bool isOperator = false;
         switch (str)
         {
             case "+":
@@ -198,13 +198,13 @@ public class StrFormulaCalculateUtils
             case "^":
             case "(":
             case ")":
-                bret = true;
+                isOperator = true;
                 break;
 
             default:
                 break;
         }
-        return bret;
+        return isOperator;
     }
 
     private static bool isNum(string str)
