@@ -76,9 +76,9 @@ public class Utils_String
         Dictionary<string, string> infos = new Dictionary<string, string>();
         string[] AllLines = File.ReadAllLines(filepath);
 
-        for (int num = 0; num < AllLines.Length; num++)
+        for (int i = 0; i < AllLines.Length; i++)
         {
-            string info = AllLines[num];
+            string info = AllLines[i];
             int index = info.IndexOf('\"');
 
             // Each pass takes the text between one pair of double quotes; an unpaired final quote
@@ -103,14 +103,14 @@ public class Utils_String
             }
         }
 
-        List<string> tempinfos = new List<string>();
-        foreach (var item in infos)
+        List<string> constLines = new List<string>();
+        foreach (var entry in infos)
         {
             // Emits each key as a constant whose name and value are both the key, so the keys must
             // be valid identifiers to compile.
-            tempinfos.Add("public const string  " + item.Key + " = \"" + item.Key + "\";");
+            constLines.Add("public const string  " + entry.Key + " = \"" + entry.Key + "\";");
         }
 
-        Utils_File.WriteFile(@"E:\", "SingDataKeys.txt", tempinfos.ToArray(), true);
+        Utils_File.WriteFile(@"E:\", "SingDataKeys.txt", constLines.ToArray(), true);
     }
 }
