@@ -162,8 +162,8 @@ public class TipView : ViewBase<TipView>
         TutorialView.AutoClose();
         HaveTittleTip.gameObject.SetActive(true);
         NoTittleTip.gameObject.SetActive(false);
-        Transform t = HaveTittleTip.transform.Find("Image/InfoIcons");
-        t.gameObject.SetActive(false);
+        Transform infoIcons = HaveTittleTip.transform.Find("Image/InfoIcons");
+        infoIcons.gameObject.SetActive(false);
 
         HaveTittleImage.sprite = tipImages[imageIndex];
         HaveTittleImage.SetNativeSize();
@@ -232,8 +232,8 @@ public class TipView : ViewBase<TipView>
         TutorialView.AutoClose();
         HaveTittleTip.gameObject.SetActive(true);
         NoTittleTip.gameObject.SetActive(false);
-        Transform t = HaveTittleTip.transform.Find("Image/InfoIcons");
-        t.gameObject.SetActive(false);
+        Transform infoIcons = HaveTittleTip.transform.Find("Image/InfoIcons");
+        infoIcons.gameObject.SetActive(false);
 
         HaveTittleImage.sprite = tipImages[imageIndex];
         HaveTittleImage.SetNativeSize();
@@ -348,9 +348,9 @@ public class TipView : ViewBase<TipView>
         // ones are added so icons don't pile up across shows. Destroy takes effect at the end of
         // the frame, so the old icons stay in the hierarchy until then.
         Button[] icons = infoIcons.GetComponentsInChildren<Button>();
-        foreach (var item in icons)
+        foreach (var icon in icons)
         {
-            Destroy(item.gameObject);
+            Destroy(icon.gameObject);
         }
         // Both -1 and 0 mean there is no ammo slot. The value 99 is shown as "X".
         if (ammo == -1 || ammo == 0)
@@ -360,18 +360,18 @@ public class TipView : ViewBase<TipView>
         else
         {
             ammoObj.gameObject.SetActive(true);
-            string s = ammo == 99 ? "X" : ammo.ToString();
-            ammoObj.transform.Find("Text").GetComponent<Text>().text = s;
+            string ammoText = ammo == 99 ? "X" : ammo.ToString();
+            ammoObj.transform.Find("Text").GetComponent<Text>().text = ammoText;
         }
         // A null or empty ID array adds no icons. Each ID must resolve in HighActionDictionary,
         // because its IconName is read directly from the result.
         if (highactioIDs != null && highactioIDs.Length > 0)
         {
-            foreach (var item in highactioIDs)
+            foreach (var highActionId in highactioIDs)
             {
-                var go = SingletonComponent<PrefabManager>.Instance.GetConditionPrefab(Vector3.zero, Vector3.one, infoIcons);
-                go.transform.Find("Image").GetComponent<Image>().sprite = AssetbundleLoader.Instance.LoadSprite("icons", HighActionDictionary.GetParam(item).IconName);
-                go.transform.Find("Text").gameObject.SetActive(false);
+                var conditionIcon = SingletonComponent<PrefabManager>.Instance.GetConditionPrefab(Vector3.zero, Vector3.one, infoIcons);
+                conditionIcon.transform.Find("Image").GetComponent<Image>().sprite = AssetbundleLoader.Instance.LoadSprite("icons", HighActionDictionary.GetParam(highActionId).IconName);
+                conditionIcon.transform.Find("Text").gameObject.SetActive(false);
             }
         }
 
@@ -390,9 +390,9 @@ public class TipView : ViewBase<TipView>
             Transform upammoObj = upginfoIcons.Find("ammoSlot");
 
             Button[] upicons = upginfoIcons.GetComponentsInChildren<Button>();
-            foreach (var item in upicons)
+            foreach (var icon in upicons)
             {
-                Destroy(item.gameObject);
+                Destroy(icon.gameObject);
             }
             // The upgrade slot is hidden when upgradeAmmo is -1, and 99 is shown as "X". It is
             // also hidden when both the base and upgrade ammo are 0.
@@ -404,8 +404,8 @@ public class TipView : ViewBase<TipView>
             {
                 upammoObj.gameObject.SetActive(true);
 
-                string s = upgradeAmmo == 99 ? "X" : upgradeAmmo.ToString();
-                upammoObj.transform.Find("Text").GetComponent<Text>().text = s;
+                string ammoText = upgradeAmmo == 99 ? "X" : upgradeAmmo.ToString();
+                upammoObj.transform.Find("Text").GetComponent<Text>().text = ammoText;
                 if (upgradeAmmo != ammo)
                     upammoObj.transform.Find("Text").GetComponent<Text>().color = Utils_Color.Black_Text;
                 else
@@ -413,11 +413,11 @@ public class TipView : ViewBase<TipView>
             }
             if (upgradehighactioIDs != null && upgradehighactioIDs.Length > 0)
             {
-                foreach (var item in upgradehighactioIDs)
+                foreach (var highActionId in upgradehighactioIDs)
                 {
-                    var go = SingletonComponent<PrefabManager>.Instance.GetConditionPrefab(Vector3.zero, Vector3.one, upginfoIcons);
-                    go.transform.Find("Image").GetComponent<Image>().sprite = AssetbundleLoader.Instance.LoadSprite("icons", HighActionDictionary.GetParam(item).IconName);
-                    go.transform.Find("Text").gameObject.SetActive(false);
+                    var conditionIcon = SingletonComponent<PrefabManager>.Instance.GetConditionPrefab(Vector3.zero, Vector3.one, upginfoIcons);
+                    conditionIcon.transform.Find("Image").GetComponent<Image>().sprite = AssetbundleLoader.Instance.LoadSprite("icons", HighActionDictionary.GetParam(highActionId).IconName);
+                    conditionIcon.transform.Find("Text").gameObject.SetActive(false);
                 }
             }
         }
