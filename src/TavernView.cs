@@ -150,8 +150,8 @@ public class TavernView : ViewBase<TavernView>
 	/// </summary>
 	void RefreshButton ()
 	{
-		int money = GeRepairMoney ();
-		int cost = GetCureMoney ();
+		int repairMoney = GeRepairMoney ();
+		int cureMoney = GetCureMoney ();
 		//修理变形：是否为本名英雄、是否耐久满
 		if (AdventureData.CurrentSkin.HeroID == 1007) {
 			if (Mode1Control.ActionPoint == AdventureData.ActionPointMax) {
@@ -196,13 +196,13 @@ public class TavernView : ViewBase<TavernView>
 				notactivestate.BackGroundImageName = string.Empty;
 				RepairButton.InitItemButton (notactivestate, notactivestate);
 			}
-			else if (!SingletonComponent<AdventureControl>.Instance.CheckCoin (money)) {
+			else if (!SingletonComponent<AdventureControl>.Instance.CheckCoin (repairMoney)) {
 				ItemButtonState notactivestate = new ItemButtonState ();
-				notactivestate.text = money + "[Icon_Coin]";	
+				notactivestate.text = repairMoney + "[Icon_Coin]";	
 				notactivestate.Color = Utils_Color.Black_Text;
 				notactivestate.BackGroundImageName = string.Empty;
 				ItemButtonState activestate = new ItemButtonState ();
-				activestate.text = money + "[Icon_Coin]";	
+				activestate.text = repairMoney + "[Icon_Coin]";	
 				activestate.Color = Utils_Color.Red_Text;
 				activestate.BackGroundImageName = "Button_03";
 				activestate.ConfirmEvent = ViewBase<HeroStateView>.Instance.TipNotEnoughCoin;
@@ -210,11 +210,11 @@ public class TavernView : ViewBase<TavernView>
 				RepairButton.InitItemButton (notactivestate, activestate);
 			} else {
 				ItemButtonState notactivestate = new ItemButtonState ();
-				notactivestate.text = money + "[Icon_Coin]";	
+				notactivestate.text = repairMoney + "[Icon_Coin]";	
 				notactivestate.Color = Utils_Color.Yellow_Text;
 				notactivestate.BackGroundImageName = string.Empty;
 				ItemButtonState activestate = new ItemButtonState ();
-				activestate.text = money + "[Icon_Coin]";	
+				activestate.text = repairMoney + "[Icon_Coin]";	
 				activestate.Color = Utils_Color.Black_Text;
 				activestate.BackGroundImageName = "Button_02";
 				activestate.ConfirmEvent = Event_RepairBoat;
@@ -232,13 +232,13 @@ public class TavernView : ViewBase<TavernView>
 			notactivestate.BackGroundImageName = string.Empty;
 			CureButton.InitItemButton (notactivestate, notactivestate);
 		}
-		else if (!SingletonComponent<AdventureControl>.Instance.CheckCoin (cost)) {
+		else if (!SingletonComponent<AdventureControl>.Instance.CheckCoin (cureMoney)) {
 			ItemButtonState notactivestate = new ItemButtonState ();
-			notactivestate.text = cost + "[Icon_Coin]";	
+			notactivestate.text = cureMoney + "[Icon_Coin]";	
 			notactivestate.Color = Utils_Color.Black_Text;
 			notactivestate.BackGroundImageName = string.Empty;
 			ItemButtonState activestate = new ItemButtonState ();
-			activestate.text = cost + "[Icon_Coin]";	
+			activestate.text = cureMoney + "[Icon_Coin]";	
 			activestate.Color = Utils_Color.Red_Text;
 			activestate.BackGroundImageName = "Button_03";
 			activestate.ConfirmEvent = ViewBase<HeroStateView>.Instance.TipNotEnoughCoin;
@@ -246,11 +246,11 @@ public class TavernView : ViewBase<TavernView>
 			CureButton.InitItemButton (notactivestate, activestate);
 		} else {
 			ItemButtonState notactivestate = new ItemButtonState ();
-			notactivestate.text = cost + "[Icon_Coin]";	
+			notactivestate.text = cureMoney + "[Icon_Coin]";	
 			notactivestate.Color = Utils_Color.Yellow_Text;
 			notactivestate.BackGroundImageName = string.Empty;
 			ItemButtonState activestate = new ItemButtonState ();
-			activestate.text = cost + "[Icon_Coin]";	
+			activestate.text = cureMoney + "[Icon_Coin]";	
 			activestate.Color = Utils_Color.Black_Text;
 			activestate.BackGroundImageName = "Button_02";
 			activestate.ConfirmEvent = Event_Cure;
