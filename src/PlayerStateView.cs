@@ -64,10 +64,10 @@ public class PlayerStateView : ViewBase<PlayerStateView>
         {
             // The collection total counts relics and cards whose ID lies strictly between 0 and
             // 9000, so IDs of 0 or below and 9000 or above never count toward the denominator.
-            int num = RelicsDictionary.GetParamList().FindAll((Relics x) => { return x.ID < 9000 && x.ID > 0; }).Count
+            int collectionTotal = RelicsDictionary.GetParamList().FindAll((Relics x) => { return x.ID < 9000 && x.ID > 0; }).Count
             + CardDictionary.GetParamList().FindAll((Card x) => { return x.ID > 0 && x.ID < 9000; }).Count;
 
-            transform.Find("Top/Collection/CollectionNum").GetComponent<Text>().text = Global.FoundCount + "/" + num;
+            transform.Find("Top/Collection/CollectionNum").GetComponent<Text>().text = Global.FoundCount + "/" + collectionTotal;
             // Achievements count toward the total when not hidden or already enabled, so a hidden
             // achievement joins the total only once enabled.
             transform.Find("Top/Achievements/AchievementsNum").GetComponent<Text>().text = SingletonComponent<AchievementControl>.Instance.UnlockCount
@@ -100,10 +100,10 @@ public class PlayerStateView : ViewBase<PlayerStateView>
             
             // The full-collection event fires once per collection size, since the flag key
             // includes the total; if the total grows, a new key lets the event fire again.
-            if (Global.FoundCount == num && Global.GetValueFromSingleDatasAndPlayerPrefs("AllCollection_" + num)==0)
+            if (Global.FoundCount == collectionTotal && Global.GetValueFromSingleDatasAndPlayerPrefs("AllCollection_" + collectionTotal)==0)
             {
-                Global.SetDataToSingleDatasAndPlayerPrefs("AllCollection_" + num, 1);
-                Singleton<AnalysisManager>.Instance.Event("AllCollection", num.ToString());
+                Global.SetDataToSingleDatasAndPlayerPrefs("AllCollection_" + collectionTotal, 1);
+                Singleton<AnalysisManager>.Instance.Event("AllCollection", collectionTotal.ToString());
             }
         }
         else if (Global.Mode == 2)
