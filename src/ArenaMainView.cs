@@ -283,13 +283,13 @@ public class ArenaMainView : ViewBase<ArenaMainView>
             // Reward state: 0 locked, 1 just unlocked, 2 already shown.
             int state = Global.UnlockDatas.GetValue("ArenaLayerReward_" + selectID + "_" + canUseRewardList[i].LayerToUnlock);
 
-            GameObject obj = SingletonComponent<PrefabManager>.Instance.GetPrefabIns("Prefab/ViewElement/RewardSelectElement",
+            GameObject rewardElement = SingletonComponent<PrefabManager>.Instance.GetPrefabIns("Prefab/ViewElement/RewardSelectElement",
                                                                                     Vector3.zero, Vector3.one, rewardContent);
-            Image unlockedRewardIcon = obj.transform.Find("UnlockedRewardIcon").GetComponent<Image>();
-            Image unlockedMark = obj.transform.Find("UnlockedMark").GetComponent<Image>();
+            Image unlockedRewardIcon = rewardElement.transform.Find("UnlockedRewardIcon").GetComponent<Image>();
+            Image unlockedMark = rewardElement.transform.Find("UnlockedMark").GetComponent<Image>();
             Animation unlockedMark_Animation = unlockedMark.GetComponent<Animation>();
-            Image lockedRewardIcon = obj.transform.Find("LockedRewardIcon").GetComponent<Image>();
-            Text text = obj.transform.Find("LockedMark/Text").GetComponent<Text>();
+            Image lockedRewardIcon = rewardElement.transform.Find("LockedRewardIcon").GetComponent<Image>();
+            Text text = rewardElement.transform.Find("LockedMark/Text").GetComponent<Text>();
             text.text = canUseRewardList[i].LayerToUnlock.ToString();
             if (state == 0)
             {
