@@ -45,15 +45,15 @@ public class BattleMainView : ViewBase<BattleMainView>
 			ammoSlots[i] = SingletonComponent<PrefabManager>.Instance.GetPrefabIns("Prefab/ViewElement/ammoSlot", Vector3.zero, Vector3.one, ammobar);
 			ammoSlots[i].SetActive(AdventureData.AmmoMax > i);
 		}
-		Transform transform = base.transform.Find("ArenaFlag");
+		Transform arenaFlag = base.transform.Find("ArenaFlag");
 		if (Global.Mode == 2)
 		{
-			Text component = transform.Find("Text").GetComponent<Text>();
-			component.text = AdventureData.Level.ToString();
+			Text levelText = arenaFlag.Find("Text").GetComponent<Text>();
+			levelText.text = AdventureData.Level.ToString();
 		}
 		else
 		{
-			transform.gameObject.SetActive(false);
+			arenaFlag.gameObject.SetActive(false);
 		}
 		// Starting baseline for UpdateAmmoNum, so the first update animates only ammo beyond the
 		// maximum.
@@ -88,21 +88,21 @@ public class BattleMainView : ViewBase<BattleMainView>
 	{
 		// Count of newly gained ammo, measured against the value stored after the previous update;
 		// each gained slot plays its animation once.
-		int num2 = num - lastAmmo;
+		int newAmmoCount = num - lastAmmo;
 		// Walks from the top slot down, so the animated slots are the highest filled ones. For
 		// example, going from 2 to 4 ammo animates slots 4 and 3.
-		for (int num3 = ammoSlots.Length; num3 > 0; num3--)
+		for (int slotNumber = ammoSlots.Length; slotNumber > 0; slotNumber--)
 		{
-			if (num3 > num)
+			if (slotNumber > num)
 			{
-				ammoSlots[num3 - 1].transform.Find("Image").gameObject.SetActive(false);
+				ammoSlots[slotNumber - 1].transform.Find("Image").gameObject.SetActive(false);
 				continue;
 			}
-			ammoSlots[num3 - 1].transform.Find("Image").gameObject.SetActive(true);
-			if (num2 > 0)
+			ammoSlots[slotNumber - 1].transform.Find("Image").gameObject.SetActive(true);
+			if (newAmmoCount > 0)
 			{
-				ammoSlots[num3 - 1].GetComponent<Animation>().Play();
-				num2--;
+				ammoSlots[slotNumber - 1].GetComponent<Animation>().Play();
+				newAmmoCount--;
 			}
 		}
 		// The baseline is re-read from BattleControl rather than taken from num, so the next
