@@ -110,18 +110,18 @@ public class CardBrowseView : ViewBase<CardBrowseView>
 	{
 		if (state)
 		{
-			RectTransform component = go.GetComponent<RectTransform>();
+			RectTransform cardRect = go.GetComponent<RectTransform>();
 			// When a selected card lies outside the viewport, the content is scrolled so the card
 			// shows near the top or the bottom, depending on which half of the canvas it was in.
-			if (!Utils_Transform.IsFallInContent(component, contentTrans.parent.GetComponent<RectTransform>(), Vector2.zero))
+			if (!Utils_Transform.IsFallInContent(cardRect, contentTrans.parent.GetComponent<RectTransform>(), Vector2.zero))
 			{
-				if (Utils_Transform.ConvertUILocalPointToCanvasPoint(Utils_Transform.GetCanvas(), component).y > 0f)
+				if (Utils_Transform.ConvertUILocalPointToCanvasPoint(Utils_Transform.GetCanvas(), cardRect).y > 0f)
 				{
-					contentTrans.anchoredPosition = new Vector3(contentTrans.anchoredPosition.x, -200f - component.localPosition.y);
+					contentTrans.anchoredPosition = new Vector3(contentTrans.anchoredPosition.x, -200f - cardRect.localPosition.y);
 				}
 				else
 				{
-					contentTrans.anchoredPosition = new Vector3(contentTrans.anchoredPosition.x, -505f - component.localPosition.y);
+					contentTrans.anchoredPosition = new Vector3(contentTrans.anchoredPosition.x, -505f - cardRect.localPosition.y);
 				}
 				go.SendMessage("ShowTipDetail");
 			}
@@ -167,8 +167,8 @@ public class CardBrowseView : ViewBase<CardBrowseView>
 			TipView.HideTip();
 			// Iterates over a copy, so releasing cards to the pool does not change the list being
 			// looped over.
-			CardView[] array = cardBrowseGBs.ToArray();
-			foreach (CardView cardView in array)
+			CardView[] cardViews = cardBrowseGBs.ToArray();
+			foreach (CardView cardView in cardViews)
 			{
 				SingletonComponent<PrefabManager>.Instance.CardPrefabPool.Release(cardView.gameObject);
 			}
