@@ -8,9 +8,9 @@ public class CheckOutsideMaskView : ViewBase<CheckOutsideMaskView>
 {
 	public override void Open(UnityAction OnInit = null)
 	{
-		Button component = base.transform.Find("ReturnInsideButton").GetComponent<Button>();
-		component.onClick.RemoveAllListeners();
-		component.onClick.AddListener(ReturnInside);
+		Button returnInsideButton = base.transform.Find("ReturnInsideButton").GetComponent<Button>();
+		returnInsideButton.onClick.RemoveAllListeners();
+		returnInsideButton.onClick.AddListener(ReturnInside);
 		// Takes the deck view's sibling index, which draws this mask just below the deck view.
 		base.transform.SetSiblingIndex(ViewBase<BattleDeckView>.Instance.transform.GetSiblingIndex());
 		base.Open(OnInit);
