@@ -77,11 +77,11 @@ public class CloneView : ViewBase<CloneView>
 		ClearBrowse();
 		Global.CannotAutoUnselect = true;
 		ConfirmButton.gameObject.SetActive(false);
-		int num = cardlist.Count;
+		int cardCount = cardlist.Count;
 		// Content height is three cards per row at 370 each, rounded up. For example, 7 cards give
 		// (7+2)/3 = 3 rows, which is 1110.
-		int num2 = (num + 2) / 3 * 370;
-		contentTrans.GetComponent<RectTransform>().sizeDelta = new Vector2(0f, num2);
+		int contentHeight = (cardCount + 2) / 3 * 370;
+		contentTrans.GetComponent<RectTransform>().sizeDelta = new Vector2(0f, contentHeight);
 		foreach (BattleCardModel card in cardlist)
 		{
 			AddCardInBrowse(card);
@@ -99,16 +99,16 @@ public class CloneView : ViewBase<CloneView>
 	{
 		if (state)
 		{
-			RectTransform component = go.GetComponent<RectTransform>();
-			if (!Utils_Transform.IsFallInContent(component, base.transform.Find("BodyPanel/ScrollView").GetComponent<RectTransform>(), Vector2.zero))
+			RectTransform cardRect = go.GetComponent<RectTransform>();
+			if (!Utils_Transform.IsFallInContent(cardRect, base.transform.Find("BodyPanel/ScrollView").GetComponent<RectTransform>(), Vector2.zero))
 			{
-				if (Utils_Transform.ConvertUILocalPointToCanvasPoint(Utils_Transform.GetCanvas(), component).y > 0f)
+				if (Utils_Transform.ConvertUILocalPointToCanvasPoint(Utils_Transform.GetCanvas(), cardRect).y > 0f)
 				{
-					contentTrans.anchoredPosition = new Vector3(contentTrans.anchoredPosition.x, -200f - component.localPosition.y);
+					contentTrans.anchoredPosition = new Vector3(contentTrans.anchoredPosition.x, -200f - cardRect.localPosition.y);
 				}
 				else
 				{
-					contentTrans.anchoredPosition = new Vector3(contentTrans.anchoredPosition.x, -505f - component.localPosition.y);
+					contentTrans.anchoredPosition = new Vector3(contentTrans.anchoredPosition.x, -505f - cardRect.localPosition.y);
 				}
 				go.SendMessage("ShowTipDetail");
 			}
@@ -123,12 +123,12 @@ public class CloneView : ViewBase<CloneView>
 	{
 		if (state)
 		{
-			TextControl component = ConfirmButton.GetComponent<TextControl>();
+			TextControl confirmText = ConfirmButton.GetComponent<TextControl>();
 			ConfirmButton.GetComponent<Image>().sprite = SingletonComponent<AssetbundleLoader>.Instance.LoadSprite("element", "Button_02");
-			component.SetText(LocalizationManager.GetParam("UI_Text_Confirm"), Utils_Color.Black_Text);
-			Image component2 = ConfirmButton.transform.Find("Icon").GetComponent<Image>();
-			component2.sprite = null;
-			component2.color = Utils_Color.Empty;
+			confirmText.SetText(LocalizationManager.GetParam("UI_Text_Confirm"), Utils_Color.Black_Text);
+			Image confirmIcon = ConfirmButton.transform.Find("Icon").GetComponent<Image>();
+			confirmIcon.sprite = null;
+			confirmIcon.color = Utils_Color.Empty;
 			ConfirmButton.gameObject.SetActive(true);
 		}
 		else
@@ -188,8 +188,8 @@ public class CloneView : ViewBase<CloneView>
 		if (cardBrowseGBs != null)
 		{
 			TipView.HideTip();
-			CardView[] array = cardBrowseGBs.ToArray();
-			foreach (CardView cardView in array)
+			CardView[] cardViews = cardBrowseGBs.ToArray();
+			foreach (CardView cardView in cardViews)
 			{
 				SingletonComponent<PrefabManager>.Instance.CardPrefabPool.Release(cardView.gameObject);
 			}
