@@ -18,8 +18,8 @@ public class CollectionFilterView : ViewBase<CollectionFilterView>
             background.sprite = AssetbundleLoader.Instance.LoadSprite("backgrounds_images", "Market_bk");
             backButton.onClick.AddListener(Close);
             toggles = transform.Find("BodyPanel").GetComponentsInChildren<Toggle>();
-            Toggle[] array = toggles;
-            foreach (Toggle toggle in array)
+            Toggle[] colorToggles = toggles;
+            foreach (Toggle toggle in colorToggles)
             {
                 toggle.onValueChanged.AddListener((bool state) =>
                 {
@@ -29,12 +29,12 @@ public class CollectionFilterView : ViewBase<CollectionFilterView>
             // Setting the selection before the search listeners are attached keeps it from
             // triggering a search and closing the view. type must be a valid toggle index.
             toggles[type].isOn = true;
-            Toggle[] array2 = toggles;
-            foreach (Toggle toggle2 in array2)
+            Toggle[] searchToggles = toggles;
+            foreach (Toggle searchToggle in searchToggles)
             {
                 // Every toggle change, including one turning off, triggers a search and closes the
                 // view.
-                toggle2.onValueChanged.AddListener((bool state) => ConfirmSearch());
+                searchToggle.onValueChanged.AddListener((bool state) => ConfirmSearch());
             }
         }
         PlayerStateView.Instance.Refresh();
