@@ -36,10 +36,10 @@ public class CoinShopView : ViewBase<CoinShopView>
             backButton.onClick.AddListener(Close);
             // Positive means gold still missing; shown with "+", while a negative shortfall keeps
             // its own minus sign.
-            int num = item.Gold - Global.Gold;
-            string text = ((num >= 0) ? ("+" + num) : num.ToString());
-            text = "<color=#FAC470FF>" + text + "</color>";
-            noteText.text = LocalizationManager.GetParam("UI_Text_YouNeed") + " " + text + " " + LocalizationManager.GetParam("UI_Text_GoldToBuy") + " \"" + LocalizationManager.GetParam(item.Name) + "\" ";
+            int missingGold = item.Gold - Global.Gold;
+            string missingGoldText = ((missingGold >= 0) ? ("+" + missingGold) : missingGold.ToString());
+            missingGoldText = "<color=#FAC470FF>" + missingGoldText + "</color>";
+            noteText.text = LocalizationManager.GetParam("UI_Text_YouNeed") + " " + missingGoldText + " " + LocalizationManager.GetParam("UI_Text_GoldToBuy") + " \"" + LocalizationManager.GetParam(item.Name) + "\" ";
         }
         PlayerStateView.Instance.Refresh();
         base.Open(null);
@@ -48,19 +48,19 @@ public class CoinShopView : ViewBase<CoinShopView>
     public override void Refresh()
     {
         MessageView.Instance.Close();
-        int num = itemInfo.Gold - Global.Gold;
-        string text = string.Empty;
+        int missingGold = itemInfo.Gold - Global.Gold;
+        string missingGoldText = string.Empty;
         // Unlike Open, a surplus is shown as "+0" rather than a negative number.
-        text = ((num >= 0) ? ("+" + num) : "+0");
-        text = "<color=#FAC470FF>" + text + "</color>";
+        missingGoldText = ((missingGold >= 0) ? ("+" + missingGold) : "+0");
+        missingGoldText = "<color=#FAC470FF>" + missingGoldText + "</color>";
         // These two language IDs put the item name before the sentence; all others put it after.
         if (LocalizationManager.lastLanguageID == 6 || LocalizationManager.lastLanguageID == 8)
         {
-            noteText.text = "<color=#FAC470FF>" + LocalizationManager.GetParam(itemInfo.Name) + "</color> " + LocalizationManager.GetParam("UI_Text_YouNeed") + " " + text + " " + LocalizationManager.GetParam("UI_Text_GoldToBuy");
+            noteText.text = "<color=#FAC470FF>" + LocalizationManager.GetParam(itemInfo.Name) + "</color> " + LocalizationManager.GetParam("UI_Text_YouNeed") + " " + missingGoldText + " " + LocalizationManager.GetParam("UI_Text_GoldToBuy");
         }
         else
         {
-            noteText.text = LocalizationManager.GetParam("UI_Text_YouNeed") + " " + text + " " + LocalizationManager.GetParam("UI_Text_GoldToBuy") + " <color=#FAC470FF>" + LocalizationManager.GetParam(itemInfo.Name) + "</color>";
+            noteText.text = LocalizationManager.GetParam("UI_Text_YouNeed") + " " + missingGoldText + " " + LocalizationManager.GetParam("UI_Text_GoldToBuy") + " <color=#FAC470FF>" + LocalizationManager.GetParam(itemInfo.Name) + "</color>";
         }
     }
 
