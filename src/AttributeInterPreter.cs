@@ -149,21 +149,21 @@ public class AttributeInterPreter
 	{
 		// Placeholders are resolved innermost first: the first '>' is paired with the nearest '<'
 		// before it, so "<Check:1:<Coins>:50>" resolves <Coins> before Check. A '>' with no '<'
-		// before it leaves num2 at -1 and the text from the start is treated as a tag.
+		// before it leaves tagStart at -1 and the text from the start is treated as a tag.
 		while (str.IndexOf('>') > -1)
 		{
-			int num = str.IndexOf('>');
+			int tagEnd = str.IndexOf('>');
 			// A '>' that appears only as a literal, such as a comparison sign in the formula, is
 			// still consumed as a tag end.
-			int num2 = str.LastIndexOf('<', num);
-			string text = str.Substring(num2 + 1, num - num2 - 1);
-			string[] values = text.Split(new char[] { ':' });
+			int tagStart = str.LastIndexOf('<', tagEnd);
+			string tagText = str.Substring(tagStart + 1, tagEnd - tagStart - 1);
+			string[] values = tagText.Split(new char[] { ':' });
 			string newValue = AttributeInterPreter.InterPreter(values, sourceCharacter, targetCharacter, card, highAction, triggerAction).ToString();
-			text = str.Substring(num2, num - num2 + 1);
+			tagText = str.Substring(tagStart, tagEnd - tagStart + 1);
 			// Replace swaps every copy of this tag at once, so repeated identical tags are
 			// evaluated only once and share one value, which matters for D_RandomNum and the
 			// GetValueThenRemove keys.
-			str = str.Replace(text, newValue);
+			str = str.Replace(tagText, newValue);
 		}
 		return str;
 	}
@@ -336,7 +336,7 @@ public class AttributeInterPreter
 					break;
 				case "C_CardNum":
 					{
-						List<BattleCardModel> list = null;
+						List<BattleCardModel> pileCards = null;
 						if (Global.Inbattle)
 						{
 							// values[1] picks the pile: 0 is all cards not consumed or destroyed,
@@ -345,16 +345,16 @@ public class AttributeInterPreter
 							switch (Utils_Mathf.StrToInt(values[1]))
 							{
 								case 0:
-									list = BattleDeckView.Instance.GetAllCard().FindAll((BattleCardModel x) => x.CardState != BattleCardState.M_CONSUME && x.CardState != BattleCardState.M_Destroy);
+									pileCards = BattleDeckView.Instance.GetAllCard().FindAll((BattleCardModel x) => x.CardState != BattleCardState.M_CONSUME && x.CardState != BattleCardState.M_Destroy);
 									break;
 								case 1:
-									list = BattleDeckView.Instance.GetAllDeckCard();
+									pileCards = BattleDeckView.Instance.GetAllDeckCard();
 									break;
 								case 2:
-									list = BattleDeckView.Instance.GetAllHandCard();
+									pileCards = BattleDeckView.Instance.GetAllHandCard();
 									break;
 								case 3:
-									list = BattleDeckView.Instance.GetAllDisCard();
+									pileCards = BattleDeckView.Instance.GetAllDisCard();
 									break;
 							}
 						}
@@ -363,13 +363,13 @@ public class AttributeInterPreter
 							switch (Utils_Mathf.StrToInt(values[1]))
 							{
 								case 0:
-									list = AdventureData.Cards;
+									pileCards = AdventureData.Cards;
 									break;
 							}
 						}
-						// values[2] is the card-type filter. An unmatched pile code leaves list
+						// values[2] is the card-type filter. An unmatched pile code leaves pileCards
 						// null here.
-						list = BattleDeckView.GetCardInListByType(list, Utils_Mathf.StrToInt(values[2]));
+						pileCards = BattleDeckView.GetCardInListByType(pileCards, Utils_Mathf.StrToInt(values[2]));
 						if (values.Length > 3)
 						{
 							// Optional values[3] narrows further: 1 keeps IDs above 10000, 2 keeps
@@ -379,17 +379,17 @@ public class AttributeInterPreter
 								case 0:
 									break;
 								case 1:
-									list = list.FindAll((BattleCardModel x) => x.Card.ID > 10000);
+									pileCards = pileCards.FindAll((BattleCardModel x) => x.Card.ID > 10000);
 									break;
 								case 2:
-									list = list.FindAll((BattleCardModel x) => Utils_Card.CheckCardHasUpgrad(x.Card));
+									pileCards = pileCards.FindAll((BattleCardModel x) => Utils_Card.CheckCardHasUpgrad(x.Card));
 									break;
 								case 3:
-									list = list.FindAll((BattleCardModel x) => !x.Card.KeyWords.Contains("CK_CannotRemove"));
+									pileCards = pileCards.FindAll((BattleCardModel x) => !x.Card.KeyWords.Contains("CK_CannotRemove"));
 									break;
 							}
 						}
-						result = list.Count;
+						result = pileCards.Count;
 						break;
 					}
 				case "C_EnemyCount":
@@ -403,20 +403,20 @@ public class AttributeInterPreter
 					{
 						// The buff ID is taken from values[2] because values[1] is the character
 						// selector.
-						HighAction highAction2 = character.list_CharacterCondition.Find((HighAction x) => x.ID == int.Parse(values[2]));
-						if (highAction2 != null)
+						HighAction buff = character.list_CharacterCondition.Find((HighAction x) => x.ID == int.Parse(values[2]));
+						if (buff != null)
 						{
-							result = highAction2.BuffDuration;
+							result = buff.BuffDuration;
 						}
 					}
 					break;
 				case "C_CurrentBuffID":
 					if (character != null)
 					{
-						HighAction highAction3 = character.list_CharacterCondition.Find(CharacterInBattleModel.CheckTopBuff);
-						if (highAction3 != null)
+						HighAction topBuff = character.list_CharacterCondition.Find(CharacterInBattleModel.CheckTopBuff);
+						if (topBuff != null)
 						{
-							result = highAction3.ID;
+							result = topBuff.ID;
 						}
 					}
 					break;
@@ -501,16 +501,16 @@ public class AttributeInterPreter
 					{
 						// When the action has a source card that card string is the key prefix,
 						// and the lookup key becomes prefix + "_" + values[1].
-						string key2 = string.Empty;
+						string keyPrefix = string.Empty;
 						if (highAction == null || string.IsNullOrEmpty(highAction.SourceCard))
 						{
-							key2 = card.Card.ID + "_" + card.DeckID;
+							keyPrefix = card.Card.ID + "_" + card.DeckID;
 						}
 						else
 						{
-							key2 = highAction.SourceCard;
+							keyPrefix = highAction.SourceCard;
 						}
-						result = Global.FightData.GetValue(key2 + "_" + values[1]);
+						result = Global.FightData.GetValue(keyPrefix + "_" + values[1]);
 						break;
 					}
 				case "DR_Adventure_GetSpeValue":
