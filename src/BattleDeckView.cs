@@ -390,8 +390,8 @@ public class BattleDeckView : ViewBase<BattleDeckView>
             animationRet = false;
             // Limits this pass to the cards actually in the pile. More cards are drawn on the next
             // pass after the shuffle.
-            int num = DrawCount > GetAllDeckCard().Count ? GetAllDeckCard().Count : DrawCount;
-            for (int i = 0; i < num; i++)
+            int passDrawCount = DrawCount > GetAllDeckCard().Count ? GetAllDeckCard().Count : DrawCount;
+            for (int i = 0; i < passDrawCount; i++)
             {
                 animationRet = false;
 
