@@ -118,8 +118,8 @@ public class BattleHelper
                             // Feet 2 hits the selected view plus whichever other view on that side
                             // is nearer the pointer. This assumes exactly two other views exist,
                             // or left or right stays null and the distance call throws.
-                            Vector2 vector2 = Vector2.one;
-                            vector2 = (Vector2)Camera.main.ScreenToWorldPoint(InputHelper.GetMouseOrTouchPoint());
+                            Vector2 pointerPos = Vector2.one;
+                            pointerPos = (Vector2)Camera.main.ScreenToWorldPoint(InputHelper.GetMouseOrTouchPoint());
 
                             GameObject left = null;
                             GameObject right = null;
@@ -141,8 +141,8 @@ public class BattleHelper
 
                             // This compares a world-space pointer against localPosition. It only
                             // works while the views' parents sit at the world origin.
-                            float dis1 = Vector3.Distance(left.transform.localPosition, vector2);
-                            float dis2 = Vector3.Distance(right.transform.localPosition, vector2);
+                            float dis1 = Vector3.Distance(left.transform.localPosition, pointerPos);
+                            float dis2 = Vector3.Distance(right.transform.localPosition, pointerPos);
 
                             if (dis1 < dis2)
                             {
@@ -162,11 +162,11 @@ public class BattleHelper
                 else if (body == 3)
                 {
                     // Body 3 copies the side, then removes random entries until feet remain. When
-                    // feet is at least the count, num is zero or negative and nothing is removed.
+                    // feet is at least the count, removeCount is zero or negative and nothing is removed.
                     result = new List<CharacterView>(targets);
 
-                    int num = result.Count - feet;
-                    for (int i = 0; i < num; i++)
+                    int removeCount = result.Count - feet;
+                    for (int i = 0; i < removeCount; i++)
                     {
                         result.Remove(result[Utils_Mathf.Range(0, result.Count)]);
                     }
@@ -231,8 +231,8 @@ public class BattleHelper
                     {
                         result.Add(EnemyViews[i]);
                     }
-                    int num = result.Count - feet;
-                    for (int i = 0; i < num; i++)
+                    int removeCount = result.Count - feet;
+                    for (int i = 0; i < removeCount; i++)
                     {
                         result.Remove(result[Utils_Mathf.Range(0, result.Count)]);
                     }
@@ -491,8 +491,8 @@ public class BattleHelper
         // view lists during iteration.
         try
         {
-            var list = HeroViews.ToArray();
-            foreach (var item in list)
+            var heroSnapshot = HeroViews.ToArray();
+            foreach (var item in heroSnapshot)
             {
                 item.characterInBattleModel.EventListener(eventTriggerEnum1, item, item, card, higherEffect, GetHeroData().RefreshConditions);
             }
@@ -503,8 +503,8 @@ public class BattleHelper
 
         try
         {
-            var list2 = EnemyViews.ToArray();
-            foreach (var item in list2)
+            var enemySnapshot = EnemyViews.ToArray();
+            foreach (var item in enemySnapshot)
             {
                 if (item != null)
                 {
@@ -526,10 +526,10 @@ public class BattleHelper
 
     public static void CallAllCharacter(EventTriggerEnum eventTriggerEnum1, EventTriggerEnum eventTriggerEnum2, BattleCardModel card, HighAction higherEffect, UnityEngine.Events.UnityAction CallBack)
     {
-        var list = HeroViews.ToArray();
+        var heroSnapshot = HeroViews.ToArray();
         try
         {
-            foreach (var item in list)
+            foreach (var item in heroSnapshot)
             {
                 item.characterInBattleModel.EventListener(eventTriggerEnum1, item, item, card, higherEffect, CallBack); 
             }
@@ -544,10 +544,10 @@ public class BattleHelper
             }
         }
 
-        var list2 = EnemyViews.ToArray();
+        var enemySnapshot = EnemyViews.ToArray();
         try
         {
-            foreach (var item in list2)
+            foreach (var item in enemySnapshot)
             {
                 if (item != null)
                 {
@@ -615,58 +615,58 @@ public class BattleHelper
         bool havesont = false;
         bool havedizziness = false;
 
-        foreach (var var in highActions)
+        foreach (var highAction in highActions)
         {
             // Only the first BaseAction1 entry of each action is inspected, and it must exist.
-            if (!CharacterInBattleModel.CheckBuff(var))
+            if (!CharacterInBattleModel.CheckBuff(highAction))
             {
                 //伤害动作
-                if (var.BaseAction1[0].name == "TB_Damage_Skill" || var.BaseAction1[0].name == "TB_Damage_Melee" || var.BaseAction1[0].name == "TB_Damage_Range")
+                if (highAction.BaseAction1[0].name == "TB_Damage_Skill" || highAction.BaseAction1[0].name == "TB_Damage_Melee" || highAction.BaseAction1[0].name == "TB_Damage_Range")
                 {
                     if (!haveDamage)
                     {
-                        result = var;
+                        result = highAction;
                         
                     }
                     haveDamage = true;
                 }
                 //护盾
-                else if (var.BaseAction1[0].name == "TB_AddArmor")
+                else if (highAction.BaseAction1[0].name == "TB_AddArmor")
                 {
                     if (!haveDamage && !havashield)
                     {
-                        result = var;
+                        result = highAction;
                     }
                     havashield = true;
                 }
 
                 //加减血量动作
-                if (var.BaseAction1[0].name == "TB_AddHealth")
+                if (highAction.BaseAction1[0].name == "TB_AddHealth")
                 {
                     if (!haveDamage && !havashield && !haveHp)
                     {
-                        result = var;
+                        result = highAction;
                     }
                     haveHp = true;
                     havesb1 = true;
                 }
-                else if (var.BaseAction1[0].name == "TB_LoseHealth")
+                else if (highAction.BaseAction1[0].name == "TB_LoseHealth")
                 {
                     if (!haveDamage && !havashield && !haveHp)
                     {
-                        result = var;
+                        result = highAction;
                     }
                     haveHp = true;
                     havesc1 = true;
                 }
 
                 //其他加减益动作
-                else if (var.BaseAction1[0].name == "TH_LoseMoney" || var.BaseAction1[0].name == "TD_Common_AddNewCard" || var.BaseAction1[0].name == "TD_Common_AddNewCardByRandom" || var.BaseAction1[0].name == "TB_LoseArmor" || var.BaseAction1[0].name == "TH_LoseAmmo")
+                else if (highAction.BaseAction1[0].name == "TH_LoseMoney" || highAction.BaseAction1[0].name == "TD_Common_AddNewCard" || highAction.BaseAction1[0].name == "TD_Common_AddNewCardByRandom" || highAction.BaseAction1[0].name == "TB_LoseArmor" || highAction.BaseAction1[0].name == "TH_LoseAmmo")
                 {
                     haveHp = true;
                     havesc1 = true;
                 }
-                else if (var.BaseAction1[0].name == "TB_Dizziness")
+                else if (highAction.BaseAction1[0].name == "TB_Dizziness")
                 {
                     havedizziness = true;
                 }
@@ -681,13 +681,13 @@ public class BattleHelper
                 //debuff为主显示
                 if (!haveDamage && !havashield && !haveHp)
                 {
-                    result = var;
+                    result = highAction;
                 }
                 haveHp = true;
                
                 // A BuffTarget hundreds digit of 2 counts as an opposing-side buff, matching the
                 // head-2 side in the target codes.
-                if (var.BuffTarget / 100 == 2)
+                if (highAction.BuffTarget / 100 == 2)
                 {
                     havesc1 = true;
                 }
