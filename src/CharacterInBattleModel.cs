@@ -105,12 +105,12 @@ public class CharacterInBattleModel
         int curValue = health.GetValue();
         if (value < 0 && Character.Race != "hero")
         {
-            int v = value;
-            if (curValue + v < 0)
+            int healthLoss = value;
+            if (curValue + healthLoss < 0)
             {
-                v = curValue;
+                healthLoss = curValue;
             }
-            Global.AdventureData.AddData("DamgeCount", Mathf.Abs(v));
+            Global.AdventureData.AddData("DamgeCount", Mathf.Abs(healthLoss));
         }
         health.ChangeValue(value);
         // Loss events and the zero-health callback fire only if the fighter had health above zero
@@ -142,12 +142,12 @@ public class CharacterInBattleModel
         // present.
         if (value < 0 && this.Character.Race != "hero")
         {
-            int v = value;
-            if (armor.GetValue() + v < 0)
+            int armorLoss = value;
+            if (armor.GetValue() + armorLoss < 0)
             {
-                v = armor.GetValue();
+                armorLoss = armor.GetValue();
             }
-            Global.AdventureData.AddData("DamgeCount", Mathf.Abs(v));
+            Global.AdventureData.AddData("DamgeCount", Mathf.Abs(armorLoss));
         }
         if (value != 0)
         {
@@ -442,13 +442,13 @@ public class CharacterInBattleModel
         string triggerName = eventTrigger.ToString();
         HighAction[] highActions = list_CharacterCondition.ToArray();
         bool isBuffTriggerWork = false;
-        int num = 0;
+        int listenerCount = 0;
         if(highActions.Length > 0)
         {
-            num = list_CharacterCondition.FindAll(x => x.WorkTriggerName == triggerName).Count;
+            listenerCount = list_CharacterCondition.FindAll(x => x.WorkTriggerName == triggerName).Count;
             // The handle counts the matching conditions, so CallBack waits for each
             // InterPreterHighAction to report back.
-            WaitAllFinishHandle waitAllFinishHandle = new WaitAllFinishHandle(CallBack, num, 0);
+            WaitAllFinishHandle waitAllFinishHandle = new WaitAllFinishHandle(CallBack, listenerCount, 0);
             for (int i = 0; i < highActions.Length; i++)
             {
                 if (highActions[i].WorkTriggerName == triggerName)
@@ -535,9 +535,9 @@ public class CharacterInBattleModel
             if (highAction.Keywords.Contains("HaveRemoveVFX"))
             {
                 Vector3 pos = new Vector3(0, BattleHelper.GetCharacterViewByModel(this).CharacterImage.sprite.rect.height / 200, -1);
-                GameObject a = EffectManager.CreateEffectAndReturnEffect("Skill/Skill_Condition_break", BattleHelper.GetCharacterViewByModel(this).transform.position + pos);
+                GameObject breakEffect = EffectManager.CreateEffectAndReturnEffect("Skill/Skill_Condition_break", BattleHelper.GetCharacterViewByModel(this).transform.position + pos);
                 Sprite sprite = SingletonComponent<AssetbundleLoader>.Instance.LoadSprite(string.Empty, "VFX_Condition_" + highAction.IconName);
-                a.GetComponent<Renderer>().material.mainTexture = sprite.texture;
+                breakEffect.GetComponent<Renderer>().material.mainTexture = sprite.texture;
             }
         }
     }
