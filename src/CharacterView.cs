@@ -111,8 +111,8 @@ public class CharacterView : MonoBehaviour
 
 	public void ShowNextTurnAction(EnemyAction het)
 	{
-		int num = 0;
-		string text = string.Empty;
+		int adjustedDamage = 0;
+		string actionNumText = string.Empty;
 		int atype = 0;
 		HighAction playerActiveHighAction = BattleHelper.GetMainAction(het.TurnActions, out atype);
         // A stored actionType wins over the type worked out from the actions; otherwise the
@@ -144,24 +144,24 @@ public class CharacterView : MonoBehaviour
                 if (playerActiveHighAction.BaseAction1[0].name.Equals("TB_Damage_Melee"))
                 {
                     //该身份对本次攻击是否有DOM未处理的负面buff
-                    num = this.characterInBattleModel.GetMeleeAttackNum(damage);
+                    adjustedDamage = this.characterInBattleModel.GetMeleeAttackNum(damage);
 
                 }
                 else if (playerActiveHighAction.BaseAction1[0].name.Equals("TB_Damage_Range"))
                 {
                     //该身份对本次攻击是否有DOM未处理的负面buff
-                    num = this.characterInBattleModel.GetRangeAttackNum(damage);
+                    adjustedDamage = this.characterInBattleModel.GetRangeAttackNum(damage);
                 }
 
                 playerActiveHighAction.actionWorkTime = AttributeInterPreter.ConvorStringToInt(playerActiveHighAction.PreActionWorkTime, characterInBattleModel, BattleHelper.GetHeroData(), null, playerActiveHighAction, null);
                 // Repeated hits show as damage X count, e.g. 6X3.
                 if (playerActiveHighAction.actionWorkTime > 1)
                 {
-                    text = $"{num}X{playerActiveHighAction.actionWorkTime}";
+                    actionNumText = $"{adjustedDamage}X{playerActiveHighAction.actionWorkTime}";
                 }
                 else
                 {
-                    text = $"{num}";
+                    actionNumText = $"{adjustedDamage}";
                 }
                 
 				break;
@@ -192,10 +192,10 @@ public class CharacterView : MonoBehaviour
         EnemyIntentions = atype;
         this.acionIcon.gameObject.SetActive(true);
 
-        if (text != string.Empty)
+        if (actionNumText != string.Empty)
 		{
 			this.actionNum.gameObject.SetActive(true);
-			this.actionNum.text = text;
+			this.actionNum.text = actionNumText;
 		}
 		else
 		{
