@@ -101,13 +101,13 @@ public class EndofarenaView : ViewBase<EndofarenaView>
         // the 7th icon lands in slot 1.
         for (int i = 0; i < IconName.Count; i++)
         {
-            int num1 = i % 5;
-            Image roleImage = bossList.GetChild(num1).GetComponent<Image>();
+            int slotIndex = i % 5;
+            Image roleImage = bossList.GetChild(slotIndex).GetComponent<Image>();
             Transform countImage = roleImage.transform.Find("CountImage");
             Transform roleTag = roleImage.transform.Find("Image");
             if (i < winOrLose.Count)
             {
-                if (num1 == i)
+                if (slotIndex == i)
                 {
                     // Win state 1 shows the portrait. State 2 also shows the tag image. Any other
                     // state leaves the slot as it is.
@@ -192,19 +192,19 @@ public class EndofarenaView : ViewBase<EndofarenaView>
         // the layer and the time are replaced.
         if (Global.SingleDatas.GetValue("Arena_Best_" + Global.CurrentSelectSkin.HeroID) <= winLevel)
         {
-            int num = (int)AdventureData.startTime.TotalSeconds;
+            int runSeconds = (int)AdventureData.startTime.TotalSeconds;
             int bestTime = Global.SingleDatas.GetValue("Arena_Best_Time_" + Global.CurrentSelectSkin.HeroID);
             if (Global.SingleDatas.GetValue("Arena_Best_" + Global.CurrentSelectSkin.HeroID) == winLevel)
             {
-                if (bestTime == 0 || bestTime > num)
+                if (bestTime == 0 || bestTime > runSeconds)
                 {
-                    Global.SingleDatas.SetData("Arena_Best_Time_" + Global.CurrentSelectSkin.HeroID, num);
+                    Global.SingleDatas.SetData("Arena_Best_Time_" + Global.CurrentSelectSkin.HeroID, runSeconds);
                 }
             }
             else if (Global.SingleDatas.GetValue("Arena_Best_" + Global.CurrentSelectSkin.HeroID) < winLevel)
             {
                 Global.SingleDatas.SetData("Arena_Best_" + Global.CurrentSelectSkin.HeroID, winLevel);
-                Global.SingleDatas.SetData("Arena_Best_Time_" + Global.CurrentSelectSkin.HeroID, num);
+                Global.SingleDatas.SetData("Arena_Best_Time_" + Global.CurrentSelectSkin.HeroID, runSeconds);
             }
         }
         if (Global.SingleDatas.GetValue("Arena_Best") < winLevel)
@@ -263,9 +263,9 @@ public class EndofarenaView : ViewBase<EndofarenaView>
         // Columns are the child count divided by 12, rounded up, with at least 3. For example, 30
         // children gives 3 columns and 40 gives 4. The width is the number of columns times (cell
         // + spacing), minus 20.
-        int num = ((content.childCount % n > 0) ? (content.childCount / n + 1) : (content.childCount / n));
-        num = Mathf.Clamp(num, 3, num);
-        content.sizeDelta = new Vector2(num * (gridLayout.cellSize.x + gridLayout.spacing.x) - 20, content.sizeDelta.y);
+        int columnCount = ((content.childCount % n > 0) ? (content.childCount / n + 1) : (content.childCount / n));
+        columnCount = Mathf.Clamp(columnCount, 3, columnCount);
+        content.sizeDelta = new Vector2(columnCount * (gridLayout.cellSize.x + gridLayout.spacing.x) - 20, content.sizeDelta.y);
 
         Button_CardsList.transform.Find("NumImage/Text").GetComponent<Text>().text = $"{cards.Count}";
     }
