@@ -107,12 +107,12 @@ public class EndoftripView : ViewBase<EndoftripView> {
         // Base reward grows with bosses beaten: 12 per boss, plus 5 for each boss past the first,
         // plus 45 for each past the second. Example: TotalLevel 10 and 3 bosses gives 10 + 36 + 10
         // + 45 = 101.
-        int reward1 = AdventureData.TotalLevel + (12 * countArea + (countArea > 1 ? (countArea - 1) * 5 : 0) + (countArea > 2 ? (countArea - 2) * 45 : 0));
+        int baseReward = AdventureData.TotalLevel + (12 * countArea + (countArea > 1 ? (countArea - 1) * 5 : 0) + (countArea > 2 ? (countArea - 2) * 45 : 0));
         // While the tutorial is unfinished, only the first finish pays out; a second finish before
         // Tutorial_AllFinish is set earns nothing.
         if (Global.SingleDatas.GetValue("Tutorial_AllFinish") == 0) {
             if (Global.SingleDatas.GetValue("Tutorial_FirstFinish") == 1) {
-                reward1 = 0;
+                baseReward = 0;
             }
             Global.SingleDatas.SetData("Tutorial_FirstFinish", 1);
             TipText.Key = "Tutorial_FixedTip";
@@ -120,11 +120,11 @@ public class EndoftripView : ViewBase<EndoftripView> {
             TipText.Key = GameManager.GetOneGameTip();
         }
 
-        // Example: reward1 of 101 gives 404 gold, 101 reputation and 1010 experience before the
+        // Example: baseReward of 101 gives 404 gold, 101 reputation and 1010 experience before the
         // defeat cut and relic bonuses.
-        int addGold = reward1 * 4;
-        int addRepute = reward1;
-        int addExp = reward1 * 10;
+        int addGold = baseReward * 4;
+        int addRepute = baseReward;
+        int addExp = baseReward * 10;
 
         //战斗失败
         if (isWin != 1) {
@@ -301,10 +301,10 @@ public class EndoftripView : ViewBase<EndoftripView> {
         }
         if (actionState) {
             actionTime += Time.deltaTime;
-            float f = Mathf.Abs(ExperienceSlider.value - NextValue);
+            float distanceLeft = Mathf.Abs(ExperienceSlider.value - NextValue);
             // NextValue of 0 marks no target; the 0.02 tolerance snaps the Lerp, which otherwise
             // never lands exactly.
-            if (f < 0.02 && NextValue > 0) {
+            if (distanceLeft < 0.02 && NextValue > 0) {
                 ExperienceSlider.value = NextValue;
                 if (NextValue == ExperienceSlider.maxValue) {
                     lastLevel += 1;
@@ -320,7 +320,7 @@ public class EndoftripView : ViewBase<EndoftripView> {
                 // The step grows with time spent on the segment and shrinks with the distance
                 // left, clamped to at least 5 percent per frame, so long gaps still finish
                 // quickly.
-                ExperienceSlider.value = Mathf.Lerp(ExperienceSlider.value, NextValue, Mathf.Clamp(Time.deltaTime * 120 * actionTime / f, 0.05f, 100));
+                ExperienceSlider.value = Mathf.Lerp(ExperienceSlider.value, NextValue, Mathf.Clamp(Time.deltaTime * 120 * actionTime / distanceLeft, 0.05f, 100));
                 Text_Experience.text = ExperienceSlider.value + "/" + ExperienceSlider.maxValue;
             }
         }
@@ -371,30 +371,30 @@ public class EndoftripView : ViewBase<EndoftripView> {
         AddCardsToPanel("UI_Text_Range", cards.FindAll(x => x.Card.CardType == CardTypeEnum.Range));
         AddCardsToPanel("UI_Text_Skill", cards.FindAll(x => x.Card.CardType == CardTypeEnum.Skill));
         AddCardsToPanel("UI_Text_Curse", cards.FindAll(x => x.Card.CardType == CardTypeEnum.Curse));
-        RectTransform tranform = transform.Find("BodyPanel/CardsListPanel/Image/Viewport/Content").GetComponent<RectTransform>();
-        GridLayoutGroup grid = tranform.GetComponent<GridLayoutGroup>();
+        RectTransform content = transform.Find("BodyPanel/CardsListPanel/Image/Viewport/Content").GetComponent<RectTransform>();
+        GridLayoutGroup grid = content.GetComponent<GridLayoutGroup>();
         int NumberPerLine = 12; //每行数量
         // Ceiling of children divided by 12, at least 3 columns; the content width is sized to fit
         // that many.
-        int number = tranform.childCount % NumberPerLine > 0 ? (tranform.childCount / NumberPerLine + 1) : (tranform.childCount / NumberPerLine);
-        number = Mathf.Clamp(number, 3, number);
-        tranform.sizeDelta = new Vector2(number * (grid.cellSize.x + grid.spacing.x) - 20, tranform.sizeDelta.y);
+        int columnCount = content.childCount % NumberPerLine > 0 ? (content.childCount / NumberPerLine + 1) : (content.childCount / NumberPerLine);
+        columnCount = Mathf.Clamp(columnCount, 3, columnCount);
+        content.sizeDelta = new Vector2(columnCount * (grid.cellSize.x + grid.spacing.x) - 20, content.sizeDelta.y);
 
         Button_CardsList.transform.Find("NumImage/Text").GetComponent<Text>().text = cards.Count.ToString();
     }
 
     public void AddCardsToPanel(string TypeName, List<BattleCardModel> cards) {
         if (cards.Count > 0) {
-            Transform tranform = transform.Find("BodyPanel/CardsListPanel/Image/Viewport/Content");
+            Transform content = transform.Find("BodyPanel/CardsListPanel/Image/Viewport/Content");
             // After the first group, a blank label pads the current column so each type heading
             // starts in a fresh column of 12.
             if (TypeName != "UI_Text_Melee") {
-                if (tranform.childCount % 12 != 0) {
-                    SingletonComponent<PrefabManager>.Instance.GetPrefabIns("Prefab/ViewElement/CardsListPanelText", Vector3.zero, Vector3.one, tranform).GetComponent<Text>();
+                if (content.childCount % 12 != 0) {
+                    SingletonComponent<PrefabManager>.Instance.GetPrefabIns("Prefab/ViewElement/CardsListPanelText", Vector3.zero, Vector3.one, content).GetComponent<Text>();
                 }
             }
-            Text text = SingletonComponent<PrefabManager>.Instance.GetPrefabIns("Prefab/ViewElement/CardsListPanelText", Vector3.zero, Vector3.one, tranform).GetComponent<Text>();
-            text.text = "  <color=#F7C479>" + LocalizationManager.GetParam(TypeName) + "</color> " + cards.Count;
+            Text headingLabel = SingletonComponent<PrefabManager>.Instance.GetPrefabIns("Prefab/ViewElement/CardsListPanelText", Vector3.zero, Vector3.one, content).GetComponent<Text>();
+            headingLabel.text = "  <color=#F7C479>" + LocalizationManager.GetParam(TypeName) + "</color> " + cards.Count;
 
             List<int> cradsIDLists = new List<int>();
             for (int i = 0; i < cards.Count; i++) {
@@ -404,23 +404,23 @@ public class EndoftripView : ViewBase<EndoftripView> {
             // line order depends on DataRegister keeping insertion order.
             cradsIDLists.Sort();
 
-            DataRegister dataRegister2 = new DataRegister();
+            DataRegister cardIdCounts = new DataRegister();
             for (int i = 0; i < cradsIDLists.Count; i++) {
-                dataRegister2.AddData(cradsIDLists[i].ToString(), 1);
+                cardIdCounts.AddData(cradsIDLists[i].ToString(), 1);
             }
-            List<stringIntKV> tInt = dataRegister2.ToArray();
-            for (int i = 0; i < tInt.Count; i++) {
-                Text text1 = SingletonComponent<PrefabManager>.Instance.GetPrefabIns("Prefab/ViewElement/CardsListPanelText",Vector3.zero, Vector3.one, tranform).GetComponent<Text>();
-                string s = "X" + tInt[i].value;
-                int cardID = Int32.Parse(tInt[i].name);
+            List<stringIntKV> cardIdCountList = cardIdCounts.ToArray();
+            for (int i = 0; i < cardIdCountList.Count; i++) {
+                Text cardLineLabel = SingletonComponent<PrefabManager>.Instance.GetPrefabIns("Prefab/ViewElement/CardsListPanelText",Vector3.zero, Vector3.one, content).GetComponent<Text>();
+                string cardLine = "X" + cardIdCountList[i].value;
+                int cardID = Int32.Parse(cardIdCountList[i].name);
 
                 // IDs above 10000 are shown as upgraded cards, in green with an asterisk.
                 if (cardID > 10000) {
-                    s += "  " + "<color=#9BE254>" + LocalizationManager.GetParam(CardDictionary.GetParam(cardID).CardName) + "*</color>";
+                    cardLine += "  " + "<color=#9BE254>" + LocalizationManager.GetParam(CardDictionary.GetParam(cardID).CardName) + "*</color>";
                 } else {
-                    s += "  " + LocalizationManager.GetParam(CardDictionary.GetParam(cardID).CardName);
+                    cardLine += "  " + LocalizationManager.GetParam(CardDictionary.GetParam(cardID).CardName);
                 }
-                text1.text = s;
+                cardLineLabel.text = cardLine;
             }
         }
     }
