@@ -62,8 +62,8 @@ public class GameTipConfigDictionary : Singleton<GameTipConfigDictionary>
                     {
                     // The parse sits inside the try, so a malformed row is logged and skipped
                     // while the remaining rows still load.
-                    GameTipConfig temp = JsonUtility.FromJson<GameTipConfig>(allstr[i]);
-                    AddParam(allstr[i],temp.ID, temp);
+                    GameTipConfig tipConfig = JsonUtility.FromJson<GameTipConfig>(allstr[i]);
+                    AddParam(allstr[i],tipConfig.ID, tipConfig);
                     }
                     catch
                     {
@@ -78,14 +78,14 @@ public class GameTipConfigDictionary : Singleton<GameTipConfigDictionary>
         ParamList.Clear();
         foreach(var v in TableStr)
             {
-            GameTipConfig temp = JsonUtility.FromJson<GameTipConfig>(v.Value); ;
-                if (Table.ContainsKey(temp.ID))
+            GameTipConfig tipConfig = JsonUtility.FromJson<GameTipConfig>(v.Value); ;
+                if (Table.ContainsKey(tipConfig.ID))
                 {
-                    Debug.LogError(string.Format("出现了重复key:GameTipConfig,请及时检查", temp.ID));
+                    Debug.LogError(string.Format("出现了重复key:GameTipConfig,请及时检查", tipConfig.ID));
                     continue;
                 }
-            Table.Add(temp.ID, temp);
-            ParamList.Add(temp);
+            Table.Add(tipConfig.ID, tipConfig);
+            ParamList.Add(tipConfig);
             }
         }
         
