@@ -144,15 +144,15 @@ public class MessageView_ShowCardOrRelics : ViewBase<MessageView_ShowCardOrRelic
 	/// </summary>
 	public void OnselectEnough(bool state)
 	{
-		LocalizationListener tempLL = ConfirmButton.transform.Find("Text").GetComponent<LocalizationListener>();
+		LocalizationListener confirmLabel = ConfirmButton.transform.Find("Text").GetComponent<LocalizationListener>();
 		if (state == true)
 		{
 			ConfirmButton.transform.localScale = Vector3.one * 1.1f;
 			ConfirmButton.enabled = true;
 			ConfirmButton.GetComponent<Image>().color = Utils_Color.White;
 
-			tempLL.Key = NotSelectText;
-			tempLL.SetColor(Utils_Color.Black_Text);
+			confirmLabel.Key = NotSelectText;
+			confirmLabel.SetColor(Utils_Color.Black_Text);
 		}
 		else
 		{
@@ -161,8 +161,8 @@ public class MessageView_ShowCardOrRelics : ViewBase<MessageView_ShowCardOrRelic
 			ConfirmButton.enabled = false;
 			ConfirmButton.GetComponent<Image>().color = Utils_Color.Empty;
 
-			tempLL.Key = "UI_Text_Confirm";
-			tempLL.SetColor(Utils_Color.White);
+			confirmLabel.Key = "UI_Text_Confirm";
+			confirmLabel.SetColor(Utils_Color.White);
 		}
 	}
 
