@@ -97,8 +97,8 @@ public class SetView : ViewBase<SetView>
 				this.Image_Cloud = this.Button_Cloud.GetComponent<Image>();
 
 				// A download starts on the first Open only if the switch is already on and
-				// SyncState is 3000.
-				if(Utils_CloudSave.Instance.CloudSwitch && Utils_CloudSave.Instance.SyncState == 3000)
+				// SyncState is SyncOff.
+				if(Utils_CloudSave.Instance.CloudSwitch && Utils_CloudSave.Instance.SyncState == Utils_CloudSave.SyncOff)
 				{
 					Utils_CloudSave.Instance.DownloadCloudSave();
 				}
@@ -209,13 +209,13 @@ public class SetView : ViewBase<SetView>
 	}
 
 	/// <summary>
-	/// Only a work state of 3001 opens the history list. Any other state turns the cloud switch on,
-	/// starts a download unless SyncState is 3001, and refreshes the button.
+	/// Only a work state of SyncOn opens the history list. Any other state turns the cloud switch on,
+	/// starts a download unless SyncState is SyncOn, and refreshes the button.
 	/// </summary>
 	void SaveHistory()
 	{
 		int workState = Utils_CloudSave.Instance.CheckCloudWorkState();
-		if (workState == 3001)
+		if (workState == Utils_CloudSave.SyncOn)
 		{
 			//打开云端存档查询界面
 			ViewBase<SaveHistoryView>.Instance.Open(true);
@@ -224,7 +224,7 @@ public class SetView : ViewBase<SetView>
 		{
 			//开关打开
 			Utils_CloudSave.Instance.CloudSwitch = true;
-			if(Utils_CloudSave.Instance.CloudSwitch && Utils_CloudSave.Instance.SyncState != 3001)
+			if(Utils_CloudSave.Instance.CloudSwitch && Utils_CloudSave.Instance.SyncState != Utils_CloudSave.SyncOn)
 			{
 				Utils_CloudSave.Instance.DownloadCloudSave();
 			}
@@ -254,12 +254,12 @@ public class SetView : ViewBase<SetView>
 	}
 
 	/// <summary>
-	/// Flips the cloud switch. Turning it on starts a download unless SyncState is already 3001.
+	/// Flips the cloud switch. Turning it on starts a download unless SyncState is already SyncOn.
 	/// </summary>
 	void Event_CloudSave()
 	{
 		Utils_CloudSave.Instance.CloudSwitch = !Utils_CloudSave.Instance.CloudSwitch;
-		if (Utils_CloudSave.Instance.CloudSwitch && Utils_CloudSave.Instance.SyncState != 3001)
+		if (Utils_CloudSave.Instance.CloudSwitch && Utils_CloudSave.Instance.SyncState != Utils_CloudSave.SyncOn)
 		{
 			Utils_CloudSave.Instance.DownloadCloudSave();
 		}
@@ -277,9 +277,9 @@ public class SetView : ViewBase<SetView>
 		{
 			Image_Cloud.sprite = AssetbundleLoader.Instance.LoadSprite(string.Empty, "Cloud_ON");
 			Text_Cloud.Key = "UI_Text_DesCloudOn";
-			// A switch that is on but whose SyncState is not 3001 overwrites the "on" sprite and
+			// A switch that is on but whose SyncState is not SyncOn overwrites the "on" sprite and
 			// text with the offline look. So the order of these assignments matters.
-			if (state != 3001)
+			if (state != Utils_CloudSave.SyncOn)
 			{
 				Image_Cloud.sprite = AssetbundleLoader.Instance.LoadSprite(string.Empty, "Cloud_OFF");
 				Text_Cloud.Key = "UI_Text_DesCloud_Offline";
