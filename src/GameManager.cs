@@ -75,9 +75,9 @@ public class GameManager : SingletonComponent<GameManager>
         // it.
         Global.ScreenRealSize = Utils_Transform.GetCanvas().GetComponent<RectTransform>().sizeDelta;
 
-        // Language ID 1 gets its own logo; every other language uses the other logo with the
+        // Language CN gets its own logo; every other language uses the other logo with the
         // splash text hidden.
-        if (LocalizationManager.lastLanguageID == 1)
+        if (LocalizationManager.lastLanguageID == (int)LanguageType.CN)
         {
              splashGO = SingletonComponent<BackgroundManager>.Instance.LoadBackGround_Splash("backgrounds_images", "Chapter1_Image", "logo_cn");
         }
