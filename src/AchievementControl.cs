@@ -53,7 +53,7 @@ public class AchievementControl : SingletonComponent<AchievementControl>
     {
         // The total kill count always rises, but per-enemy keys are recorded only in mode 1.
         Global.SingleDatas.AddData("KillEnemyCount", 1);
-        if (Global.Mode == 1)
+        if (Global.Mode == (int)Mode.Adventure)
         {
             Global.SingleDatas.AddData("KillEnemy_" + enemyID, 1);
         }
@@ -157,7 +157,7 @@ public class AchievementControl : SingletonComponent<AchievementControl>
             Global.SingleDatas.AddData("FinishGame_UpgradeCardNeverInMarket", 1);
         }
 
-        if (Mode1Control.ActionPoint == 0 && Global.Mode == 1)
+        if (Mode1Control.ActionPoint == 0 && Global.Mode == (int)Mode.Adventure)
         {
             Global.SingleDatas.AddData("FinishGame_NeverWasteActionPoint", 1);
         }

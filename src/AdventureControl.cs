@@ -24,7 +24,7 @@ public class AdventureControl : SingletonComponent<AdventureControl>
     {
         switch (Global.Mode)
         {
-            case 1:
+            case (int)Mode.Adventure:
                 SingletonComponent<Mode1Control>.Instance.CreateNewAdventrue(SkinID, stageIDs);
                 break;
             default:
@@ -41,7 +41,7 @@ public class AdventureControl : SingletonComponent<AdventureControl>
     {
         switch (Global.Mode)
         {
-            case 1:
+            case (int)Mode.Adventure:
                 SingletonComponent<Mode1Control>.Instance.LoadAdventure(BattleDatas);
                 break;
             default:
@@ -54,10 +54,10 @@ public class AdventureControl : SingletonComponent<AdventureControl>
     {
         switch (Global.Mode)
         {
-            case 1:
+            case (int)Mode.Adventure:
                 SingletonComponent<Mode1Control>.Instance.EndGame(winState, unityAction);
                 break;
-            case 2:
+            case (int)Mode.Arena:
                 SingletonComponent<Mode2Control>.Instance.EndGame(winState, unityAction);
                 break;
             default:
@@ -131,10 +131,10 @@ public class AdventureControl : SingletonComponent<AdventureControl>
         // only the common keys are saved.
         switch (Global.Mode)
         {
-            case 1:
+            case (int)Mode.Adventure:
                 SingletonComponent<Mode1Control>.Instance.SaveAdventure(BattleDatas);
                 break;
-            case 2:
+            case (int)Mode.Arena:
                 SingletonComponent<Mode2Control>.Instance.SaveAdventure(BattleDatas);
                 break;
             default:

@@ -195,7 +195,7 @@ public class AttributeInterPreter
 					result = character.Character.ID;
 					break;
 				case "TotalLevel":
-					if (Global.InAdventure && Global.Mode == 1)
+					if (Global.InAdventure && Global.Mode == (int)global::Mode.Adventure)
 					{
 						result = AdventureData.TotalLevel;
 					}
@@ -204,7 +204,7 @@ public class AttributeInterPreter
 					result = Global.Mode;
 					break;
 				case "Stage":
-					if (Global.InAdventure && Global.Mode == 1)
+					if (Global.InAdventure && Global.Mode == (int)global::Mode.Adventure)
 					{
 						result = Mode1Control.StageIndex + 1;
 					}
@@ -251,7 +251,7 @@ public class AttributeInterPreter
 					}
 					break;
 				case "ActionPoint":
-					if (Global.InAdventure && Global.Mode == 1)
+					if (Global.InAdventure && Global.Mode == (int)global::Mode.Adventure)
 					{
 						result = Mode1Control.ActionPoint;
 					}

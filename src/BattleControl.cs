@@ -198,7 +198,7 @@ public class BattleControl : SingletonComponent<BattleControl>
     private IEnumerator IE_BattleStart()
     {
         //播放戰鬥音樂
-        if (Global.Mode == 1 && battleWithBoss)
+        if (Global.Mode == (int)Mode.Adventure && battleWithBoss)
         {
             switch (Global.World)
             {
@@ -225,7 +225,7 @@ public class BattleControl : SingletonComponent<BattleControl>
         ViewBase<MaskView>.Instance.Open(null);
         TirnFlag.transform.SetAsLastSibling();
         Ammo = new CharacterAttribute(AdventureData.AmmoMax, AdventureData.AmmoMax, ViewBase<BattleMainView>.Instance.UpdateAmmoSlotNum, ViewBase<BattleMainView>.Instance.UpdateAmmoNum);
-        if (Global.Mode == 2)
+        if (Global.Mode == (int)Mode.Arena)
         {
             GameObject arenaStartFlag;
             arenaStartFlag = SingletonComponent<PrefabManager>.Instance.GetPrefabIns("Prefab/ViewElement/BattleArenaflag", new Vector3(0, 0, 0), Vector3.one, Utils_Transform.GetCanvasRectTransform());
@@ -383,7 +383,7 @@ public class BattleControl : SingletonComponent<BattleControl>
             FlagSetAnimation("BossVictory");
             // The chapter ending shows only once ever, only in mode 1 against the boss on the last
             // stage, and never when the chapter has a single stage.
-            if (Global.Mode == 1 && battleWithBoss && Global.SingleDatas.GetValue("ShowChapterEndingOnce") == 0 && Mode1Control.StageIndex == Mode1Control.AllStageID.Length - 1 && Mode1Control.AllStageID.Length != 1)
+            if (Global.Mode == (int)Mode.Adventure && battleWithBoss && Global.SingleDatas.GetValue("ShowChapterEndingOnce") == 0 && Mode1Control.StageIndex == Mode1Control.AllStageID.Length - 1 && Mode1Control.AllStageID.Length != 1)
             {
                 yield return new WaitForSeconds(1.2f);
                 SingletonComponent<BackgroundManager>.Instance.LoadBackGroundSprite_Name("backgrounds_images", "ending");
@@ -400,7 +400,7 @@ public class BattleControl : SingletonComponent<BattleControl>
             }
             // In mode 2 the ending repeats on every win at level 100 or above, with no once-only
             // flag.
-            if(Global.Mode ==2 && AdventureData.Level >= 100)
+            if(Global.Mode ==(int)Mode.Arena && AdventureData.Level >= 100)
             {
                 yield return new WaitForSeconds(1.2f);
                 SingletonComponent<BackgroundManager>.Instance.LoadBackGroundSprite_Name("backgrounds_images", "ending");

@@ -46,7 +46,7 @@ public class BattleMainView : ViewBase<BattleMainView>
 			ammoSlots[i].SetActive(AdventureData.AmmoMax > i);
 		}
 		Transform arenaFlag = base.transform.Find("ArenaFlag");
-		if (Global.Mode == 2)
+		if (Global.Mode == (int)Mode.Arena)
 		{
 			Text levelText = arenaFlag.Find("Text").GetComponent<Text>();
 			levelText.text = AdventureData.Level.ToString();

@@ -195,7 +195,7 @@ public class EndoftripView : ViewBase<EndoftripView> {
         }
         #endregion
         //邪神没有金币
-        if (Global.Mode == 1) {
+        if (Global.Mode == (int)Mode.Adventure) {
             Global.Gold += addGold;
             // Event_GoldExtra is credited but not shown in the gold text; it is passed separately
             // to the reward view.

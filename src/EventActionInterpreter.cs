@@ -135,7 +135,7 @@ public class EventActionInterpreter : SingletonComponent<EventActionInterpreter>
                     // after a win.
                     EnemyTeam eventTeam = EnemyTeamDictionary.GetNewParam(Utils_Mathf.StrToInt(baseActions[i].values[0]));  
                     EventConfig newEventConfig = EventConfigDictionary.GetParam(Utils_Mathf.StrToInt(baseActions[i].values[1]));
-                    if (Global.Mode == 1 && ViewBase<MapView>.isInit)
+                    if (Global.Mode == (int)Mode.Adventure && ViewBase<MapView>.isInit)
                     {
                         ViewBase<MapView>.Instance.gameObject.SetActive(false);
                     }

@@ -34,7 +34,7 @@ public class EventView : ViewBase<EventView> {
             if(selectGroup == null) {
                 selectGroup = gameObject.AddComponent<SelectGroup>();
             }
-            if(Global.Mode == 1) {
+            if(Global.Mode == (int)Mode.Adventure) {
                 MapButton.onClick.AddListener(CheckMapEvent);
             } else {
                 MapButton.gameObject.SetActive(false);

@@ -228,7 +228,7 @@ public class GameManager : SingletonComponent<GameManager>
 
         Global.FoundCount = 0;
 
-        Global.Mode = 1;
+        Global.Mode = (int)Mode.Adventure;
         Global.World = 1;
 
         Global.AdventureData.ClearAll();
@@ -333,7 +333,7 @@ public class GameManager : SingletonComponent<GameManager>
         Global.SingleDatas.SetData("Tutorial_Tavern_Remove", 0);
         Global.SingleDatas.SetData("Tutorial_FirstEvent", 0);
 
-        Global.Mode = 1;
+        Global.Mode = (int)Mode.Adventure;
         Global.World = 1;
 
         // The tutorial is a fixed run: mode 1, world 1, a single stage 1000 and skin 1000.

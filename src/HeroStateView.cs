@@ -83,7 +83,7 @@ public class HeroStateView : ViewBase<HeroStateView>
             arenaFlagText = arenaFlag.Find("Text").GetComponent<Text>();
             // Mode 1 shows the action point button and hides the arena flag; any other mode does
             // the opposite.
-            if (Global.Mode == 1)
+            if (Global.Mode == (int)Mode.Adventure)
             {
                 arenaFlag.gameObject.SetActive(false);
             }
@@ -97,7 +97,7 @@ public class HeroStateView : ViewBase<HeroStateView>
 
     public override void Refresh()
     {
-        if (Global.Mode == 2)
+        if (Global.Mode == (int)Mode.Arena)
         {
             arenaFlagText.text = AdventureData.Level.ToString();
         }
@@ -197,7 +197,7 @@ public class HeroStateView : ViewBase<HeroStateView>
         {
             CardBrowsesButton.gameObject.SetActive(true);
             // The action point button stays hidden while the shop view exists or outside mode 1.
-            if (ShopView.isInit||Global.Mode!=1)
+            if (ShopView.isInit||Global.Mode!=(int)Mode.Adventure)
             {
                 ActionPointButton.gameObject.SetActive(false);
             }

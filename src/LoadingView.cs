@@ -26,7 +26,7 @@ public class LoadingView : ViewBase<LoadingView>
         LoadingSlider = transform.Find("Slider").GetComponent<Slider>();
         LoadingSlider.maxValue = 100;
         LoadingSlider.value = 0;
-        if (Global.Mode == 1)
+        if (Global.Mode == (int)Mode.Adventure)
         {
             LoadBackImage.sprite = AssetbundleLoader.Instance.LoadSprite("Backgrounds_Images", WorldConfigDictionary.GetParam(Global.World).BackGround);
         }

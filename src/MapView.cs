@@ -162,7 +162,7 @@ public class MapView : ViewBase<MapView>
             Content.GetComponent<Image>().sprite = SingletonComponent<AssetbundleLoader>.Instance.LoadSprite("Backgrounds_Images",WorldConfigDictionary.GetParam(Global.World).MapBackGround);
 
             //活动随机地图任意点显示一个岛探险事件
-            if (Global.Mode == 2 && Global.AdventureData.GetValue("HuntEventState") == 1)
+            if (Global.Mode == (int)Mode.Arena && Global.AdventureData.GetValue("HuntEventState") == 1)
             {
                 List<string> HuntEventAllPoses = new List<string>();
                 foreach (var layer in Mode1Control.Layers)

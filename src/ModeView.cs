@@ -156,7 +156,7 @@ public class ModeView : ViewBase<ModeView>
 	public void OpenMode1()
 	{
 		// Mode 1 always starts from world 1.
-		Global.Mode = 1;
+		Global.Mode = (int)Mode.Adventure;
 		Global.World = 1;
 		WorldSelectView.Instance.Open();
 		Close();

@@ -60,7 +60,7 @@ public class PlayerStateView : ViewBase<PlayerStateView>
         // Moving to last sibling draws the bar above any view opened after it.
         this.transform.SetAsLastSibling();
 
-        if (Global.Mode == 1)
+        if (Global.Mode == (int)Mode.Adventure)
         {
             // The collection total counts relics and cards whose ID lies strictly between 0 and
             // 9000, so IDs of 0 or below and 9000 or above never count toward the denominator.
@@ -106,7 +106,7 @@ public class PlayerStateView : ViewBase<PlayerStateView>
                 Singleton<AnalysisManager>.Instance.Event("AllCollection", collectionTotal.ToString());
             }
         }
-        else if (Global.Mode == 2)
+        else if (Global.Mode == (int)Mode.Arena)
         {
             collection.gameObject.SetActive(false);
             achievements.gameObject.SetActive(false);

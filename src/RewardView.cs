@@ -122,7 +122,7 @@ public class RewardView : ViewBase<RewardView>
             MapButton = transform.Find("BodyPanel/CheckMapButton").GetComponent<Button>();
 
             // Map checking is offered only when Global.Mode is 1.
-            if (Global.Mode == 1)
+            if (Global.Mode == (int)Mode.Adventure)
             {
                 MapButton.onClick.AddListener(CheckMapEvent);
             }

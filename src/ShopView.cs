@@ -40,7 +40,7 @@ public class ShopView : ViewBase<ShopView>
 			// Stock is rolled only during first-time setup, so reopening the view shows the same
 			// items with refreshed prices.
 			RefreshItem();
-			if (Global.Mode == 1)
+			if (Global.Mode == (int)Mode.Adventure)
 			{
 				MapButton.onClick.AddListener(new UnityEngine.Events.UnityAction(CheckMapEvent));
 			}

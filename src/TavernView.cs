@@ -110,7 +110,7 @@ public class TavernView : ViewBase<TavernView>
 			CureSCom.OnSelected = OnSelectCure;
 			selectGroup.AddElement (CureSCom);
 			// Outside mode 1 there is no boat, so repair and the map button are hidden.
-			if (Global.Mode == 1) {
+			if (Global.Mode == (int)Mode.Adventure) {
 				MapButton.onClick.AddListener (CheckMapEvent);
 			} else {
 				RepairButton.transform.parent.gameObject.SetActive (false);

@@ -19,7 +19,7 @@ public class TrophyControl : SingletonComponent<TrophyControl>
         // Elapsed run time, measured from startTime. That value is pushed back on load, so the
         // time carries across saves.
         TimeSpan t = Utils_Time.GetCurrentTime() - AdventureData.startTime;
-        if (Global.Mode == 2)
+        if (Global.Mode == (int)Mode.Arena)
         {
             if (AdventureData.Level % 10 == 0)
             {
