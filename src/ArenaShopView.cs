@@ -269,7 +269,7 @@ public class ArenaShopView : ViewBase<ArenaShopView>
             price = price * AdventureData.Event_ShopDiscountsImprove / 100;
             CardView cv = SingletonComponent<PrefabManager>.Instance.GetCardPrefab(
                 new BattleCardModel(card, BattleCardState.DECK, true), new Vector3(0, 0, 0), Vector3.one, itemView.transform);
-            cv.GetComponent<TipViewHelper>().Init(GameFlow.Shop, 1, card, null);
+            cv.GetComponent<TipViewHelper>().Init(GameFlow.Shop, (int)TipObjType.Card, card, null);
             // The closure captures this slot's price and views. A restock or buy builds a new
             // closure for the replacement item.
             itemView.SetItem(cv.transform, price, ItemSelectGroup, () => BuyCard(price, itemView, cv));
@@ -282,7 +282,7 @@ public class ArenaShopView : ViewBase<ArenaShopView>
             price = price * AdventureData.Event_ShopDiscountsImprove / 100;
             RelicsView rv = SingletonComponent<PrefabManager>.Instance.GetItemSetRelics(new Vector3(0, 0, 0), Vector3.one, itemView.transform).AddComponent<RelicsView>();
             rv.SetRelices(relices);
-            rv.GetComponent<TipViewHelper>().Init(GameFlow.Shop, 2, null, relices);
+            rv.GetComponent<TipViewHelper>().Init(GameFlow.Shop, (int)TipObjType.Relics, null, relices);
             itemView.SetItem(rv.transform, price, ItemSelectGroup, () => BuyRelics(price, itemView, rv));
         }
 

@@ -1370,7 +1370,7 @@ public class BattleDeckView : ViewBase<BattleDeckView>
                 // The drag binding and tooltip are set here because the view may come from the
                 // pool or from another pile.
                 cardView.BindDragEvent(GameObject.Find("HandCardDeck").GetComponent<CanvasGroup>());
-                cardView.GetComponent<TipViewHelper>().Init(GameFlow.Battle, 1, battleCardModel.Card, null);
+                cardView.GetComponent<TipViewHelper>().Init(GameFlow.Battle, (int)TipObjType.Card, battleCardModel.Card, null);
                 break;
             case BattleCardState.DIS:
             case BattleCardState.AUTODIS:

@@ -145,7 +145,7 @@ public class CardBrowseView : ViewBase<CardBrowseView>
 			selectComponent.canDoubleClick = false;
 			selectGroup.AddElement(selectComponent);
 		}
-		cardView.GetComponent<TipViewHelper>().Init(GameFlow.CardBrowser, 1, card.Card);
+		cardView.GetComponent<TipViewHelper>().Init(GameFlow.CardBrowser, (int)TipObjType.Card, card.Card);
 	}
 
 	public void OnSelectEnough(bool state)

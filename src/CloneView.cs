@@ -148,7 +148,7 @@ public class CloneView : ViewBase<CloneView>
 			selectComponent.OnSelected = cardView.OnSelected;
 			selectGroup.AddElement(selectComponent);
 		}
-		cardView.GetComponent<TipViewHelper>().Init(GameFlow.CardBrowser, 1, card.Card);
+		cardView.GetComponent<TipViewHelper>().Init(GameFlow.CardBrowser, (int)TipObjType.Card, card.Card);
 	}
 
 	private void CloneCard(CardView selectCard)

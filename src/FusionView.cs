@@ -123,11 +123,11 @@ public class FusionView : ViewBase<FusionView>
 
 		if (UseType == 1)
 		{
-			cardView.GetComponent<TipViewHelper>().Init(GameFlow.CardBrowser, 1, card.Card);
+			cardView.GetComponent<TipViewHelper>().Init(GameFlow.CardBrowser, (int)TipObjType.Card, card.Card);
 		}
 		else
 		{
-			cardView.GetComponent<TipViewHelper>().Init(GameFlow.CardBrowser, 1, card.Card);
+			cardView.GetComponent<TipViewHelper>().Init(GameFlow.CardBrowser, (int)TipObjType.Card, card.Card);
 		}
 	}
 

@@ -261,7 +261,7 @@ public class HeroSelectView : ViewBase<HeroSelectView>
 		for (int i = 0; i < CardNum; i++)
 		{
 			CardView cardView = SingletonComponent<PrefabManager>.Instance.GetCardPrefab(new BattleCardModel(CardDictionary.GetParam(skin.Cards[i]), BattleCardState.DECK, true, 1), Vector3.zero, Vector3.one, CardsContent);
-			cardView.GetComponent<TipViewHelper>().Init(GameFlow.SelectHero, 1, CardDictionary.GetParam(skin.Cards[i]), null);
+			cardView.GetComponent<TipViewHelper>().Init(GameFlow.SelectHero, (int)TipObjType.Card, CardDictionary.GetParam(skin.Cards[i]), null);
 			//添加Callback
 			SelectComponent sc = cardView.gameObject.AddComponent<SelectComponent>();
 			CardGroup.AddElement(sc);

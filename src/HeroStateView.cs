@@ -156,7 +156,7 @@ public class HeroStateView : ViewBase<HeroStateView>
                     icon.sprite = AssetbundleLoader.Instance.LoadSprite("relics", AdventureData.Relics[i].Image);
                     Relics relics = AdventureData.Relics[i];
                     TipViewHelper tip = relicsIns.AddComponent<TipViewHelper>();
-                    tip.Init(GameFlow.Top, 2, null, relics);
+                    tip.Init(GameFlow.Top, (int)TipObjType.Relics, null, relics);
 
                 }
             }

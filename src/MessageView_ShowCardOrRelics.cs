@@ -42,7 +42,7 @@ public class MessageView_ShowCardOrRelics : ViewBase<MessageView_ShowCardOrRelic
 		BattleCardModel bcm = new BattleCardModel(card, BattleCardState.DECK, true, 0);
 		CardView cv = PrefabManager.Instance.GetCardPrefab(bcm, new Vector3(0, 0, 0), Vector3.one, transform);
 
-        cv.GetComponent<TipViewHelper>().Init(GameFlow.Shop, 1, card, null);
+        cv.GetComponent<TipViewHelper>().Init(GameFlow.Shop, (int)TipObjType.Card, card, null);
 
         sg.InitComponent(1, 1, TipView.OnUnselectElement, OnselectEnough);
 		SelectComponent selectComponent = cv.gameObject.AddComponent<SelectComponent>();
@@ -93,7 +93,7 @@ public class MessageView_ShowCardOrRelics : ViewBase<MessageView_ShowCardOrRelic
 		Open();
 		GameObject go = PrefabManager.Instance.GetItemSetRelics(new Vector3(0, 0, 0), Vector3.one, transform);
 		go.AddComponent<RelicsView>().SetRelices(relics);
-		go.GetComponent<TipViewHelper>().Init(GameFlow.Shop, 2, null, relics);
+		go.GetComponent<TipViewHelper>().Init(GameFlow.Shop, (int)TipObjType.Relics, null, relics);
 
 		SelectGroup sg = transform.gameObject.AddComponent<SelectGroup>();
 		sg.InitComponent(1, 1, TipView.OnUnselectElement, OnselectEnough);

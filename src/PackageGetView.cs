@@ -80,7 +80,7 @@ public class PackageGetView : ViewBase<PackageGetView> {
         selectComponent.OnSelected = cardView.OnSelected;
         // The view's handler runs first, then the selection state toggles.
         selectComponent.OnSelected += selectComponent.ChangeState;
-        cardView.GetComponent<TipViewHelper>().Init(GameFlow.Reward, 1, card, null);
+        cardView.GetComponent<TipViewHelper>().Init(GameFlow.Reward, (int)TipObjType.Card, card, null);
     }
 
     public void AddRelicsToReward(Relics relics, Transform transformParent) {
@@ -93,6 +93,6 @@ public class PackageGetView : ViewBase<PackageGetView> {
         selectGroup.AddElement(selectComponent);
         // The relic image must receive raycasts to be tapped and selected.
         itemGo.GetComponent<Image>().raycastTarget = true;
-        itemGo.GetComponent<TipViewHelper>().Init(GameFlow.Reward, 2, null, relics);
+        itemGo.GetComponent<TipViewHelper>().Init(GameFlow.Reward, (int)TipObjType.Relics, null, relics);
     }
 }

@@ -75,7 +75,7 @@ public class PackageView : ViewBase<PackageView> {
         selectGroup.AddElement(selectComponent);                                                            //加入选择组
         selectComponent.OnSelected = cardView.OnSelected;
         selectComponent.OnSelected += selectComponent.ChangeState;
-        cardView.GetComponent<TipViewHelper>().Init(GameFlow.Reward, 1, card, null);
+        cardView.GetComponent<TipViewHelper>().Init(GameFlow.Reward, (int)TipObjType.Card, card, null);
     }
 
     public void AddRelicsToReward(Relics relics) {
@@ -88,6 +88,6 @@ public class PackageView : ViewBase<PackageView> {
         selectGroup.AddElement(selectComponent);
         // The relic image must receive raycasts to be tapped and selected.
         itemGo.GetComponent<Image>().raycastTarget = true;
-        itemGo.GetComponent<TipViewHelper>().Init(GameFlow.Reward, 2, null, relics);
+        itemGo.GetComponent<TipViewHelper>().Init(GameFlow.Reward, (int)TipObjType.Relics, null, relics);
     }
 }

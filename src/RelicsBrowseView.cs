@@ -86,7 +86,7 @@ public class RelicsBrowseView : ViewBase<RelicsBrowseView>
             g.GetComponent<Image>().raycastTarget = true;
             RelicsView relicsView = g.AddComponent<RelicsView>();
             relicsView.SetRelices(relicss[i]);
-            g.GetComponent<TipViewHelper>().Init(GameFlow.Reward, 2, null, relicss[i]);
+            g.GetComponent<TipViewHelper>().Init(GameFlow.Reward, (int)TipObjType.Relics, null, relicss[i]);
 
             SelectComponent element = g.AddComponent<SelectComponent>();
             element.OnSelected = relicsView.OnSelected;

@@ -370,7 +370,7 @@ public class RewardView : ViewBase<RewardView>
         // Assignment replaces any earlier handler, then ChangeState is chained after it.
         SelectElements.OnSelected = cardItem.OnSelected;
         SelectElements.OnSelected += SelectElements.ChangeState;
-        cardItem.GetComponent<TipViewHelper>().Init(GameFlow.Reward, 1, card, null);
+        cardItem.GetComponent<TipViewHelper>().Init(GameFlow.Reward, (int)TipObjType.Card, card, null);
     }
 
     void AddRelicsToReward(Relics relics, Transform parent)
@@ -386,7 +386,7 @@ public class RewardView : ViewBase<RewardView>
         selectGroup.AddElement(SelectElements);
 
         relicObj.GetComponent<Image>().raycastTarget = true;
-        relicObj.GetComponent<TipViewHelper>().Init(GameFlow.Reward, 2, null, relics);
+        relicObj.GetComponent<TipViewHelper>().Init(GameFlow.Reward, (int)TipObjType.Relics, null, relics);
     }
 
     /// <summary>

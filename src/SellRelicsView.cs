@@ -82,7 +82,7 @@ public class SellRelicsView : ViewBase<SellRelicsView>
                 relicsView.SetRelices(relicss[i]);
 
                 relicsView.gameObject.name = "Item";
-                relicsView.GetComponent<TipViewHelper>().Init(GameFlow.Reward, 2, null, relicss[i]);
+                relicsView.GetComponent<TipViewHelper>().Init(GameFlow.Reward, (int)TipObjType.Relics, null, relicss[i]);
 
                 SelectComponent SelectElements = relicsView.gameObject.AddComponent<SelectComponent>();
                 SelectElements.canDoubleClick = false;

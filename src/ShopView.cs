@@ -94,7 +94,7 @@ public class ShopView : ViewBase<ShopView>
 			UnityEngine.Transform itemSet = SingletonComponent<PrefabManager>.Instance.GetItemSetPrefab(new UnityEngine.Vector3(-680 + 260 * l, 0f, 0f), UnityEngine.Vector3.one, base.transform.Find("BodyPanel/ItemSets")).transform;
 			CardView cardPrefab = SingletonComponent<PrefabManager>.Instance.GetCardPrefab(new BattleCardModel(cards[l], BattleCardState.DECK, true, 0), new UnityEngine.Vector3(0f, 0f, 0f), UnityEngine.Vector3.one, itemSet);
 			cardPrefab.gameObject.name = "Item";
-			cardPrefab.GetComponent<TipViewHelper>().Init(GameFlow.Shop, 1, cards[l]);
+			cardPrefab.GetComponent<TipViewHelper>().Init(GameFlow.Shop, (int)TipObjType.Card, cards[l]);
 			SelectComponent selectComponent = cardPrefab.gameObject.AddComponent<SelectComponent>();
 			selectComponent.canDoubleClick = false;
 			ItemSelectGroup.AddElement(selectComponent);
@@ -127,7 +127,7 @@ public class ShopView : ViewBase<ShopView>
 			RelicsView relicsView = SingletonComponent<PrefabManager>.Instance.GetItemSetRelics(new UnityEngine.Vector3(0f, 0f, 0f), UnityEngine.Vector3.one, itemSet).AddComponent<RelicsView>();
 			relicsView.SetRelices(relics);
 			relicsView.gameObject.name = "Item";
-			relicsView.GetComponent<TipViewHelper>().Init(GameFlow.Shop, 2, null, relics);
+			relicsView.GetComponent<TipViewHelper>().Init(GameFlow.Shop, (int)TipObjType.Relics, null, relics);
 			SelectComponent selectComponent = relicsView.gameObject.AddComponent<SelectComponent>();
 			selectComponent.canDoubleClick = false;
 			ItemSelectGroup.AddElement(selectComponent);

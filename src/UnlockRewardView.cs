@@ -93,7 +93,7 @@ public class UnlockRewardView :ViewBase<UnlockRewardView>
         // Assigning first and then adding keeps the view's own handler ahead of the state change
         // in call order.
         selectComponent.OnSelected += selectComponent.ChangeState;
-        cardGB.GetComponent<TipViewHelper>().Init(GameFlow.Reward, 1, card, null);
+        cardGB.GetComponent<TipViewHelper>().Init(GameFlow.Reward, (int)TipObjType.Card, card, null);
         Package.transform.Find("Shuffle/Card_Type/Image").GetComponent<Image>().sprite = AssetbundleLoader.Instance.LoadSprite("element_big", "World_Package_0"+Global.World);
         Package.transform.Find("Shuffle/Card_Type").GetComponent<Button>().onClick.AddListener(()=>
         {
@@ -117,7 +117,7 @@ public class UnlockRewardView :ViewBase<UnlockRewardView>
         // Raycasts are turned on so the relic image can receive the clicks that select it and show
         // its tip.
         gameObject.GetComponent<Image>().raycastTarget = true;
-        gameObject.GetComponent<TipViewHelper>().Init(GameFlow.Reward, 2, null, relics);
+        gameObject.GetComponent<TipViewHelper>().Init(GameFlow.Reward, (int)TipObjType.Relics, null, relics);
         Package.transform.Find("Shuffle/Card_Type/Image").GetComponent<Image>().sprite = AssetbundleLoader.Instance.LoadSprite("element_big", "World_Package_0" + Global.World);
         Package.transform.Find("Shuffle/Card_Type").GetComponent<Button>().onClick.AddListener(() =>
         {

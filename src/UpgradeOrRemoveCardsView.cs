@@ -161,19 +161,19 @@ public class UpgradeOrRemoveCardsView : ViewBase<UpgradeOrRemoveCardsView>
         }
         if(UseType==1|| UseType == 3)
         {
-            cardGB.GetComponent<TipViewHelper>().Init(GameFlow.UpdateCard, 1, card.Card);
+            cardGB.GetComponent<TipViewHelper>().Init(GameFlow.UpdateCard, (int)TipObjType.Card, card.Card);
         }
         else if(UseType==2|| UseType == 4)
         {
-            cardGB.GetComponent<TipViewHelper>().Init(GameFlow.RemoveCard, 1, card.Card);
+            cardGB.GetComponent<TipViewHelper>().Init(GameFlow.RemoveCard, (int)TipObjType.Card, card.Card);
         }
         else if(UseType == 21)
         {
-            cardGB.GetComponent<TipViewHelper>().Init(GameFlow.UpdateCard, 1, card.Card);
+            cardGB.GetComponent<TipViewHelper>().Init(GameFlow.UpdateCard, (int)TipObjType.Card, card.Card);
         }
         else
         {
-            cardGB.GetComponent<TipViewHelper>().Init(GameFlow.CardBrowser, 1, card.Card);
+            cardGB.GetComponent<TipViewHelper>().Init(GameFlow.CardBrowser, (int)TipObjType.Card, card.Card);
         }
     }
 
