@@ -236,17 +236,17 @@ public class HeroStateView : ViewBase<HeroStateView>
         Vector2 pos = Utils_Transform.ConvertUILocalPointToCanvasPoint(Utils_Transform.GetCanvas(), transform.Find("Top/CoinIcon"));
         // The tip offsets put the popup below and left of the coin icon; the other two tips use
         // their own offsets.
-        TipView.Instance.ShowTip(Vector2.zero, 3, pos + new Vector2(-150, -140), new Vector2(150, 70), "UI_Text_CoinNotEnough");
+        TipView.Instance.ShowTip(Vector2.zero, (int)TipsViewType.UnderEverything, pos + new Vector2(-150, -140), new Vector2(150, 70), "UI_Text_CoinNotEnough");
     }
     public void TipWhatIsActionPoint()
     {
         Vector2 pos = Utils_Transform.ConvertUILocalPointToCanvasPoint(Utils_Transform.GetCanvas(), transform.Find("Bottom/ActionPoint"));
-        TipView.Instance.ShowTip(Vector2.zero, 3, pos + new Vector2(180, 140), new Vector2(-180, -70), "UI_Text_ThisIsAction");
+        TipView.Instance.ShowTip(Vector2.zero, (int)TipsViewType.UnderEverything, pos + new Vector2(180, 140), new Vector2(-180, -70), "UI_Text_ThisIsAction");
     }
     public void TipNotEnoughHp()
     {
         Vector2 pos = Utils_Transform.ConvertUILocalPointToCanvasPoint(Utils_Transform.GetCanvas(), transform.Find("Top/HeroState"));
-        TipView.Instance.ShowTip(Vector2.zero, 3, pos + new Vector2(100, -140), new Vector2(-100, 70), "UI_Text_NotEnoughHp");
+        TipView.Instance.ShowTip(Vector2.zero, (int)TipsViewType.UnderEverything, pos + new Vector2(100, -140), new Vector2(-100, 70), "UI_Text_NotEnoughHp");
     }
 
     public void openSet()

@@ -748,7 +748,7 @@ public class MapView : ViewBase<MapView>
     void TipProbabilityOfSuccessful()
     {
         Vector2 pos = Utils_Transform.ConvertUILocalPointToCanvasPoint(Utils_Transform.GetCanvas(), ConfirmButton.transform);
-        ViewBase<TipView>.Instance.ShowTip(Vector2.zero, 3,
+        ViewBase<TipView>.Instance.ShowTip(Vector2.zero, (int)TipsViewType.UnderEverything,
                                            pos + new Vector2(-90, 170), new Vector2(90, -70),
                                            Global.AdventureData.GetValue("Sink_Probability") + "% " + LocalizationManager.GetParam("UI_Text_ProbabilityOfSuccessful"));
     }
