@@ -99,7 +99,7 @@ public class ArenaShopView : ViewBase<ArenaShopView>
                     if ((int)(allItemsCode[i] / 100000) == 2 && AdventureData.Relics.Contains(RelicsDictionary.GetParam(allItemsCode[i] - 200000)))
                     {
                         int category = Utils_Reward.MathfRelicsReward(rc);
-                        Relics relics = Utils_Reward.GetRelicsNoRepeat(category, rc, 2);
+                        Relics relics = Utils_Reward.GetRelicsNoRepeat(category, rc, (int)CardGetWay.GetByShop);
                         allItemsCode[i] = relics.ID + 200000;
                     }
                 }
@@ -138,7 +138,7 @@ public class ArenaShopView : ViewBase<ArenaShopView>
         for (int i = 0; i < cardNum; i++)
         {
             int category = Utils_Reward.MathfCardReward(rc);
-            Card card = Utils_Reward.GetRewardCard(category, rc, 2);
+            Card card = Utils_Reward.GetRewardCard(category, rc, (int)CardGetWay.GetByShop);
             // The code for a card is its ID plus 100000. For a relic it is the ID plus 200000, as
             // read back in Open and RefreshOneItem.
             int cardKey = card.ID + 100000;
@@ -148,7 +148,7 @@ public class ArenaShopView : ViewBase<ArenaShopView>
         for (int i = 0; i < relicsNum; i++)
         {
             int category = Utils_Reward.MathfRelicsReward(rc);
-            Relics relics = Utils_Reward.GetRelicsNoRepeat(category, rc, 2);
+            Relics relics = Utils_Reward.GetRelicsNoRepeat(category, rc, (int)CardGetWay.GetByShop);
             int relicsKey = relics.ID + 200000;
             allItemsCode.Add(relicsKey);
         }
@@ -312,7 +312,7 @@ public class ArenaShopView : ViewBase<ArenaShopView>
     {
         int category;
         category = Utils_Reward.MathfCardReward(rc);
-        Card card = Utils_Reward.GetRewardCard(category, rc, 2);
+        Card card = Utils_Reward.GetRewardCard(category, rc, (int)CardGetWay.GetByShop);
         // The bought slot gets a new card at the same index, so the saved stock stays five items
         // long.
         allItemsCode[allItems.IndexOf(itemView)] = card.ID + 100000;
@@ -326,7 +326,7 @@ public class ArenaShopView : ViewBase<ArenaShopView>
     {
         int category;
         category = Utils_Reward.MathfRelicsReward(rc);
-        Relics relices = Utils_Reward.GetRelicsNoRepeat(category, rc, 2);
+        Relics relices = Utils_Reward.GetRelicsNoRepeat(category, rc, (int)CardGetWay.GetByShop);
         allItemsCode[allItems.IndexOf(itemView)] = relices.ID + 200000;
         StartCoroutine(RefreshOneItem(allItemsCode[allItems.IndexOf(itemView)], itemView, animate, mask));
     }

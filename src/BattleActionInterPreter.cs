@@ -1104,7 +1104,7 @@ public class BattleActionInterPreter : SingletonComponent<BattleActionInterPrete
 				WaitAllFinishHandle handler = new WaitAllFinishHandle(CallBack, value0);
 				for (int i = 0; i < value0; i++)
 				{
-					Card newCard3 = Utils_Reward.GetRewardCardByType(value2, value3, 4);
+					Card newCard3 = Utils_Reward.GetRewardCardByType(value2, value3, (int)CardGetWay.GetInBattle);
 					ViewBase<BattleDeckView>.Instance.AddOneNewCard(new BattleCardModel(newCard3, BattleCardState.MIDDLE, false), nextState, handler.UpdateNum);
 				}
 				break;

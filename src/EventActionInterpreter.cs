@@ -260,9 +260,9 @@ public class EventActionInterpreter : SingletonComponent<EventActionInterpreter>
                     EventView.ClearOption();
                     break;
                 case AddCardByRandom:
-                    // The final argument 3 is passed straight through as-is to
+                    // The final argument CardGetWay.GetByEvent is passed straight through as-is to
                     // GetRewardCardByType.
-                    Card card_range = Utils_Reward.GetRewardCardByType(Utils_Mathf.StrToInt(baseActions[i].values[0]), Utils_Mathf.StrToInt(baseActions[i].values[1]), 3);
+                    Card card_range = Utils_Reward.GetRewardCardByType(Utils_Mathf.StrToInt(baseActions[i].values[0]), Utils_Mathf.StrToInt(baseActions[i].values[1]), (int)CardGetWay.GetByEvent);
                     MessageView.ShowCard(card_range, "UI_Text_Confirm", true, delegate ()
                     {
                         eventfinish = true;
@@ -274,7 +274,7 @@ public class EventActionInterpreter : SingletonComponent<EventActionInterpreter>
                     // The reward config list is indexed by Level - 1, so Level is treated as
                     // 1-based here. A Level of 0 would throw.
                     RewardConfig rewardConfig_C = AdventureData.rewardConfigs[AdventureData.Level - 1];
-                    Card randomCard = Utils_Reward.GetRewardCard(Utils_Reward.MathfCardReward(rewardConfig_C), rewardConfig_C, 3);
+                    Card randomCard = Utils_Reward.GetRewardCard(Utils_Reward.MathfCardReward(rewardConfig_C), rewardConfig_C, (int)CardGetWay.GetByEvent);
                     MessageView.ShowCard(randomCard, "UI_Text_Confirm", true, delegate ()
                     {
                         eventfinish = true;
@@ -302,7 +302,7 @@ public class EventActionInterpreter : SingletonComponent<EventActionInterpreter>
                     break;
                 case AddRelicsByRandom:
                     RewardConfig rewardConfig_R = AdventureData.rewardConfigs[AdventureData.Level - 1];
-                    Relics randomRelics = Utils_Reward.GetRelicsNoRepeat(Utils_Reward.MathfRelicsReward(rewardConfig_R), rewardConfig_R, 3);
+                    Relics randomRelics = Utils_Reward.GetRelicsNoRepeat(Utils_Reward.MathfRelicsReward(rewardConfig_R), rewardConfig_R, (int)CardGetWay.GetByEvent);
                     MessageView.ShowRelics(randomRelics, "UI_Text_Confirm", true, delegate ()
                     {
                         eventfinish = true;

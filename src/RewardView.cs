@@ -306,7 +306,7 @@ public class RewardView : ViewBase<RewardView>
 
             if (rewardType <= 3)
             {
-                Card reward = Utils_Reward.GetRewardCard(rewardType, rc, 1);
+                Card reward = Utils_Reward.GetRewardCard(rewardType, rc, (int)CardGetWay.GetByEnemy);
                 AddCardToReward(reward, rewardSet[i].transform.Find("Shuffle/Card_Type"));
             }
             else
@@ -316,7 +316,7 @@ public class RewardView : ViewBase<RewardView>
                 {
                     rewardType -= 3;
                 }
-                Relics reward = Utils_Reward.GetRelicsNoRepeat(rewardType, rc, 1);
+                Relics reward = Utils_Reward.GetRelicsNoRepeat(rewardType, rc, (int)CardGetWay.GetByEnemy);
                 AddRelicsToReward(reward, rewardSet[i].transform.Find("Shuffle/Card_Type"));
             }
 

@@ -78,14 +78,14 @@ public class ShopView : ViewBase<ShopView>
 		for (int j = 0; j < 3; j++)
 		{
 			int rarity = Utils_Reward.MathfCardReward(currentRewardConfig);
-			cards[j] = Utils_Reward.GetRewardCard(rarity, currentRewardConfig, 2);
+			cards[j] = Utils_Reward.GetRewardCard(rarity, currentRewardConfig, (int)CardGetWay.GetByShop);
 		}
 		for (int k = 0; k < 2; k++)
 		{
 			int relicsRarity = Utils_Reward.MathfRelicsReward(currentRewardConfig);
 			// Relic draws avoid duplicates and may return null, which the placement loop below
 			// skips.
-			relicsOnSale[k] = Utils_Reward.GetRelicsNoRepeat(relicsRarity, currentRewardConfig, 2);
+			relicsOnSale[k] = Utils_Reward.GetRelicsNoRepeat(relicsRarity, currentRewardConfig, (int)CardGetWay.GetByShop);
 		}
 		for (int l = 0; l < 3; l++)
 		{
