@@ -33,17 +33,16 @@ public class CommonAnimatorView : ViewBase<CommonAnimatorView>
         // Zeroing localPosition snaps it onto the slot.
         cardView1.transform.SetParent(CommonAnimator.transform.Find("Shuffle/Card_Type"));
         cardView1.transform.localPosition = Vector3.zero;
-        // The card stays visible for about 0.17 s before it goes back to the pool, and only then
-        // do the sound and trigger fire.
+        // The card stays visible for about 0.17 s before the sound and trigger fire.
         yield return new WaitForSeconds(0.16666f);
-        // The card object is returned to the pool, so the caller must not keep using cardView1
-        // after calling RemoveCard.
-        SingletonComponent<PrefabManager>.Instance.CardPrefabPool.Release(cardView1.gameObject);
         SingletonComponent<AudioManager>.Instance.SoundPlay("CARDS/remove");
         CommonAnimator.GetComponent<Animator>().SetTrigger("Consume");
         // The callback runs after the 0.3 s consume animation and before Close, so it can still
         // see the open view.
         yield return new WaitForSeconds(0.3f);
+        // The card object is returned to the pool once the animation is over, so the caller must
+        // not keep using cardView1 after calling RemoveCard.
+        SingletonComponent<PrefabManager>.Instance.CardPrefabPool.Release(cardView1.gameObject);
         if (CallBack != null)
         {
             CallBack();

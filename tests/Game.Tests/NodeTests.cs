@@ -102,7 +102,10 @@ public class NodeTests
         Play.Do("click TutorialView/BottomPanel/Button");
         BattleCardModel chosen = UpgradeOrRemoveCardsView.Instance.cardBrowseGBs[4].GetBattleCardModel();
         Play.Do("click UpgradeOrRemoveCardsView/BodyPanel/ScrollView/Viewport/Content/Card(Clone)#5");
-        Play.Do("click UpgradeOrRemoveCardsView/BodyPanel/ConfirmButton");
+        // Tapped and looked at 0.3 s later: the card still shows while the consume animation plays.
+        GameObject.Find("Canvas").transform.Find("UpgradeOrRemoveCardsView/BodyPanel/ConfirmButton").GetComponent<UnityEngine.UI.Button>().onClick.Invoke();
+        Engine.Run(0.3f);
+        Assert.Matches(@"CommonAnimatorView/\S+/Shuffle/Card_Type/Card\(Clone\)", Play.Do("show"));
         Play.Do("wait 2");
         Play.Do("click UpgradeOrRemoveCardsView/BodyPanel/CloseButton");
         Assert.DoesNotContain(chosen, AdventureData.Cards);
