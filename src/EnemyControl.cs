@@ -134,7 +134,7 @@ public class EnemyControl : MonoBehaviour
     }
 
     /// <summary>
-    /// Weighted pick. Example: weights 2 and 3 make a total of 5; a roll of 0..2 picks the first
+    /// Weighted pick. Example: weights 2 and 3 make a total of 5; a roll of 0..1 picks the first
     /// and anything higher falls to the second.
     /// </summary>
     public EnemyAction GetRandomEnemyAction(EnemyAction[] EnemyActions)
@@ -152,7 +152,7 @@ public class EnemyControl : MonoBehaviour
         int rangetotal = Utils_Mathf.Range(0, Lenth);
         for (int i = 0; i < EnemyActions.Length; i++)
         {
-            if (rangetotal <= EnemyActions[i].ActionProbability)
+            if (rangetotal < EnemyActions[i].ActionProbability)
             {
                 chooseAction = EnemyActions[i];
                 break;

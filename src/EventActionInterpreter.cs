@@ -590,14 +590,14 @@ public class EventActionInterpreter : SingletonComponent<EventActionInterpreter>
             ramdomnum += eventActionTree.chance;
         }
 
-        // This draws a roll between 0 and the total chance. A tree is chosen once its chance is at
-        // least what is left of the roll. For example, with chances 30 and 70 and a roll of 50,
-        // the first fails (30 < 50), 20 is left, and the second is chosen.
+        // This draws a roll from 0 up to below the total chance. A tree is chosen once its chance
+        // is more than what is left of the roll. For example, with chances 30 and 70 and a roll of
+        // 50, the first fails (30 <= 50), 20 is left, and the second is chosen.
         ramdomnum = Utils_Mathf.Range(0, ramdomnum);
         EventActionTree targetActionTree = null;
         for (int j = 0; j < eventOptionConfig.EventActionTrees.Length; j++)
         {
-            if (eventOptionConfig.EventActionTrees[j].chance >= ramdomnum)
+            if (eventOptionConfig.EventActionTrees[j].chance > ramdomnum)
             {
                 targetActionTree = eventOptionConfig.EventActionTrees[j]; /*触发规则效果*/
                 break;

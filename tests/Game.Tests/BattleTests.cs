@@ -84,4 +84,14 @@ public class BattleTests
         Assert.Equal(health - 6, enemy.characterInBattleModel.health.GetValue());
         Assert.Contains("\"" + (health - 6) + "/" + health + "\"", Play.Do("show"));
     }
+
+    /// <summary>An enemy's turn is a weighted pick: an action weighted 0 is never the one drawn.</summary>
+    [Fact]
+    public void AnEnemyActionWeightedZeroIsNeverDrawn()
+    {
+        EnemyControl control = new UnityEngine.GameObject().AddComponent<EnemyControl>();
+        EnemyAction never = new EnemyAction { ActionProbability = 0 }, always = new EnemyAction { ActionProbability = 1 };
+        for (int i = 0; i < 40; i++)
+            Assert.Same(always, control.GetRandomEnemyAction(new[] { never, always }));
+    }
 }
