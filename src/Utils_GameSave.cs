@@ -77,8 +77,7 @@ public class Utils_GameSave : Singleton<Utils_GameSave>{
 			}
 		}
 		catch (Exception) {
-			save = new Save ();
-			save.CreateNewSave ();
+			save = LoadBackupSave ();
 			PlayerPrefs.SetInt ("HasSave", 1);
 			MessageView.ShowConfirmMessage (LocalizationManager.GetParam("UI_Text_CloudSaveisBroken"), 0u, null);
 		}

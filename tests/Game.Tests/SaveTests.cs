@@ -62,4 +62,15 @@ public class SaveTests
         }
         finally { Environment.SetEnvironmentVariable("CLOUD_SAVE_DIR", null); }
     }
+
+    /// <summary>A main save that no longer decrypts gives way to the backup save beside it.</summary>
+    [Fact]
+    public void UnreadableSaveFallsBackToTheBackup()
+    {
+        string folder = Play.StartAtHome(345, 0);
+        File.Copy(Path.Combine(folder, "save1.sav"), Path.Combine(folder, Global.BackupSaveFileName));
+        File.WriteAllText(Path.Combine(folder, "save1.sav"), "not a saveDrareFen");
+        Play.Start(folder);
+        Assert.Contains("PlayerStateView/Top/GoldIcon/GoldNum \"345\"", Play.Do("show"));
+    }
 }
